@@ -1,0 +1,9 @@
+namespace GameEvents
+{
+    /// <summary>
+    /// Has no fields; the event type itself is the whole signal.
+    /// </summary>
+    public class ModifyStaminaEvent
+    {
+    }
+}
