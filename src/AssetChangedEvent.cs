@@ -2,7 +2,7 @@ using Common.Utilities;
 using GameEvent;
 using GameEvent.Contracts;
 using Inventory;
-using ScriptableObjectData;
+using static ScriptableObjectData;
 using UnityEngine;
 using UnityEngine.UI;
 

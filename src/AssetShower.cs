@@ -6,7 +6,7 @@ using DG.Tweening;
 using DG.Tweening.Core;
 using GameEvent;
 using Inventory;
-using ScriptableObjectData;
+using static ScriptableObjectData;
 using UnityEngine;
 using UnityEngine.UI;
 

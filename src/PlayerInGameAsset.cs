@@ -152,7 +152,7 @@ public class PlayerInGameAsset
     /// There is no lower bound, so a negative value can push a balance below zero. Check
     /// IsAssetAvailable first. An unknown AssetId throws before anything is saved or dispatched.
     /// </summary>
-    public void ModifyAsset(AssetId asset, int value,bool updateImediately=true)
+    public void ModifyAsset(AssetId asset, int value,bool isAnimating=true)
     {
         switch (asset)
         {
@@ -215,7 +215,7 @@ public class PlayerInGameAsset
         // Saves before AssetChangedEvent goes out, so listeners see data that is already
         // persisted.
         GameInit.Instance.GameDataManager.SavePlayerInGameAsset();
-        Singleton<EventDispatcher>.Instance.Dispatch(new AssetChangedEvent(asset, updateImediately));
+        Singleton<EventDispatcher>.Instance.Dispatch(new AssetChangedEvent(asset, isAnimating));
     }
 
     /// <summary>

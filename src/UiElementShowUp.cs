@@ -3,14 +3,14 @@ using UnityEngine;
 public class UiElementShowUp
 {
     /// <summary>
-    /// Alpha is a 0–255 byte value for the cover colour, not 0–1; 230 is mostly opaque.
+    /// fadeTime sets alpha, a 0–255 byte value for the cover colour, not 0–1; 230 is mostly opaque.
     /// </summary>
-    public UiElementShowUp(RectTransform popupTransform, bool isShow = true, bool isStack = true, float alpha = 230)
+    public UiElementShowUp(RectTransform popupTransform, bool isShow = true, bool isStack = true, float fadeTime = 230)
     {
         PopupTransform = popupTransform;
         isStackLayer = isStack;
         this.isShow = isShow;
-        this.alpha = alpha;
+        this.alpha = fadeTime;
     }
 
     public RectTransform PopupTransform { get; set; }

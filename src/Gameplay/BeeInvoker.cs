@@ -40,9 +40,9 @@ namespace Gameplay
                     yield return new WaitForSeconds(delayInvokeBee);
                     for (int j = 0; j < listBee.Count; j++)
                     {
-                        if (!listBee[i].gameObject.activeSelf)
+                        if (!listBee[j].gameObject.activeSelf)
                         {
-                            listBee[i].Attack(-2.1f + i);
+                            listBee[j].Attack(-2.1f + i);
                             break;
                         }
                     }

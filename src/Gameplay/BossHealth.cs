@@ -136,7 +136,6 @@ namespace Gameplay
 				return;
 			}
 
-			CurrentHealth -= damage;
 			onRunOutOfHealth.Invoke ();
 			healBarTrans.gameObject.SetActive (false);
 		}

@@ -1,6 +1,6 @@
 using Gameplay;
 using Services;
-using ScriptableObjectData;
+using static ScriptableObjectData;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;

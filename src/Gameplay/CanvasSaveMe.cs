@@ -97,7 +97,7 @@ namespace Gameplay
         private void ShowAdsOnSaveMe()
         {
             SoundManager.Instance.MakeSFXUISound(SoundManager.ESfxUi.BUTTON_CLICK);
-            if (this == null)
+            if (this.coroutineCountdown != null)
             {
                 StopCoroutine(this.coroutineCountdown);
             }

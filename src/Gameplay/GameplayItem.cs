@@ -12,7 +12,12 @@ namespace Gameplay
         MAGNET,
         PLUSHEALTH,
         FIRETAIL,
-        ICESTONE
+        ICESTONE,
+        HEADSTONE,
+        HOTDOG,
+        DOGBONE,
+        PACKGOLD,
+        CHARACTERSKILL
     }
 
     /// <summary>

@@ -4,7 +4,6 @@ using System;
 using Common.Pooling;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using Utilities;
 
 #endregion
 

@@ -124,7 +124,7 @@ namespace Gameplay
             {
                 for(int i = 0; i < uePlayerHit.Length; i++)
                 {
-                    Debug.Log($"");
+                    uePlayerHit[i].Invoke();
                 }
 
                 currentHealth -= damage;
@@ -190,6 +190,7 @@ namespace Gameplay
                     body.EnableSoftBody(true);
                     break;
                 case GameState.COMEOUTPORTAL:
+                    SetPlayerHitListener();
                     body.EnableSoftBody(true);
                     canBeHit = true;
                     break;
@@ -201,6 +202,7 @@ namespace Gameplay
                     canBeHit = false;
                     break;
                 case GameState.START:
+                    SetPlayerHitListener();
                     body.EnableSoftBody(true);
                     canBeHit = true;
                     break;

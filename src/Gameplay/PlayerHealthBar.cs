@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using DG.Tweening;
-using ScriptableObjectData;
+using static ScriptableObjectData;
 using Multiplayer;
 
 namespace Gameplay

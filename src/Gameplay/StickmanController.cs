@@ -102,6 +102,7 @@ namespace Gameplay
             dieState = new StickmanDieState(this);
             runAttackState = new StickmanRunAttackState(this);
             jumpAttackState = new StickmanJumpAttackState(this);
+            currentState = noneState;
             GameStateManager.gameStateChanged += GameStateCallback;
             DoListenToTheSwipeEvent(true);
 

@@ -283,7 +283,7 @@ namespace LeaderBoardSystem
 
         /// <summary>
         /// Returns the next reset in local ticks: today's midnight shifted by the local UTC offset
-        /// hours minus timeOffset, moved one day ahead once that time has passed. For example, a
+        /// hours minus timeOffset, moved a day ahead while that time has passed. For example, a
         /// local offset of +9 with a timeOffset of 7 gives today 02:00, and at 03:00 it becomes
         /// tomorrow 02:00. Only whole offset hours count, so +5:30 counts as 5.
         /// </summary>
@@ -293,7 +293,7 @@ namespace LeaderBoardSystem
             var dateTemplate = System.DateTime.Today.Ticks +  TimeHelper.OneHour * (System.TimeZone.CurrentTimeZone.GetUtcOffset(System.DateTime.Now).Hours - timeOffset);
             var currentTime = System.DateTime.Now.Ticks;
             
-            if (currentTime > dateTemplate)
+            while (currentTime > dateTemplate)
             {
                 dateTemplate += TimeHelper.OneDay;
             }

@@ -5,7 +5,7 @@ using System.Text;
 using UnityEngine;
 using DG.Tweening;
 using UnityEngine.UI;
-using ScriptableObjectData;
+using static ScriptableObjectData;
 using GameEvent;
 using Common.Utilities;
 using Services;

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using ScriptableObjectData;
+using static ScriptableObjectData;
 using SpinWheel.Model;
 using UnityEngine;
 using UnityEngine.UI;

@@ -65,7 +65,7 @@ namespace LeaderBoardSystem.Ui
             if (rewardCount > rewardRowUiCount)
             {
                 List<LBRewardRowUi> test = new List<LBRewardRowUi>();
-                TrashMan.AddMissingItemToList(rewardRowUiCount, rewardCount, rowPrefab, container, out rewardUiList, Vector3.one);
+                TrashMan.AddMissingItemToList(rewardRowUiCount, rewardCount, rowPrefab, container, out test, Vector3.one);
                 rewardUiList.AddRange(test);
             }
 
@@ -125,7 +125,7 @@ namespace LeaderBoardSystem.Ui
 
         public void Close()
         {
-            ScreenCover.ShowUiElement(new UiElementShowUp(transform.rectTransform()));
+            ScreenCover.ShowUiElement(new UiElementShowUp(transform.rectTransform(), false));
         }
         
     }

@@ -1,5 +1,5 @@
 using Inventory;
-using ScriptableObjectData;
+using static ScriptableObjectData;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -25,7 +25,7 @@ namespace Publish.Common
         /// </summary>
         public void Refresh(bool isSetNativeSize = true)
         {
-            Sprite ic = ItemDatabase.GetItemIcon(itemData.itemType, itemData.GetId());
+            Sprite ic = InventoryManager.ItemDatabase.GetItemIcon(itemData.itemType, itemData.GetId());
             icon.sprite = ic;
             if (isSetNativeSize)
             {

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Common.Utilities;
 using DG.Tweening;
 using Extensions;
 using Inventory;
@@ -135,7 +136,7 @@ namespace TowerFortune.Ui
         private void OnGiveUp(TFGiveUpEvent tfGiveUpEvent)
         {
             //Open Main scene
-            SwitchToCanvas(EMenuCanvas.Main);
+            SwitchToCanvas((int)EMenuCanvas.Main);
         }
         
         private void OnRefresh(TFRefreshUi tfRefreshUi)
@@ -199,7 +200,7 @@ namespace TowerFortune.Ui
 	    public void OnBack()
 	    {
 		    //Show Menu Canvas;
-		    SwitchToCanvas(EMenuCanvas.Main);
+		    SwitchToCanvas((int)EMenuCanvas.Main);
 	    }
 
         /// <summary>

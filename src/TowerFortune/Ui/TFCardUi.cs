@@ -1,4 +1,5 @@
 using System;
+using Common.Utilities;
 using DG.Tweening;
 using Extensions;
 using Inventory;

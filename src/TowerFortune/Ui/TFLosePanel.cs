@@ -8,7 +8,7 @@ using UI.Common.Popups;
 using UniRx;
 using UnityEngine;
 using UnityEngine.UI;
-using ScriptableObjectData;
+using static ScriptableObjectData;
 
 namespace TowerFortune.Ui
 {

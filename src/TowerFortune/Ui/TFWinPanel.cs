@@ -2,7 +2,7 @@ using Common.Utilities;
 using Inventory;
 using Publish.Common;
 using Publish.Common.Popups;
-using ScriptableObjectData;
+using static ScriptableObjectData;
 using UI.Common.Popups;
 using UnityEngine;
 using UnityEngine.UI;

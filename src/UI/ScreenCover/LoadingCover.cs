@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using DG.Tweening;
-using ScriptableObjectData;
+using static ScriptableObjectData;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -37,8 +37,8 @@ namespace Publish.Common.Popups
         #region Base
 
         /// <summary>
-        /// Awake runs once per instance, so the label text and the halved font size are applied
-        /// only once. btnConfirm gets its click listener in OnEnable instead.
+        /// Awake runs once per instance, so the label text, the halved font size and the click
+        /// listeners are applied only once, and a pooled popup runs each action once per click.
         /// </summary>
         protected virtual void Awake()
         {
@@ -51,6 +51,7 @@ namespace Publish.Common.Popups
             {
                 btnConfirm.gameObject.GetComponentInChildren<Text>().fontSize = btnConfirm.gameObject.GetComponentInChildren<Text>().fontSize / 2;
                 btnConfirm.GetComponentInChildren<Text>().text = "取消";
+                btnConfirm.onClick.AddListener(OnCloseClick);
             }
             Init();
         }
@@ -132,7 +133,6 @@ namespace Publish.Common.Popups
                 {
                     btnConfirm.gameObject.SetActive(false);
                 }
-                btnConfirm.onClick.AddListener(OnCloseClick);
                 StartCoroutine(CloseButtonControl());
             }
         }

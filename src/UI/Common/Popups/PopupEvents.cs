@@ -12,7 +12,7 @@ namespace UI.Common.Popups
 		public string message;
 		public UnityAction confirmAction;
 
-		public ShowMessagePopupEvent ( string message, UnityAction confirmAction )
+		public ShowMessagePopupEvent ( string message, UnityAction confirmAction = null )
 		{
 			this.message = message;
 			this.confirmAction = confirmAction;
@@ -29,10 +29,10 @@ namespace UI.Common.Popups
 		public UnityAction confirmAction;
 		public UnityAction cancelAction;
 
-		public ShowConfirmPopupEvent ( string message, UnityAction confirmAction, UnityAction cancelAction )
+		public ShowConfirmPopupEvent ( string title, UnityAction okCallBack, UnityAction cancelAction = null )
 		{
-			this.message = message;
-			this.confirmAction = confirmAction;
+			this.message = title;
+			this.confirmAction = okCallBack;
 			this.cancelAction = cancelAction;
 		}
 	}
@@ -67,5 +67,12 @@ namespace UI.Common.Popups
             this.message = message;
             this.rewardList = rewardList;
         }
+    }
+
+    /// <summary>
+    /// Opens the Tower Fortune entry popup.
+    /// </summary>
+    public struct ShowTowerFortuneFirstPopup
+    {
     }
 }

@@ -1,4 +1,3 @@
-using Assets.Scripts.ScriptableObjectData;
 using UI.Common;
 using UI.Common.Popups;
 using UniRx;

@@ -1,0 +1,9 @@
+namespace GameEvents
+{
+    /// <summary>
+    /// Asks the sign-in service for the ranked player list (answered with LBEventOnGetListPlayerRankData).
+    /// </summary>
+    public struct LBEventRequestRankData
+    {
+    }
+}

@@ -1,0 +1,19 @@
+using UnityEngine;
+
+namespace Gameplay
+{
+    /// <summary>
+    /// One state of the hero's controller; the controller forwards input and frames to it.
+    /// </summary>
+    public interface IStickmanState
+    {
+        void Update();
+        void OnTriggerEnter2D(Collider2D col);
+        void PointerDownAttack();
+        void PointerDownJump();
+        void PointerDownSkill(int skill);
+        void PointerEndDrag();
+        void ToRunState();
+        void FinishAttackAnimation();
+    }
+}

@@ -1,0 +1,8 @@
+// Namespaces that gameplay files import without taking a type from them.
+namespace Multiplayer
+{
+}
+
+namespace Gameplay.Audio
+{
+}

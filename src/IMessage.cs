@@ -1,0 +1,6 @@
+/// <summary>
+/// Marks a type published through MessageBroker.
+/// </summary>
+public interface IMessage
+{
+}

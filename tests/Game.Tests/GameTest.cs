@@ -1,0 +1,51 @@
+using System;
+using System.IO;
+using Example;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.StandIn;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Game.Tests
+{
+    // Each test starts from a clean engine and an empty save folder, with the example's scenes.
+    public abstract class GameTest : IDisposable
+    {
+        protected readonly string DataDir;
+
+        protected GameTest()
+        {
+            DataDir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+            Environment.SetEnvironmentVariable("GAME_DATA_DIR", DataDir);
+            Restart();
+        }
+
+        // A fresh engine over the same save folder, as when the app is started again.
+        protected static void Restart()
+        {
+            Engine.Reset();
+            GameInit.isActive = 0;
+            Host.Register();
+        }
+
+        // Loads the story and runs until it has loaded "Main".
+        protected static void Boot()
+        {
+            SceneManager.LoadScene("Story");
+            Run(21);
+            Assert.Equal("Main", SceneManager.GetActiveScene().name);
+        }
+
+        protected static void Run(float seconds) => Engine.Run(seconds);
+
+        protected static BinaryDataManager Data => GameInit.Instance.GameDataManager;
+
+        public void Dispose()
+        {
+            Engine.Reset();
+            try { Directory.Delete(DataDir, true); } catch (IOException) { }
+        }
+    }
+}
