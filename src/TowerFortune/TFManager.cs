@@ -162,7 +162,8 @@ namespace TowerFortune
 
         /// <summary>
         /// Rewards merge on itemType plus id. A match adds to the existing value; anything else is
-        /// appended. Saving at once keeps the pick if the app closes.
+        /// appended as a copy, so merging never changes the database. Saving at once keeps the pick
+        /// if the app closes.
         /// </summary>
         public void SaveReward(Item reward)
         {
@@ -170,7 +171,7 @@ namespace TowerFortune
             if (!userData.currentItems
                 .Exists(item => item.itemType == reward.itemType && item.GetId() == reward.GetId()))
             {
-                userData.currentItems.Add(reward);
+                userData.currentItems.Add((Item) reward.DeepClone());
             }
             else
             {

@@ -53,5 +53,65 @@ namespace Game.Tests
             Assert.Equal(petLevel, Data.GetPetData(1).Level);
             Assert.Equal(2, Data.BoughtPowerUpData.GetPowerUpItemValue(EPowerUp.MAGNET));
         }
+
+        [Fact]
+        public void GameInitRefillsChipsAndStaminaAndUnlocksLoginDayHeroes()
+        {
+            Boot();
+            var asset = Data.PlayerInGameAsset;
+            asset.ModifyAsset(AssetId.CHIP_ID, -asset.Chip);
+            Run(1);
+            Assert.Equal(0, asset.Chip);
+            PlayerPrefs.SetString("rewawtime", DateTime.Now.AddMinutes(-1).ToFileTime().ToString());
+            Run(0.1f);
+            Assert.Equal(3, asset.Chip);
+
+            asset.ModifyAsset(AssetId.STAMINA_ID, 1 - asset.Stamina);
+            PlayerPrefs.SetFloat("StaminaTime", 3);
+            Run(4);
+            Assert.Equal(2, asset.Stamina);
+
+            Assert.False(Data.GetCharacterData(7).Available);
+            PlayerPrefs.SetInt("DayNumber", 2);
+            PlayerPrefs.SetString("HeroDailyAward", DateTime.Now.AddMinutes(-1).ToFileTime().ToString());
+            Run(0.1f);
+            Assert.Equal(3, PlayerPrefs.GetInt("DayNumber"));
+            Assert.True(Data.GetCharacterData(7).Available);
+            Assert.False(Data.GetCharacterData(3).Available);
+            PlayerPrefs.SetInt("DayNumber", 6);
+            PlayerPrefs.SetString("HeroDailyAward", DateTime.Now.AddMinutes(-1).ToFileTime().ToString());
+            Run(0.1f);
+            Assert.True(Data.GetCharacterData(3).Available);
+        }
+
+        [Fact]
+        public void WalletChangesSaveAndWarnWithAnUnwatchedVideoOffer()
+        {
+            Boot();
+            var asset = Data.PlayerInGameAsset;
+            var changed = new List<AssetId>();
+            var warned = new List<AssetId>();
+            EventDispatcher.Instance.AddListener<AssetChangedEvent>(e => changed.Add(e.AssetId));
+            int gem = asset.Gem;
+            asset.ModifyAsset(AssetId.GEM_ID, 7);
+            Assert.Equal(new[] { AssetId.GEM_ID }, changed);
+            Restart();
+            Boot();
+            asset = Data.PlayerInGameAsset;
+            Assert.Equal(gem + 7, asset.Gem);
+
+            EventDispatcher.Instance.AddListener<AssetInvaidWarning>(e => warned.Add(e.AssetId));
+            var offers = new List<ShowConfirmPopupEvent>();
+            MessageBroker.Default.Receive<ShowConfirmPopupEvent>().Subscribe(offers.Add);
+            int gold = asset.Gold;
+            Assert.False(asset.IsAssetAvailable(AssetId.GOLD_ID, gold + 1));
+            Assert.Equal(new[] { AssetId.GOLD_ID }, warned);
+            var offer = Assert.Single(offers);
+            offer.confirmAction();
+            Assert.Equal(gold, asset.Gold);
+            Services.AdsManager.WatchNextAd();
+            offer.confirmAction();
+            Assert.Equal(gold + 300, asset.Gold);
+        }
     }
 }
