@@ -110,7 +110,7 @@ namespace Gameplay
             playerComponents.PlayerMovement.SetNormalGravityMultiplier(0f);
             playerComponents.PlayerInput.SetLockControl(false);
             fxRush.Play();
-            anim.SetTrigger("Skill2");
+            playerAnimator.SetTrigger("Skill2");
 
             float d = distance;
             playerComponents.PlayerMovement.Velocity = new Vector2(playerComponents.PlayerMovement.currentSpeed, 0);

@@ -19,6 +19,7 @@ namespace Gameplay
             playerTrans = ComponentCacher.PlayerTrans;
             petState = followState;
             currentSpeed = speed;
+            GameStateManager.gameStateChanged += GameStateCallback;
         }
 
         private void Update()

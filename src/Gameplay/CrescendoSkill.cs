@@ -153,6 +153,9 @@ namespace Gameplay
             playerComponents.Stat.CanBeHit = true;
             SoundManager.StopSound(mainSound);
             DeactivateSkillComponent();
+            UnsubscribeSwipeEvent();
+            stickmanController.EndFlyState();
+            playerComponents.PlayerMovement.SetNormalGravityMultiplier(1f);
         }
 
         /// <summary>

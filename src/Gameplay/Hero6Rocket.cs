@@ -40,6 +40,9 @@ namespace Gameplay
 
 		private void OnGameStateChanged(GameState gamestate)
 		{
+			// These states kill the duration without DeactiveSkill, so the shots are put back here.
+			if (gamestate == GameState.REBORN || gamestate == GameState.COMEINPORTAL)
+				baseAttack.FireType = Hero6BaseAttack.normalFire;
 		}
 
 		protected override void OnTriggerSkill()

@@ -78,7 +78,7 @@ namespace Gameplay
 				ShowCooldownUI ();
 				playerInput.IsSkillInUse (true, skillNumber);
 				playerComponents.PlayerController.CurrentState = playerComponents.PlayerController.noneState;
-				bpu.SetTrigger (HashAnim.skill1HashAnim);
+				playerAnimator.SetTrigger (HashAnim.skill1HashAnim);
 				// Zero gravity plus zero vertical velocity keeps the hero at its current height
 				// while horizontal speed is kept.
 				playerComponents.PlayerMovement.SetNormalGravityMultiplier (0);

@@ -126,6 +126,7 @@ namespace Gameplay
 
         private void On_SwipeEnd(Gesture gesture)
         {
+            currentState.PointerEndDrag();
         }
 
         private void SetStateOnEnable()

@@ -99,7 +99,7 @@ namespace Gameplay.Combat
                 // FireStarRocket.
                 CurrentStack--;
                 stickmanController.CurrentState = stickmanController.noneState;
-                bpu.SetTrigger(HashAnim.skill2HashAnim);
+                playerAnimator.SetTrigger(HashAnim.skill2HashAnim);
             }
         }
 
