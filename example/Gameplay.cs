@@ -206,7 +206,6 @@ namespace Example
         {
             int heroId = ScriptableObjectData.GameplayConstructor.HeroID;
             var hero = new GameObject("Hero " + heroId);
-            hero.transform.position = new Vector3(0, Ground.groundHeight, 0);
             var model = Add<Animator>(Child("Model", hero.transform, false));
             Add<Rigidbody2D>(hero);
             var box = Add<BoxCollider2D>(hero);
@@ -252,6 +251,7 @@ namespace Example
             Engine.Fill(attack);
             Set(components, "playerBaseAttack", attack);
             AddHeroSkills(hero, heroId);
+            hero.transform.position = new Vector3(0, Ground.groundHeight, 0);
         }
 
         // A blade's reach: a trigger that hurts what it touches and puts itself away a moment later.
@@ -300,7 +300,9 @@ namespace Example
         {
             var go = Template(kind.ToString());
             Add<Rigidbody2D>(go).isKinematic = true;
-            Add<CircleCollider2D>(go).isTrigger = true;
+            var reach = Add<CircleCollider2D>(go);
+            reach.isTrigger = true;
+            reach.radius = 0.4f;
             var item = Add<GameplayItem>(go);
             item.gameplayItem = kind;
             item.bonusValue = kind == EGameplayItem.DUALGOLD ? 10 : kind == EGameplayItem.PACKGOLD ? 50 : 1;
@@ -316,7 +318,6 @@ namespace Example
         {
             var go = Template("Platform " + level);
             go.layer = HighGroundLayer;
-            go.transform.position = new Vector3(0, Ground.groundHeight + 2.5f * level, 0);
             var box = Add<BoxCollider2D>(go);
             box.size = new Vector2(2 + 2 * level, 0.5f);
             box.offset = new Vector2(0, -0.25f);
@@ -326,6 +327,7 @@ namespace Example
             sensor.isTrigger = true;
             sensor.size = new Vector2(box.size.x, 0.1f);
             sensor.offset = new Vector2(0, -0.05f);
+            go.transform.position = new Vector3(0, Ground.groundHeight + 2.5f * level, 0);
             return go;
         }
 

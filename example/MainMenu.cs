@@ -36,8 +36,8 @@ namespace Example
             var root = Canvas("Canvas Menu");
             var controller = Add<CanvasController>(root);
             Add<SFXSoundPlayer>(root);
-            // Canvases start hidden, but for those whose Start the menus need before they open: the pet
-            // data for a run's bonuses and the quest badge on the main menu.
+            // Menu canvases start hidden, but the pet and quest canvases, whose Start loads the pet data a
+            // run's bonuses read and draws the main menu's quest badge.
             var asset = Menu<CanvasAsset>(controller, EMenuCanvas.NONE);
             foreach (var id in new[] { AssetId.GOLD_ID, AssetId.GEM_ID, AssetId.STAMINA_ID, AssetId.CHIP_ID })
                 Set(Filled<AssetShower>(Child(id.ToString(), asset.transform)), "assetId", id);
@@ -205,6 +205,11 @@ namespace Example
 
         static UnityAction Bind(Action<int> call, int value) => () => call(value);
 
-        static void Click(GameObject button, UnityAction call) => button.AddComponent<Button>().onClick.AddListener(call);
+        // A button: its Image and the call its saved OnClick makes.
+        static void Click(GameObject button, UnityAction call)
+        {
+            button.AddComponent<Image>();
+            button.AddComponent<Button>().onClick.AddListener(call);
+        }
     }
 }

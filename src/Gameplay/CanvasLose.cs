@@ -149,13 +149,14 @@ namespace Gameplay
         private void ShowGoldResult()
         {
             goldBonusValue = (int)(ComponentCacher.Instance.PlayerGoldManager.CollectedGold * ScriptableObjectData.MainCharacterData.GoldBonusFactor);
-            // The run's gold plus bonus is credited here once; the video reward later adds the
-            // same amount again.
+            // The run's gold plus bonus is credited here once, and cleared so the hero's banking on
+            // unload adds nothing more; the video reward later adds the same amount again.
             totalGainGold = goldBonusValue + ComponentCacher.Instance.PlayerGoldManager.CollectedGold;
 
             this.textGold.text = string.Format("{0}    <color=#FFFF00FF>+ {1}</color>", ComponentCacher.Instance.PlayerGoldManager.CollectedGold,goldBonusValue);
             AnalyticsManager.GoldCollected(totalGainGold);
             GameInit.Instance.GameDataManager.PlayerInGameAsset.ModifyAsset(AssetId.GOLD_ID, totalGainGold, true);
+            ComponentCacher.Instance.PlayerGoldManager.CollectedGold = 0;
 
             CcClass.post_show_banner(0, 0L);
         }

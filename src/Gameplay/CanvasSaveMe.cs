@@ -124,6 +124,8 @@ namespace Gameplay
 
         private void OnClosedVideoReward()
         {
+            // Closing a video watched to the end must not restart the countdown the reward stopped.
+            if (Services.AdsManager.IsAdsEnded) return;
             coroutineCountdown = this.SaveMeCountDown(countDownTime);
             StartCoroutine(this.coroutineCountdown);
         }

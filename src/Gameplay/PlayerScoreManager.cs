@@ -140,10 +140,7 @@ namespace Gameplay
             set
             {
                 killingPoint = value;
-                // Coins recompute the total with 95 per unit and no mode factor, while DistanceRun
-                // uses 97 times the factor, so in HARD 100 units give 19400 on a distance update
-                // and 9500 on the next coin.
-                TotalScore = killingPoint + distanceRun * 95;
+                TotalScore = killingPoint + distanceRun * 97 * runtimeScoreBonusFactor;
             }
 
             get => killingPoint;

@@ -128,6 +128,8 @@ namespace Publish
             // icon switches to sprite 0.
             ShowMaterialIcon(0);
             GameInit.Instance.GameDataManager.UnlockPet(currentPetID);
+            GameInit.Instance.GameDataManager.GameStatistics.PetUnlocked += 1;
+            StartCoroutine(canvasQuest.UpdateSpecificQuestStatus(EMainQuest.UNLOCKPET));
             StartCoroutine(EffectSummon());
             // Buttons are swapped here directly rather than through ShowDetailInfo, so the detail
             // texts keep their summon-time values apart from the upgrade price.

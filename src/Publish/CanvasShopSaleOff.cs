@@ -164,6 +164,10 @@ namespace Publish
                 default:
                     throw new ArgumentOutOfRangeException();
             }
+            // A hero pack counts toward the unlock quest, as the other hero unlocks do.
+            if (processingSaleOffType < SaleOffType.GOLD) {
+                GameInit.Instance.GameDataManager.GameStatistics.CharacterUnlocked += 1;
+            }
             Singleton<EventDispatcher>.Instance.Dispatch(new SaleOffItemUnlockedEvent());
         }
 

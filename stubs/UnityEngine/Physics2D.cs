@@ -39,7 +39,7 @@ namespace UnityEngine
                         lift = Math.Max(lift, top - a.min.y);
                 }
             }
-            if (lift > 0) { t.position += new Vector3(0, lift, 0); v.y = 0; }
+            if (lift > 0) { t.position += new Vector3(0, lift, 0); v = Vector2.zero; }
         }
     }
 
@@ -147,7 +147,7 @@ namespace UnityEngine
 
         static void Enter(Collider2D c, Collider2D other)
         {
-            if (c == null) return;
+            if (c == null || !c.enabled || !c.gameObject.activeInHierarchy) return;
             Engine.SendToAll(c.gameObject, "OnTriggerEnter2D", other);
             Rigidbody2D r = c.attachedRigidbody;
             if (r != null && r.gameObject != c.gameObject) Engine.SendToAll(r.gameObject, "OnTriggerEnter2D", other);
