@@ -25,6 +25,7 @@ namespace Game.Tests
         // A fresh engine over the same save folder, as when the app is started again.
         protected static void Restart()
         {
+            Unload();
             Engine.Reset();
             GameInit.isActive = 0;
             Host.Register();
@@ -42,8 +43,16 @@ namespace Game.Tests
 
         protected static BinaryDataManager Data => GameInit.Instance.GameDataManager;
 
+        // Unloads the scene first, so its objects' OnDestroy drop what they hooked on static events.
+        private static void Unload()
+        {
+            Engine.RegisterScene("Unloaded", () => { });
+            SceneManager.LoadScene("Unloaded");
+        }
+
         public void Dispose()
         {
+            Unload();
             Engine.Reset();
             try { Directory.Delete(DataDir, true); } catch (IOException) { }
         }
