@@ -31,7 +31,7 @@ namespace Example
         // Pooled templates: inactive assets that only their copies bring to life.
         static partial void RegisterGameplayPrefabs()
         {
-            Engine.RegisterPrefab("Prefabs/Gameplay/Coin Fx", () => Template("Coin Fx"));
+            Engine.RegisterPrefab("Prefabs/Gameplay/Coin Fx", () => HideAfter(Template("Coin Fx"), 0.5f));
             Engine.RegisterPrefab("Prefabs/Gameplay/GOLD", () => Pickup(EGameplayItem.GOLD));
             foreach (var kind in pickups) Engine.RegisterPrefab("Prefabs/Gameplay/" + kind, () => Pickup(kind));
             for (int i = 1; i <= 3; i++)
@@ -59,6 +59,7 @@ namespace Example
             var backs = Many(2, i => Add<BackMovement>(new GameObject("Background " + i)));
             for (int i = 0; i < backs.Count; i++)
             {
+                backs[i].transform.position = new Vector3(20 * i, 0, 10);
                 Set(backs[i], "transAnchore", backs[1 - i].transform);
                 Set(backs[i], "offsetX", 20f);
                 Set(backs[i], "outScreenX", 20f);
@@ -263,8 +264,14 @@ namespace Example
             reach.isTrigger = true;
             reach.size = new Vector2(2, 1.5f);
             Set(Add<SkillImpacter>(go), "damage", damage);
+            return HideAfter(go, 0.1f);
+        }
+
+        // Each time the object is shown it turns itself off again after a delay.
+        static GameObject HideAfter(GameObject go, float delay)
+        {
             var timer = Add<OnActivitiveChange>(go);
-            Set(timer, "onEnableEvent", new[] { Event(() => timer.InvokeDelayedEvent(0.1f)) });
+            Set(timer, "onEnableEvent", new[] { Event(() => timer.InvokeDelayedEvent(delay)) });
             Set(timer, "delayedEvent", new[] { Event(() => go.SetActive(false)) });
             Set(timer, "onDisableEvent", new UnityEvent[0]);
             Set(timer, "awakeEvent", new UnityEvent[0]);

@@ -1,0 +1,355 @@
+using System.Collections.Generic;
+using System.Linq;
+using Common.Pooling;
+using Example;
+using GameEvents;
+using Gameplay;
+using Gameplay.Character;
+using UniRx;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.StandIn;
+using UnityEngine.UI;
+using Xunit;
+using Object = UnityEngine.Object;
+using static ScriptableObjectData;
+
+namespace Game.Tests
+{
+    // A run is started from the menu in the first test; the others load "Gameplay" as the menu leaves it.
+    public class GameplayTests : GameTest
+    {
+        readonly List<GameState> states = new List<GameState>();
+
+        static ComponentCacher Scene => ComponentCacher.Instance;
+        static Transform Hero => ComponentCacher.PlayerTrans;
+        static IStickmanState State => Scene.StickmanController.CurrentState;
+
+        // What the menu hands to a run of hero 0 (its 3 health, no bonuses), then the scene up to START.
+        ComponentCacher StartRun(GameMode mode = GameMode.NORMAL)
+        {
+            GameplayConstructor.ClearData();
+            GameplayConstructor.GameMode = mode;
+            MainCharacterData.ResetData();
+            MainCharacterData.Health = 3;
+            SceneManager.LoadScene("Gameplay");
+            GameStateManager.gameStateChanged += states.Add;
+            Run(1.1f);
+            return Scene;
+        }
+
+        static void Press(string button) =>
+            GameObject.Find("Canvas Controller/" + button).GetComponent<EventTrigger>().StandInFire(EventTriggerType.PointerDown);
+
+        static void Click(Component canvas, string button) => canvas.transform.Find(button).GetComponent<Button>().onClick.Invoke();
+
+        static T Canvas<T>() where T : GameplayCanvas => Scene.CanvasController.listCanvas.OfType<T>().Single();
+
+        // An enemy's blade lands (its attack clip's event), as often as asked.
+        static void Hit(int times)
+        {
+            var blade = new GameObject("Enemy Blade").AddComponent<EnemyAttacker>();
+            for (int i = 0; i < times; i++) blade.MakeDamage();
+        }
+
+        // The last hits, then the fall until the overlay that follows is up.
+        static CanvasSaveMe Die()
+        {
+            Hit(Scene.PlayerHealth.CurrentHealth);
+            var saveMe = Canvas<CanvasSaveMe>();
+            for (int i = 0; i < 600 && !saveMe.gameObject.activeSelf && !Canvas<CanvasLose>().gameObject.activeSelf; i++) Engine.Step();
+            return saveMe;
+        }
+
+        // The save-me hide clip ends: its event, then the overlay is off; a revive's clip then calls its two events.
+        static void HideClipEnds(CanvasSaveMe saveMe)
+        {
+            saveMe.OnFinishHidingCanvas();
+            saveMe.gameObject.SetActive(false);
+            if (!Scene.StickmanController.enabled)
+            {
+                Scene.StickmanController.ExploseOnReborn();
+                Scene.StickmanController.MoveOnReborn();
+            }
+        }
+
+        // A foe in the hero's way that dies by one blade, worth a bonus.
+        static void Foe(float x, int bonus)
+        {
+            var foe = new GameObject("Foe");
+            foe.SetActive(false);
+            foe.transform.position = new Vector3(x, Ground.groundHeight, 0);
+            var body = foe.AddComponent<Body>();
+            Host.Set(body, "bodyPivot", foe.transform);
+            Host.Set(body, "softBody", foe.AddComponent<BoxCollider2D>());
+            body.SoftBody.isTrigger = true;
+            foe.AddComponent<Stat>();
+            foe.AddComponent<BonusStuffGameplay>().listBonus.Add(new BonusUnit { bonusThing = BonusStuff.COIN, bonusValue = bonus });
+            Engine.Fill(foe.AddComponent<EnemyController>());
+            foe.SetActive(true);
+        }
+
+        static int Gold => Data.PlayerInGameAsset.Gold;
+
+        [Fact]
+        public void MenuStartsARunOfTheSelectedHeroAtTheStageSpeed()
+        {
+            Boot();
+            int stamina = Data.PlayerInGameAsset.Stamina;
+            Object.FindObjectOfType<Publish.CanvasMainMenu>().PrepareForTheRun(false);
+            Run(1);
+            Object.FindObjectOfType<Publish.CanvasPowerUp>().StartTheGame();
+            Run(8);
+            Assert.Equal("Gameplay", SceneManager.GetActiveScene().name);
+            Assert.Equal(stamina - 1, Data.PlayerInGameAsset.Stamina);
+            Assert.Equal(Data.SelectedPlayCharacter.HeroID, GameplayConstructor.HeroID);
+            Assert.Equal(1, Scene.StageManager.CurrentStageData);
+            Assert.Equal(7 * Scene.StageManager.stageData.speedUp, Scene.PlayerMovement.currentSpeed);
+            Assert.IsType<StickmanRunState>(State);
+            Assert.Equal(Data.GetCharacterData(GameplayConstructor.HeroID).Health, Scene.PlayerHealth.CurrentHealth);
+            float x = Hero.position.x, marker = Scene.VirtualRoad.rectTransform.anchoredPosition.x;
+            Run(1);
+            Assert.Equal(x + 7, Hero.position.x, 1);
+            Assert.True(Scene.VirtualRoad.rectTransform.anchoredPosition.x > marker);
+        }
+
+        [Fact]
+        public void RunFillsRecycledGroundsAdvancesTheStageAndPortalsToTheNext()
+        {
+            var cc = StartRun();
+            var ground = GameObject.Find("Ground 0").transform;
+            float x = ground.position.x;
+            var platforms = Object.FindObjectOfType<HighGroundManager>();
+            Run(12);
+            Assert.True(ground.position.x > x + 19 * 3);
+            Assert.Contains(platforms.poolHighGround1.Concat(platforms.poolHighGround2).Concat(platforms.poolHighGround3),
+                p => p.gameObject.activeSelf && p.position.x > Hero.position.x);
+            var gold = Object.FindObjectOfType<GoldGenerator>().goldItem;
+            var enemy = Host.Get<List<ObjectPoolItem>>(cc.StuffGenerater, "listEnemy")[0];
+            foreach (var pooled in new[] { gold, enemy, Host.Get<ObjectPoolItem>(cc.StuffGenerater, "swordTrap") })
+                Assert.NotNull(GameObject.Find(pooled.objectToPool.name + "(Clone)"));
+            Assert.Equal(1, cc.StageManager.currentSubStage);
+            Assert.DoesNotContain(GameState.INVOKEBOSS, states);
+
+            Run(12);
+            Assert.Single(states, GameState.INVOKEBOSS);
+            // The hero's blades empty the boss's health; its death clip then calls its two events.
+            var boss = Object.FindObjectOfType<BossController>();
+            boss.Stat.GetDamaged(boss.GetComponent<BossHealth>().CurrentHealth);
+            Run(8);
+            Assert.Contains(GameState.FINISHBOSS, states);
+            boss.ToDieState();
+            boss.ExplosionOnDie();
+            Assert.Equal(0, cc.StageManager.numberOfBoss);
+            Run(6.5f);
+            Assert.Equal(new[] { GameState.COMEINPORTAL, GameState.SWITCHSTAGE, GameState.COMEOUTPORTAL },
+                states.SkipWhile(s => s != GameState.COMEINPORTAL));
+            Assert.Equal(2, cc.StageManager.CurrentStageData);
+            Assert.Equal(1, Data.GameStatistics.HighStage);
+            Assert.Equal(7 * cc.StageManager.stageData.speedUp, cc.PlayerMovement.currentSpeed, 3);
+        }
+
+        [Fact]
+        public void HeroJumpsTwiceLandsAttacksOnGroundAndInAirAndDashesToPlatforms()
+        {
+            var cc = StartRun();
+            float ground = Hero.position.y;
+            Press("Button Jump");
+            Run(0.2f);
+            Assert.IsType<StickmanJump1State>(State);
+            Assert.True(Hero.position.y > ground + 1);
+            Press("Button Jump");
+            Assert.IsType<StickmanJump2State>(State);
+            Press("Button Attack");
+            Assert.IsType<StickmanJumpAttackState>(State);
+            Assert.Equal(1, cc.ListImgCDSkill[0].fillAmount);
+            cc.StickmanController.FinishAttackAnimation();
+            Run(2);
+            Assert.IsType<StickmanRunState>(State);
+            Assert.Equal(ground, Hero.position.y, 2);
+            Press("Button Attack");
+            Assert.IsType<StickmanRunAttackState>(State);
+            cc.PlayerBaseAttack.MakeDamage();
+            var blade = Hero.Find("Impacter").gameObject;
+            Assert.True(blade.activeSelf);
+            cc.StickmanController.FinishAttackAnimation();
+            Assert.IsType<StickmanRunState>(State);
+            Run(0.2f);
+            Assert.False(blade.activeSelf);
+
+            var pools = Object.FindObjectOfType<HighGroundManager>();
+            var platform = pools.poolHighGround1.Concat(pools.poolHighGround2).Concat(pools.poolHighGround3)
+                .Where(p => p.gameObject.activeSelf && p.position.x > Hero.position.x + 3).OrderBy(p => p.position.x).First();
+            float left = platform.position.x - platform.GetComponent<BoxCollider2D>().size.x / 2;
+            while (Hero.position.x < left + 0.3f) Engine.Step();
+            EasyTouch.StandInSwipe(EasyTouch.SwipeDirection.Up, Vector3.zero);
+            Run(0.3f);
+            while (!cc.PlayerMovement.isGrounded) Engine.Step();
+            Engine.Step();
+            Assert.True(Hero.position.y > ground + 2);
+            Assert.IsType<StickmanRunState>(State);
+            EasyTouch.StandInSwipe(EasyTouch.SwipeDirection.Down, Vector3.zero);
+            Run(0.3f);
+            Assert.Equal(ground, Hero.position.y, 2);
+            Assert.IsType<StickmanRunState>(State);
+        }
+
+        [Fact]
+        public void DistanceKillsAndMultiKillsMakeTheScoreAndGoldPickedUpIsCounted()
+        {
+            var cc = StartRun();
+            int picked = 0;
+            GameplayItem.gotItem += (kind, value) => picked += kind == EGameplayItem.GOLD ? (int)value : 0;
+            Run(10);
+            var score = cc.PlayerScoreManager;
+            Assert.Equal(score.DistanceRun * 97, score.TotalScore);
+            Assert.Equal(score.TotalScore.ToString(), score.textPoint.text);
+            Assert.True(picked > 0);
+            Assert.Equal(picked, cc.PlayerGoldManager.CollectedGold);
+
+            Foe(Hero.position.x + 1.2f, 300);
+            Foe(Hero.position.x + 1.6f, 300);
+            Press("Button Attack");
+            cc.PlayerBaseAttack.MakeDamage();
+            Engine.Step();
+            Assert.Equal(600, score.KillingPoint);
+            Assert.Contains(cc.TextMeshManager.listPointText, text => text.gameObject.activeSelf && text.text == "+300");
+            Run(1.1f);
+            Assert.Equal(600 + 1000, score.KillingPoint);
+            Assert.Equal(score.KillingPoint + score.DistanceRun * 97, score.TotalScore);
+        }
+
+        [Fact]
+        public void HitsHurtWithFeedbackAndAWatchedAdRevivesTheFallenHero()
+        {
+            var cc = StartRun();
+            float cameraY = ComponentCacher.CameraTrans.position.y;
+            Hit(1);
+            Engine.Step();
+            Assert.Equal(2, cc.PlayerHealth.CurrentHealth);
+            Assert.False(cc.PlayerHealthBar.listIconHealthUnit[2].activeSelf);
+            Assert.NotEqual(cameraY, ComponentCacher.CameraTrans.position.y);
+
+            var saveMe = Die();
+            Assert.Contains(GameState.LOSE, states);
+            Assert.True(saveMe.gameObject.activeSelf);
+            Assert.Equal("1000", saveMe.textRebornCost.text);
+            int gold = Gold;
+            Click(saveMe, "imgVideoSaveMe");
+            Assert.True(saveMe.isShowing);
+            Services.AdsManager.WatchNextAd();
+            Click(saveMe, "imgVideoSaveMe");
+            Assert.False(saveMe.isShowing);
+            HideClipEnds(saveMe);
+            Assert.Equal(new[] { GameState.REBORN, GameState.START }, states.SkipWhile(s => s != GameState.REBORN));
+            Assert.Equal(3, cc.PlayerHealth.CurrentHealth);
+            Assert.Equal(gold, Gold);
+            Run(0.1f);
+            while (!cc.PlayerMovement.isGrounded) Engine.Step();
+            float x = Hero.position.x;
+            Run(1);
+            Assert.Equal(x + 7, Hero.position.x, 1);
+            Assert.IsNotType<StickmanDieState>(State);
+        }
+
+        [Fact]
+        public void GivingUpShowsTheResultsCreditsGoldAndSavesTheScoreThenFinishReturnsToMain()
+        {
+            var cc = StartRun();
+            Run(6);
+            int collected = cc.PlayerGoldManager.CollectedGold, gold = Gold;
+            var saveMe = Die();
+            int score = cc.PlayerScoreManager.TotalScore, distance = cc.PlayerScoreManager.DistanceRun;
+            Click(saveMe, "Button Give Up");
+            HideClipEnds(saveMe);
+            Run(0.5f);
+            var lose = Canvas<CanvasLose>();
+            Assert.True(lose.gameObject.activeSelf);
+            Assert.Equal(gold + collected, Gold);
+            Assert.Equal(score, Data.GameStatistics.TheLastScore);
+            long pushed = 0;
+            MessageBroker.Default.Receive<LBEventOnGetUserRankData>().Subscribe(e => pushed = e.playerRankData.Score);
+            MessageBroker.Default.Publish(new LBEventRequestUserRankData());
+            Assert.Equal(score, pushed);
+            Run(2);
+            Assert.True(lose.iconHighScore.activeSelf);
+
+            Click(lose, "Button Finish");
+            Assert.Equal("Main", SceneManager.GetActiveScene().name);
+            Assert.Equal(gold + collected, Gold);
+            Engine.ApplicationQuit();
+            Restart();
+            Boot();
+            Assert.Equal(gold + collected, Gold);
+            Assert.Equal(score, Data.GameStatistics.HighScore);
+            Assert.Equal(distance, Data.GameStatistics.TotalDistanceRun);
+        }
+
+        [Fact]
+        public void PauseStopsTimeResumeRestoresItAndHomeReturnsToMain()
+        {
+            var cc = StartRun();
+            var pause = Canvas<CanvasPause>();
+            Click(cc.CanvasController, "Button Pause");
+            Assert.Equal(0, Time.timeScale);
+            Assert.True(pause.gameObject.activeSelf);
+            Assert.Equal(cc.PlayerScoreManager.DistanceRun + " m", pause.textCurrentDistance.text);
+            float x = Hero.position.x;
+            Run(1);
+            Assert.Equal(x, Hero.position.x);
+            Click(pause, "Button Resume");
+            Assert.Equal(1, Time.timeScale);
+            Assert.False(pause.gameObject.activeSelf);
+            Run(1);
+            Assert.Equal(x + 7, Hero.position.x, 1);
+            Click(cc.CanvasController, "Button Pause");
+            Click(pause, "Button Home");
+            Assert.Equal("Main", SceneManager.GetActiveScene().name);
+            Assert.Equal(1, Time.timeScale);
+        }
+
+        // ---- the rules the jobs rest on ----
+
+        [Fact]
+        public void ReviveCostsAThousandThenTwoThousandAndIsOfferedTwiceAtMost()
+        {
+            StartRun();
+            Data.PlayerInGameAsset.Gold = 999;
+            var saveMe = Die();
+            Click(saveMe, "Button Gold");
+            Assert.True(saveMe.isShowing);
+            Assert.Equal(999, Gold);
+            Data.PlayerInGameAsset.Gold = 3000;
+            Click(saveMe, "Button Gold");
+            Assert.Equal(2000, Gold);
+            HideClipEnds(saveMe);
+            Run(2);
+            Die();
+            Assert.Equal("2000", saveMe.textRebornCost.text);
+            Click(saveMe, "Button Gold");
+            Assert.Equal(0, Gold);
+            HideClipEnds(saveMe);
+            Assert.Equal(2, states.Count(s => s == GameState.REBORN));
+            Run(1);
+
+            Die();
+            Assert.False(saveMe.gameObject.activeSelf);
+            Assert.True(Canvas<CanvasLose>().gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void HardModeDoublesTheDistanceAndTheKillScores()
+        {
+            var cc = StartRun(GameMode.HARD);
+            Run(3);
+            var score = cc.PlayerScoreManager;
+            Assert.Equal(score.DistanceRun * 97 * 2, score.TotalScore);
+            var foe = new GameObject("Slain Foe").AddComponent<BonusStuffGameplay>();
+            foe.listBonus.Add(new BonusUnit { bonusThing = BonusStuff.COIN, bonusValue = 300 });
+            foe.PlusAllBonus();
+            Assert.Equal(600, score.KillingPoint);
+            Assert.Equal(600 + score.DistanceRun * 97 * 2, score.TotalScore);
+        }
+    }
+}
