@@ -9,6 +9,7 @@ namespace Gameplay
         [SerializeField] private int score;
         [SerializeField] private int distanceRun;
         [SerializeField] private int killingPoint;
+        private int enemyKilled;
         private Transform playerTrans;
         [HideInInspector] public Text textPoint;
         public static Vector3 textMeshPosition;
@@ -23,6 +24,7 @@ namespace Gameplay
         private void Awake()
         {
             BonusStuffGameplay.plusTheBonus += PlusBonusCallback;
+            EnemyController.enemyKilled += EnemyKilledCallback;
             textPoint = GameObject.Find("Canvas Non GR/Image Point Icon/Text Point Archieved").GetComponent<Text>();
             if (textPoint == null)
             {
@@ -69,6 +71,11 @@ namespace Gameplay
             }
         }
 
+        private void EnemyKilledCallback()
+        {
+            enemyKilled++;
+        }
+
         private void GameStateCallback(GameState state)
         {
             switch (state)
@@ -108,6 +115,9 @@ namespace Gameplay
                 gameplayStatistics.DistanceRunAGame = distanceRun;
             
             gameplayStatistics.TotalDistanceRun += distanceRun;
+            gameplayStatistics.TotalEnemyKilled += enemyKilled;
+            if (enemyKilled > gameplayStatistics.EnemyKilledAGame)
+                gameplayStatistics.EnemyKilledAGame = enemyKilled;
             
             // The total is compared before ResetPoint clears it; TRYCHARACTER runs record nothing.
             if (TotalScore > gameplayStatistics.HighScore)
@@ -159,6 +169,9 @@ namespace Gameplay
         private void OnDestroy()
         {
             BonusStuffGameplay.plusTheBonus -= PlusBonusCallback;
+            EnemyController.enemyKilled -= EnemyKilledCallback;
+            GameInit.Instance.DailyQuestManager.ReportData(EDailyQuest.KILLADAY, enemyKilled);
+            GameInit.Instance.DailyQuestManager.ReportData(EDailyQuest.KILLAGAME, enemyKilled);
             // The distance is reported before PlayerScoreStatistics, which resets it to zero.
             GameInit.Instance.DailyQuestManager.ReportData(EDailyQuest.RUNAGAME, distanceRun);
             PlayerScoreStatistics();
