@@ -27,6 +27,7 @@ namespace Example
         // The skills and foes parts add theirs from their own files.
         static partial void AddHeroSkills(GameObject hero, int heroId);
         static partial void AddFoes(StuffGenerator generator);
+        static partial void RegisterFoePrefabs();
 
         // Pooled templates: inactive assets that only their copies bring to life.
         static partial void RegisterGameplayPrefabs()
@@ -39,10 +40,7 @@ namespace Example
                 int level = i;
                 Engine.RegisterPrefab("Prefabs/Gameplay/Platform " + level, () => Platform(level));
             }
-            // Stand-ins for the stage's enemy 0, sword trap and boss 0 until the foes part sets its own (AddFoes).
-            Engine.RegisterPrefab("Prefabs/Gameplay/Enemy 0", () => Template("Enemy 0"));
-            Engine.RegisterPrefab("Prefabs/Gameplay/Sword Trap", () => Template("Sword Trap"));
-            Engine.RegisterPrefab("Prefabs/Gameplay/Boss 0", Boss);
+            RegisterFoePrefabs();
         }
 
         static partial void BuildGameplayScene()
@@ -214,8 +212,8 @@ namespace Example
             box.offset = new Vector2(0, 0.5f);
             var soft = Add<BoxCollider2D>(Child("Soft Body", hero.transform, false));
             soft.isTrigger = true;
-            soft.size = box.size;
-            soft.offset = box.offset;
+            soft.size = new Vector2(1.4f, 1.2f);
+            soft.offset = new Vector2(0, 0.6f);
             var body = Add<Body>(hero);
             Set(body, "bodyPivot", hero.transform);
             Set(body, "bodyCenter", soft.transform);
@@ -335,30 +333,6 @@ namespace Example
             sensor.size = new Vector2(box.size.x, 0.1f);
             sensor.offset = new Vector2(0, -0.05f);
             go.transform.position = new Vector3(0, Ground.groundHeight + 2.5f * level, 0);
-            return go;
-        }
-
-        // A boss that comes, idles and dies by its stage's health: no attacks of its own.
-        static GameObject Boss()
-        {
-            var go = Template("Boss 0");
-            Add<Animator>(Child("Model", go.transform, false));
-            var soft = Add<BoxCollider2D>(Child("Soft Body", go.transform, false));
-            soft.isTrigger = true;
-            soft.size = new Vector2(2, 3);
-            var body = Add<Body>(go);
-            Set(body, "bodyPivot", go.transform);
-            Set(body, "bodyCenter", go.transform);
-            Set(body, "softBody", soft);
-            var health = Add<BossHealth>(go);
-            Set(health, "maxHealthStage", Many(10, i => 3));
-            health.listBlood = new List<GameObject>();
-            Engine.Fill(health);
-            var boss = Add<BossController>(go);
-            boss.bossAttack = new List<BossAttack>();
-            boss.moveSpeed = new BossSpeed { appear = 5, idle = 1, accost = 5 };
-            boss.idleXArea = new Vector2(3, 5);
-            boss.idleYArea = new Vector2(-1, 1);
             return go;
         }
     }

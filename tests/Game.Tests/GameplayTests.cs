@@ -118,6 +118,7 @@ namespace Game.Tests
         public void RunFillsRecycledGroundsAdvancesTheStageAndPortalsToTheNext()
         {
             var cc = StartRun();
+            cc.PlayerHealth.CanBeHit = false;
             var ground = GameObject.Find("Ground 0").transform;
             float x = ground.position.x;
             var platforms = Object.FindObjectOfType<HighGroundManager>();
@@ -134,13 +135,11 @@ namespace Game.Tests
 
             Run(12);
             Assert.Single(states, GameState.INVOKEBOSS);
-            // The hero's blades empty the boss's health; its death clip then calls its two events.
+            // The hero's blades empty the boss's health; its death clip calls its two events.
             var boss = Object.FindObjectOfType<BossController>();
             boss.Stat.GetDamaged(boss.GetComponent<BossHealth>().CurrentHealth);
             Run(8);
             Assert.Contains(GameState.FINISHBOSS, states);
-            boss.ToDieState();
-            boss.ExplosionOnDie();
             Assert.Equal(0, cc.StageManager.numberOfBoss);
             Run(6.5f);
             Assert.Equal(new[] { GameState.COMEINPORTAL, GameState.SWITCHSTAGE, GameState.COMEOUTPORTAL },
@@ -199,6 +198,7 @@ namespace Game.Tests
         public void DistanceKillsAndMultiKillsMakeTheScoreAndGoldPickedUpIsCounted()
         {
             var cc = StartRun();
+            cc.PlayerHealth.CanBeHit = false;
             int picked = 0;
             GameplayItem.gotItem += (kind, value) => picked += kind == EGameplayItem.GOLD ? (int)value : 0;
             Run(10);
