@@ -28,6 +28,7 @@ namespace Example
         static partial void AddHeroSkills(GameObject hero, int heroId);
         static partial void AddFoes(StuffGenerator generator);
         static partial void RegisterFoePrefabs();
+        static partial void RegisterHeroPrefabs();
 
         // Pooled templates: inactive assets that only their copies bring to life.
         static partial void RegisterGameplayPrefabs()
@@ -41,6 +42,7 @@ namespace Example
                 Engine.RegisterPrefab("Prefabs/Gameplay/Platform " + level, () => Platform(level));
             }
             RegisterFoePrefabs();
+            RegisterHeroPrefabs();
         }
 
         static partial void BuildGameplayScene()
