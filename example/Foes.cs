@@ -70,8 +70,8 @@ namespace Example
         }
     }
 
-    // The foes as pooled templates: enemies, sword trap, javelin, shots and bosses. Triggers ignore layers here, so
-    // enemies and traps carry no rigidbody (they never touch each other) and a shooter fires from outside its body.
+    // The foes as pooled templates: enemies, sword trap, javelin, shots and bosses, their bodies and weapons on the
+    // foes' layers.
     public static partial class Host
     {
         static partial void RegisterFoePrefabs()
@@ -95,8 +95,9 @@ namespace Example
             Set(generator.GetComponent<JavelinTrigger>(), "javelinItem", Pool("Javelin", 3));
         }
 
-        static BoxCollider2D Trigger(GameObject go, Vector2 size, float lift)
+        static BoxCollider2D Trigger(GameObject go, Vector2 size, float lift, int layer)
         {
+            go.layer = layer;
             var box = Add<BoxCollider2D>(go);
             box.isTrigger = true;
             box.size = size;
@@ -116,7 +117,7 @@ namespace Example
 
         static void SoftBody(GameObject go, Vector2 size, float lift, Transform center = null)
         {
-            var soft = Trigger(Child("Soft Body", go.transform, false), size, lift);
+            var soft = Trigger(Child("Soft Body", go.transform, false), size, lift, FoeLayer);
             var body = Add<Body>(go);
             Set(body, "bodyPivot", go.transform);
             Set(body, "bodyCenter", center ?? soft.transform);
@@ -127,13 +128,13 @@ namespace Example
         // soft body), a stat that breaks on any hit, and a blade that hurts the hero by 1.
         static void TrapParts(Trap trap, Vector2 size, float lift)
         {
-            var soft = Trigger(Child("Soft Body", trap.transform, false), size, lift);
+            var soft = Trigger(Child("Soft Body", trap.transform, false), size, lift, FoeLayer);
             var body = Add<TrapBody>(soft.gameObject);
             Set(body, "softBody", soft);
             Set(body, "bodyCenter", soft.transform);
             Set(body, "bodyPivot", trap.transform);
             var impacter = Add<SkillImpacter>(Child("Impacter", trap.transform, false));
-            Trigger(impacter.gameObject, size * 0.8f, lift);
+            Trigger(impacter.gameObject, size * 0.8f, lift, FoeWeaponLayer);
             impacter.SetDamage(1);
             Set(trap, "impacter", impacter);
             Set(trap, "trapBody", body);
@@ -228,7 +229,7 @@ namespace Example
         static GameObject Weapon(GameObject boss, string name, Vector2 size)
         {
             var go = Hidden(name, boss.transform, false);
-            Trigger(go, size, 0);
+            Trigger(go, size, 0, FoeWeaponLayer);
             Set(Add<TrapImpacter>(go), "damage", 1);
             return go;
         }

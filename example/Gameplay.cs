@@ -15,7 +15,8 @@ namespace Example
     // The "Gameplay" scene: camera, overlay canvases and HUD, managers, grounds, pools and the chosen hero.
     public static partial class Host
     {
-        public const int GroundLayer = 8, HighGroundLayer = 9, PlatformSensorLayer = 10;
+        public const int GroundLayer = 8, HighGroundLayer = 9, PlatformSensorLayer = 10, HeroLayer = 11, HeroWeaponLayer = 12,
+            FoeLayer = 13, FoeWeaponLayer = 14;
 
         // The generator's pickups, in the order of the sub-stage's rates.
         static readonly EGameplayItem[] pickups =
@@ -47,6 +48,10 @@ namespace Example
 
         static partial void BuildGameplayScene()
         {
+            // The project's layer matrix: weapons touch only the other side's bodies.
+            Physics2D.IgnoreLayerCollision(HeroWeaponLayer, HeroLayer);
+            Physics2D.IgnoreLayerCollision(FoeWeaponLayer, FoeLayer);
+            Physics2D.IgnoreLayerCollision(HeroWeaponLayer, FoeWeaponLayer);
             var camera = new GameObject("Main Camera");
             camera.transform.position = new Vector3(4, 0, -10);
             Add<Camera>(camera);
@@ -206,13 +211,14 @@ namespace Example
         static void BuildHero(ComponentCacher cacher, BloodScreen blood)
         {
             int heroId = ScriptableObjectData.GameplayConstructor.HeroID;
-            var hero = new GameObject("Hero " + heroId);
+            var hero = new GameObject("Hero " + heroId) { layer = HeroLayer };
             var model = Add<Animator>(Child("Model", hero.transform, false));
             Add<Rigidbody2D>(hero);
             var box = Add<BoxCollider2D>(hero);
             box.size = new Vector2(0.5f, 1);
             box.offset = new Vector2(0, 0.5f);
             var soft = Add<BoxCollider2D>(Child("Soft Body", hero.transform, false));
+            soft.gameObject.layer = HeroLayer;
             soft.isTrigger = true;
             soft.size = new Vector2(1.4f, 1.2f);
             soft.offset = new Vector2(0, 0.6f);
@@ -259,6 +265,7 @@ namespace Example
         public static GameObject Impacter(Transform parent, int damage)
         {
             var go = Hidden("Impacter", parent, false);
+            go.layer = HeroWeaponLayer;
             go.transform.localPosition = new Vector3(1, 0.5f, 0);
             var reach = Add<BoxCollider2D>(go);
             reach.isTrigger = true;

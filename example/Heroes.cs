@@ -65,11 +65,10 @@ namespace Example
         }
 
         // A damage carrier: a trigger box that hurts what it touches, put away until the skill shows it.
-        // What the skills set off beside the hero reaches ahead of its soft body: nothing keeps the hero's
-        // own weapons off it (Unity's layer matrix would).
         static GameObject Carrier(string name, Transform parent, float w, float h, float ahead = 0)
         {
             var go = Hidden(name, parent, false);
+            go.layer = HeroWeaponLayer;
             var box = Add<BoxCollider2D>(go);
             box.isTrigger = true;
             box.size = new Vector2(w, h);
@@ -96,6 +95,7 @@ namespace Example
             var go = Template(name);
             Add<Rigidbody2D>(go).gravityScale = 0;
             var impacter = Child("Impacter", go.transform, false);
+            impacter.layer = HeroWeaponLayer;
             var box = Add<BoxCollider2D>(impacter);
             box.isTrigger = true;
             box.size = new Vector2(size, size);

@@ -32,7 +32,7 @@ namespace UnityEngine
                 Bounds a = mine[i].bounds;
                 foreach (var g in cols)
                 {
-                    if (g.isTrigger || g.attachedRigidbody != null) continue;
+                    if (g.isTrigger || g.attachedRigidbody != null || Physics2D.Ignored(mine[i], g)) continue;
                     Bounds b = g.bounds;
                     float top = b.max.y;
                     if (a.max.x > b.min.x && a.min.x < b.max.x && before[i].min.y >= top - 1e-3f && a.min.y < top)
@@ -106,14 +106,25 @@ namespace UnityEngine
         }
 
         static HashSet<(Collider2D, Collider2D)> touching = new HashSet<(Collider2D, Collider2D)>(new PairComparer());
+        // The project settings' layer collision matrix: the layer pairs that never touch.
+        static readonly HashSet<(int, int)> ignored = new HashSet<(int, int)>();
 
         static Physics2D()
         {
             Engine.FixedTicked += Step;
-            Engine.Resetting += () => touching.Clear();
+            Engine.Resetting += () => { touching.Clear(); ignored.Clear(); };
         }
 
         internal static void Init() { }
+
+        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
+        {
+            var pair = (Math.Min(layer1, layer2), Math.Max(layer1, layer2));
+            if (ignore) ignored.Add(pair); else ignored.Remove(pair);
+        }
+
+        internal static bool Ignored(Collider2D a, Collider2D b) =>
+            ignored.Contains((Math.Min(a.gameObject.layer, b.gameObject.layer), Math.Max(a.gameObject.layer, b.gameObject.layer)));
 
         static List<Collider2D> Colliders() => Engine.ActiveComponents<Collider2D>().Where(c => c.enabled).ToList();
 
@@ -137,7 +148,7 @@ namespace UnityEngine
                     Collider2D a = cols[i], b = cols[j];
                     if (!a.isTrigger && !b.isTrigger) continue;
                     Rigidbody2D ra = a.attachedRigidbody, rb = b.attachedRigidbody;
-                    if (ReferenceEquals(ra, rb) || !a.Overlaps(b)) continue;
+                    if (ReferenceEquals(ra, rb) || Ignored(a, b) || !a.Overlaps(b)) continue;
                     now.Add((a, b));
                     if (!touching.Contains((a, b)) && !touching.Contains((b, a))) enters.Add((a, b));
                 }

@@ -269,6 +269,7 @@ namespace Game.Tests
             Assert.True(foe.CurrentHealth < 100);
             Run(1.5f);
             Assert.False(wheel.gameObject.activeSelf);
+            Assert.Equal(3, cc.PlayerHealth.CurrentHealth);
         }
     
         [Fact]
@@ -303,6 +304,7 @@ namespace Game.Tests
             Assert.All(Host.Get<List<Transform>>(thunder, "listThunder"), bolt => Assert.True(bolt.gameObject.activeSelf));
             Assert.True(foe.CurrentHealth < 100);
             Assert.Equal(1, thunder.CurrentStack);
+            Assert.Equal(3, cc.PlayerHealth.CurrentHealth);
         }
     
         [Fact]
@@ -403,6 +405,7 @@ namespace Game.Tests
             Run(0.4f);
             Assert.True(foe.CurrentHealth < 100);
             Assert.Equal(8, Host.Get<List<StarRocketFragment>>(star, "fragmentPool").Count);
+            Assert.Equal(3, cc.PlayerHealth.CurrentHealth);
         }
     
         [Fact]
@@ -492,6 +495,7 @@ namespace Game.Tests
             Run(1.5f);
             Assert.False(cc.PlayerInput.isSkillInUse);
             Assert.All(meteors, m => Assert.False(m.gameObject.activeSelf));
+            Assert.Equal(3, cc.PlayerHealth.CurrentHealth);
         }
     
         [Fact]
@@ -569,6 +573,7 @@ namespace Game.Tests
             Run(1);
             Assert.False(haloEffect.gameObject.activeSelf);
             Assert.False(cc.PlayerInput.isSkillInUse);
+            Assert.Equal(3, cc.PlayerHealth.CurrentHealth);
         }
 
         [Fact]
