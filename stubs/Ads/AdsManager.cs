@@ -30,7 +30,7 @@ namespace Services
         }
 
         // Not watched: the ad fails to show. Watched: reward, then close.
-        public static void ShowVideoAds(Action onRewarded, Action onClosed = null, Action onFailed = null, string placement = null)
+        public static void ShowVideoAds(Action onRewarded, Action onClosed, Action onFailed, string placement)
         {
             if (!TakeWatched()) { onFailed?.Invoke(); return; }
             onRewarded?.Invoke();
@@ -38,6 +38,6 @@ namespace Services
         }
 
         // No interstitial is shown.
-        public static void ShowInterAds(Action onClosed, Action onFailed = null, string placement = null) => (onFailed ?? onClosed)?.Invoke();
+        public static void ShowInterAds(Action onClosed, Action onFailed, string placement) => onFailed?.Invoke();
     }
 }

@@ -14,7 +14,7 @@ namespace DG.Tweening
         public static T SetId<T>(this T t, object id) where T : Tween { if (t != null) t.id = id; return t; }
         public static T From<T>(this T t) where T : Tweener { t?.ReverseFrom(); return t; }
 
-        public static T SetLoops<T>(this T t, int loops, LoopType loopType = LoopType.Restart) where T : Tween
+        public static T SetLoops<T>(this T t, int loops, LoopType loopType) where T : Tween
         {
             if (t != null) { t.loops = loops < 0 ? -1 : System.Math.Max(1, loops); t.loopType = loopType; }
             return t;

@@ -5,7 +5,7 @@ using UnityEngine.StandIn;
 public static class EasyTouch
 {
     public delegate void SwipeHandler(Gesture gesture);
-    public enum SwipeDirection { None, Left, Right, Up, Down }
+    public enum SwipeDirection { Up, Down }
 
     public static event SwipeHandler On_SwipeStart, On_Swipe, On_SwipeEnd;
 

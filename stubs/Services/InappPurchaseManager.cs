@@ -38,7 +38,7 @@ namespace Services
 
             int number = digits < productId.Length ? int.Parse(productId.Substring(digits)) : 1;
             decimal price = number - 0.01m;
-            return new ProductMetadata("$" + price, productId, productId, "USD", price);
+            return new ProductMetadata("USD", price);
         }
 
         private static int Answer()

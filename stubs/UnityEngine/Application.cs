@@ -43,7 +43,7 @@ namespace UnityEngine
         public static void Vibrate() { }
     }
 
-    public enum KeyCode { None = 0, Escape = 27 }
+    public enum KeyCode { Escape = 27 }
 
     public static class Input
     {

@@ -1,20 +1,15 @@
 // Stands in for Unity's engine art assets: blank placeholders that keep what is set on them.
 namespace UnityEngine
 {
-    public class Texture : Object
+    public class Texture2D : Object
     {
         public int width { get; set; } = 1;
         public int height { get; set; } = 1;
     }
 
-    public class Texture2D : Texture { }
-
     public class Sprite : Object
     {
-        public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit) =>
-            new Sprite { texture = texture, rect = rect };
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit) => new Sprite();
     }
 
     public class Material : Object
@@ -22,6 +17,5 @@ namespace UnityEngine
         public Vector2 mainTextureOffset { get; set; }
     }
 
-    public class AudioClip : Object { }
     public class RuntimeAnimatorController : Object { }
 }

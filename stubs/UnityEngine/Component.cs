@@ -32,7 +32,6 @@ namespace UnityEngine
 
         public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCo(this, routine);
         public void StopCoroutine(IEnumerator routine) { if (routine != null) Engine.StopCo(this, routine); }
-        public void StopCoroutine(Coroutine routine) { if (routine != null) Engine.StopCo(this, routine); }
         public void StopAllCoroutines() => Engine.StopCo(this, null);
         public void Invoke(string methodName, float time) => Engine.AddInvoke(this, methodName, time, -1);
         public void InvokeRepeating(string methodName, float time, float repeatRate) => Engine.AddInvoke(this, methodName, time, repeatRate);

@@ -9,7 +9,6 @@ namespace UnityEngine
     public class Animator : Behaviour
     {
         // Runtime state: a copy made by Instantiate starts with its own, empty.
-        [NonSerialized] readonly Dictionary<int, object> parameters = new Dictionary<int, object>();
         [field: NonSerialized] public HashSet<int> StandInTriggers { get; } = new HashSet<int>();
         public int StandInState { get; private set; }
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
@@ -25,11 +24,9 @@ namespace UnityEngine
         public void SetTrigger(string name) { SetTrigger(StringToHash(name)); }
         public void ResetTrigger(int id) { StandInTriggers.Remove(id); }
         public void ResetTrigger(string name) { ResetTrigger(StringToHash(name)); }
-        public void SetBool(int id, bool value) { parameters[id] = value; }
-        public void SetBool(string name, bool value) { SetBool(StringToHash(name), value); }
-        public bool GetBool(int id) => parameters.TryGetValue(id, out object v) && (bool)v;
-        public void SetFloat(int id, float value) { parameters[id] = value; }
-        public float GetFloat(int id) => parameters.TryGetValue(id, out object v) ? (float)v : 0;
+        public void SetBool(int id, bool value) { }
+        public void SetBool(string name, bool value) { }
+        public void SetFloat(int id, float value) { }
         public void Play(int stateNameHash) { StandInState = stateNameHash; }
         public void Play(string stateName) { Play(StringToHash(stateName)); }
     }
@@ -109,15 +106,12 @@ namespace UnityEngine
 
     public class AnimationCurve
     {
-        public Keyframe[] keys;
         // Without keys from an asset, the curve runs straight from (0, 0) to (1, 1).
-        public AnimationCurve() : this(new Keyframe(0, 0), new Keyframe(1, 1)) { }
-        public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
+        public Keyframe[] keys = { new Keyframe(0, 0), new Keyframe(1, 1) };
 
         // Linear between keys; held flat before the first and after the last.
         public float Evaluate(float t)
         {
-            if (keys == null || keys.Length == 0) return 0;
             if (t <= keys[0].time) return keys[0].value;
             for (int i = 1; i < keys.Length; i++)
                 if (t <= keys[i].time)

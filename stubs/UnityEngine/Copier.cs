@@ -17,7 +17,7 @@ namespace UnityEngine.StandIn
         {
             if (!o) throw new ArgumentException("The Object you want to instantiate is null.");
             var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
-            var src = o as GameObject ?? (o as Component)?.go;
+            var src = o.Owner;
             if (src is null)
             {
                 var k = o is ScriptableObject ? ScriptableObject.CreateInstance(o.GetType()) : (Object)Activator.CreateInstance(o.GetType(), true);

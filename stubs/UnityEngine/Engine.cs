@@ -47,10 +47,8 @@ namespace UnityEngine.StandIn
                 keys.Clear();
                 keys.UnionWith(pressed);
                 pressed.Clear();
-                Time.udt = 1f / 60;
-                Time.dt = Time.udt * Time.timeScale;
+                Time.dt = 1f / 60 * Time.timeScale;
                 Time.now += Time.dt;
-                Time.unscaledNow += Time.udt;
                 while (Time.fixedDeltaTime > 0 && Time.fixedNow + Time.fixedDeltaTime <= Time.now + 1e-6)
                 {
                     Time.fixedNow += Time.fixedDeltaTime;
@@ -115,9 +113,20 @@ namespace UnityEngine.StandIn
 
         public static void RegisterPrefab(string path, Func<GameObject> build) => prefabs[path] = build;
         public static void PressKey(KeyCode key) => pressed.Add(key);
-        public static void ApplicationPause(bool paused) => Broadcast("OnApplicationPause", paused);
-        public static void ApplicationFocus(bool focused) => Broadcast("OnApplicationFocus", focused);
-        public static void ApplicationQuit() => Broadcast("OnApplicationQuit", null);
+        public static void ApplicationPause(bool paused)
+        {
+            foreach (var b in Live(false)) Send(b, "OnApplicationPause", paused, true);
+        }
+
+        public static void ApplicationFocus(bool focused)
+        {
+            foreach (var b in Live(false)) Send(b, "OnApplicationFocus", focused, true);
+        }
+
+        public static void ApplicationQuit()
+        {
+            foreach (var b in Live(false)) Send(b, "OnApplicationQuit");
+        }
 
         // ---- hooks for the other stand-ins ----
 
@@ -139,11 +148,6 @@ namespace UnityEngine.StandIn
         {
             foreach (var c in go.comps.ToArray())
                 if (c is MonoBehaviour b && !b.destroyed) Send(b, message, arg, true);
-        }
-
-        static void Broadcast(string message, object arg)
-        {
-            foreach (var b in Live(false)) Send(b, message, arg, true);
         }
 
         static List<MonoBehaviour> Live(bool startedOnly) =>
@@ -234,7 +238,7 @@ namespace UnityEngine.StandIn
         internal static void Destroy(Object o)
         {
             // Transforms and prefab assets are not destroyed, as in Unity.
-            if (o is null || o.destroyed || o is Transform || (o as GameObject ?? (o as Component)?.go)?.asset == true) return;
+            if (o is null || o.destroyed || o is Transform || o.Owner?.asset == true) return;
             Mark(o);
             doomed.Add(o);
             if (!inStep) Flush();
@@ -297,10 +301,10 @@ namespace UnityEngine.StandIn
             return co;
         }
 
-        internal static void StopCo(MonoBehaviour b, object which)
+        internal static void StopCo(MonoBehaviour b, IEnumerator which)
         {
             foreach (var co in cos)
-                if (ReferenceEquals(co.owner, b) && (which == null || co.root == which || co == which)) co.done = true;
+                if (ReferenceEquals(co.owner, b) && (which == null || co.root == which)) co.done = true;
         }
 
         // Runs until the next yield; a yielded IEnumerator runs as a nested coroutine.
@@ -322,8 +326,7 @@ namespace UnityEngine.StandIn
                 }
                 if (top.Current is IEnumerator sub) { co.stack.Push(sub); continue; }
                 co.wait = top.Current;
-                co.at = co.wait is WaitForSeconds w ? Time.now + w.seconds
-                    : co.wait is WaitForSecondsRealtime r ? Time.unscaledNow + r.seconds : 0;
+                co.at = co.wait is WaitForSeconds w ? Time.now + w.seconds : 0;
                 co.fixedMark = fixedSteps;
                 break;
             }
@@ -336,7 +339,6 @@ namespace UnityEngine.StandIn
             switch (co.wait)
             {
                 case WaitForSeconds _: return Time.now + 1e-6 >= co.at;
-                case WaitForSecondsRealtime _: return Time.unscaledNow + 1e-6 >= co.at;
                 case WaitUntil u: return u.predicate();
                 case Coroutine c: return c.done;
                 default: return true;

@@ -12,8 +12,6 @@ namespace UnityEngine
         internal bool self = true, asset, keep, gone;
         internal event Action Destroying;
 
-        public GameObject() : this("New Game Object") { }
-
         public GameObject(string name, params Type[] components)
         {
             this.name = name;

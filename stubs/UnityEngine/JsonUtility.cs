@@ -17,9 +17,7 @@ namespace UnityEngine
             DateParseHandling = DateParseHandling.None,
         };
 
-        public static string ToJson(object obj) => ToJson(obj, false);
-        public static string ToJson(object obj, bool prettyPrint) =>
-            obj == null ? "" : JsonConvert.SerializeObject(obj, prettyPrint ? Formatting.Indented : Formatting.None, settings);
+        public static string ToJson(object obj) => obj == null ? "" : JsonConvert.SerializeObject(obj, settings);
         public static T FromJson<T>(string json) => JsonConvert.DeserializeObject<T>(json, settings);
         public static void FromJsonOverwrite(string json, object objectToOverwrite) => JsonConvert.PopulateObject(json, objectToOverwrite, settings);
     }

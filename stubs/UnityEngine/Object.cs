@@ -16,6 +16,7 @@ namespace UnityEngine
         }
 
         public override string ToString() => $"{name} ({GetType().Name})";
+        internal GameObject Owner => this as GameObject ?? (this as Component)?.go;
 
         static bool Alive(Object o) => o is not null && !o.destroyed;
         public static bool operator ==(Object a, Object b)
@@ -32,7 +33,7 @@ namespace UnityEngine
         // Kept only when it is (or sits on) a scene root, as in Unity.
         public static void DontDestroyOnLoad(Object target)
         {
-            var g = target as GameObject ?? (target as Component)?.go;
+            var g = target?.Owner;
             if (g is not null) g.keep = true;
         }
 

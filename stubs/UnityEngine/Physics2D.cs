@@ -2,7 +2,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Runtime.CompilerServices;
 using UnityEngine.StandIn;
 
 namespace UnityEngine
@@ -53,18 +52,14 @@ namespace UnityEngine
 
         internal Vector3 Center(out Vector2 scale)
         {
-            Vector3 s = Vector3.one;
-            for (Transform t = transform; t != null; t = t.parent)
-                s = new Vector3(s.x * t.localScale.x, s.y * t.localScale.y, 1);
+            Vector3 s = transform.Lossy();
             scale = new Vector2(Math.Abs(s.x), Math.Abs(s.y));
             return transform.position + new Vector3(offset.x * s.x, offset.y * s.y, 0);
         }
 
         internal bool Overlaps(Collider2D o)
         {
-            if (this is CircleCollider2D a) return o is CircleCollider2D b
-                ? (a.bounds.center - b.bounds.center).magnitude <= a.bounds.extents.x + b.bounds.extents.x
-                : Physics2D.CircleHits(a.bounds.center, a.bounds.extents.x, o.bounds);
+            if (this is CircleCollider2D) return Physics2D.CircleHits(bounds.center, bounds.extents.x, o);
             return o is CircleCollider2D c ? c.Overlaps(this) : bounds.Intersects(o.bounds);
         }
     }
@@ -97,15 +92,7 @@ namespace UnityEngine
 
     public static class Physics2D
     {
-        sealed class PairComparer : IEqualityComparer<(Collider2D, Collider2D)>
-        {
-            public bool Equals((Collider2D, Collider2D) a, (Collider2D, Collider2D) b) =>
-                ReferenceEquals(a.Item1, b.Item1) && ReferenceEquals(a.Item2, b.Item2);
-            public int GetHashCode((Collider2D, Collider2D) p) =>
-                RuntimeHelpers.GetHashCode(p.Item1) * 31 + RuntimeHelpers.GetHashCode(p.Item2);
-        }
-
-        static HashSet<(Collider2D, Collider2D)> touching = new HashSet<(Collider2D, Collider2D)>(new PairComparer());
+        static HashSet<(Collider2D, Collider2D)> touching = new HashSet<(Collider2D, Collider2D)>();
         // The project settings' layer collision matrix: the layer pairs that never touch.
         static readonly HashSet<(int, int)> ignored = new HashSet<(int, int)>();
 
@@ -117,21 +104,19 @@ namespace UnityEngine
 
         internal static void Init() { }
 
-        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
-        {
-            var pair = (Math.Min(layer1, layer2), Math.Max(layer1, layer2));
-            if (ignore) ignored.Add(pair); else ignored.Remove(pair);
-        }
-
-        internal static bool Ignored(Collider2D a, Collider2D b) =>
-            ignored.Contains((Math.Min(a.gameObject.layer, b.gameObject.layer), Math.Max(a.gameObject.layer, b.gameObject.layer)));
+        static (int, int) Pair(int a, int b) => (Math.Min(a, b), Math.Max(a, b));
+        public static void IgnoreLayerCollision(int layer1, int layer2) => ignored.Add(Pair(layer1, layer2));
+        internal static bool Ignored(Collider2D a, Collider2D b) => ignored.Contains(Pair(a.gameObject.layer, b.gameObject.layer));
 
         static List<Collider2D> Colliders() => Engine.ActiveComponents<Collider2D>().Where(c => c.enabled).ToList();
 
         static bool InMask(Collider2D c, int mask) => (mask & (1 << c.gameObject.layer)) != 0;
 
-        internal static bool CircleHits(Vector3 c, float r, Bounds b)
+        // A circle against a collider: the other circle's radius, or the box's nearest point.
+        internal static bool CircleHits(Vector3 c, float r, Collider2D o)
         {
+            Bounds b = o.bounds;
+            if (o is CircleCollider2D) return (b.center - c).magnitude <= r + b.extents.x;
             float dx = c.x - Math.Clamp(c.x, b.min.x, b.max.x), dy = c.y - Math.Clamp(c.y, b.min.y, b.max.y);
             return dx * dx + dy * dy <= r * r;
         }
@@ -140,7 +125,7 @@ namespace UnityEngine
         {
             var cols = Colliders();
             foreach (var body in Engine.ActiveComponents<Rigidbody2D>().ToList()) body.Step(dt, cols);
-            var now = new HashSet<(Collider2D, Collider2D)>(touching.Comparer);
+            var now = new HashSet<(Collider2D, Collider2D)>();
             var enters = new List<(Collider2D, Collider2D)>();
             for (int i = 0; i < cols.Count; i++)
                 for (int j = i + 1; j < cols.Count; j++)
@@ -165,9 +150,7 @@ namespace UnityEngine
         }
 
         public static Collider2D OverlapCircle(Vector2 point, float radius, int layerMask) =>
-            Colliders().FirstOrDefault(c => InMask(c, layerMask) && (c is CircleCollider2D
-                ? (c.bounds.center - (Vector3)point).magnitude <= radius + c.bounds.extents.x
-                : CircleHits(point, radius, c.bounds)));
+            Colliders().FirstOrDefault(c => InMask(c, layerMask) && CircleHits(point, radius, c));
 
         public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance, int layerMask)
         {

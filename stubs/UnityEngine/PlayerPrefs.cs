@@ -23,8 +23,7 @@ namespace UnityEngine
         public static void SetString(string key, string value) => Set(key, value);
         public static bool HasKey(string key) => D.ContainsKey(key);
         public static void DeleteKey(string key) { D.Remove(key); Save(); }
-        public static void DeleteAll() { D.Clear(); Save(); }
-        public static void Save() => File.WriteAllText(FilePath, JsonConvert.SerializeObject(D));
+        static void Save() => File.WriteAllText(FilePath, JsonConvert.SerializeObject(D));
 
         static void Set(string key, object value) { D[key] = value; Save(); }
         internal static void Clear() => data = null;

@@ -6,8 +6,7 @@ namespace UnityEngine
     public static class Random
     {
         static System.Random rng = new System.Random(0);
-        static Random() { Engine.Resetting += () => InitState(0); }
-        public static void InitState(int seed) { rng = new System.Random(seed); }
+        static Random() { Engine.Resetting += () => rng = new System.Random(0); }
         public static int Range(int min, int max) => max > min ? rng.Next(min, max) : min;
         public static float Range(float min, float max) => min + (max - min) * (float)rng.NextDouble();
     }

@@ -63,14 +63,8 @@ namespace UnityEngine
             return o;
         }
 
-        static Type Script(string name)
-        {
-            if (name == null) return null;
-            var all = AppDomain.CurrentDomain.GetAssemblies();
-            return all.Select(a => a.GetType(name)).FirstOrDefault(t => t != null)
-                ?? all.SelectMany(a => { try { return a.GetTypes(); } catch { return Type.EmptyTypes; } })
-                      .FirstOrDefault(t => t.Name == name && typeof(ScriptableObject).IsAssignableFrom(t));
-        }
+        static Type Script(string name) =>
+            name == null ? null : AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(name)).FirstOrDefault(t => t != null);
 
         internal static void Clear()
         {

@@ -5,13 +5,12 @@ namespace UnityEngine
 {
     public static class Time
     {
-        internal static double now, unscaledNow, fixedNow;
-        internal static float dt, udt;
+        internal static double now, fixedNow;
+        internal static float dt;
         internal static bool inFixed;
 
         // Inside FixedUpdate, deltaTime and time are the fixed step's, as in Unity.
         public static float deltaTime => inFixed ? fixedDeltaTime : dt;
-        public static float unscaledDeltaTime => udt;
         public static float time => (float)(inFixed ? fixedNow : now);
         public static float timeScale { get; set; } = 1;
         public static float fixedDeltaTime { get; set; } = 0.02f;
@@ -19,8 +18,8 @@ namespace UnityEngine
 
         internal static void Reset()
         {
-            now = unscaledNow = fixedNow = 0;
-            dt = udt = 0;
+            now = fixedNow = 0;
+            dt = 0;
             inFixed = false;
             timeScale = 1;
             fixedDeltaTime = 0.02f;

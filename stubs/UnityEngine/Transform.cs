@@ -54,7 +54,7 @@ namespace UnityEngine
 
         static float Div(float a, float b) => b == 0 ? 0 : a / b;
         static Vector3 Mul(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
-        Vector3 Lossy() => parentT is null ? ls : Mul(parentT.Lossy(), ls);
+        internal Vector3 Lossy() => parentT is null ? ls : Mul(parentT.Lossy(), ls);
 
         public Vector3 TransformPoint(Vector3 p)
         {

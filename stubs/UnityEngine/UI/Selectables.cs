@@ -4,19 +4,14 @@ using UnityEngine.Events;
 
 namespace UnityEngine.UI
 {
-    public class Selectable : MonoBehaviour
-    {
-        public bool interactable { get; set; } = true;
-    }
-
-    public class Button : Selectable
+    public class Button : MonoBehaviour
     {
         [Serializable]
         public class ButtonClickedEvent : UnityEvent { }
         public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
     }
 
-    public class Toggle : Selectable
+    public class Toggle : MonoBehaviour
     {
         [Serializable]
         public class ToggleEvent : UnityEvent<bool> { }
@@ -31,7 +26,7 @@ namespace UnityEngine.UI
         }
     }
 
-    public class InputField : Selectable
+    public class InputField : MonoBehaviour
     {
         public string text { get; set; } = "";
     }
