@@ -7,7 +7,7 @@ using UnityEngine;
 public static class HashAnim
 {
     public const string showCanvas = "ShowCanvas";
-    public static readonly int hashShowCanvas = Animator.StringToHash("ShowCanvas");
+    public static readonly int hashShowCanvas = Animator.StringToHash(showCanvas);
     public static readonly int hashHideCanvas = Animator.StringToHash("HideCanvas");
     public static readonly int appearHashAnim = Animator.StringToHash("Appear");
     public static readonly int atk1HashAnim = Animator.StringToHash("Atk1");

@@ -5,14 +5,11 @@ using UnityEngine;
 /// </summary>
 public class SFXSoundPlayer : MonoBehaviour
 {
-    [SerializeField] private AudioSource[] sounds = new AudioSource[0];
+    [SerializeField] private AudioSource[] sounds;
 
     public void MakeSFXPlayerSound(int id)
     {
-        if (id < sounds.Length)
-        {
-            SoundManager.PlaySound(sounds[id]);
-        }
+        SoundManager.PlayFrom(sounds, id);
     }
 }
 

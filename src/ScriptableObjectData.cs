@@ -103,10 +103,6 @@ public static class ScriptableObjectData
         /// Extra gold as a fraction of the gold collected: 0.1 adds 10%.
         /// </summary>
         public static float GoldBonusFactor;
-        /// <summary>
-        /// Sum of the score bonuses in listScoreSourceBonus.
-        /// </summary>
-        public static float ScoreBonusFactor;
         public static float ReduceCoolDownFactor;
         public static float IncreaseDurationFactor;
         public static List<ScoreSourceBonus> listScoreSourceBonus = new List<ScoreSourceBonus>();
@@ -115,11 +111,23 @@ public static class ScriptableObjectData
         /// </summary>
         public static SkillIndex[] ListSkill = NewListSkill();
 
+        /// <summary>
+        /// Sum of the score bonuses in listScoreSourceBonus.
+        /// </summary>
+        public static float ScoreBonusFactor
+        {
+            get
+            {
+                float sum = 0;
+                foreach (ScoreSourceBonus bonus in listScoreSourceBonus) sum += bonus.bonusFactor;
+                return sum;
+            }
+        }
+
         public static void ResetData()
         {
             Health = 0;
             GoldBonusFactor = 0;
-            ScoreBonusFactor = 0;
             ReduceCoolDownFactor = 0;
             IncreaseDurationFactor = 0;
             listScoreSourceBonus.Clear();
@@ -129,7 +137,6 @@ public static class ScriptableObjectData
         public static void AddScoreSourceBonus(string sourceName, float bonusFactor)
         {
             listScoreSourceBonus.Add(new ScoreSourceBonus { sourceName = sourceName, bonusFactor = bonusFactor });
-            ScoreBonusFactor += bonusFactor;
         }
 
         /// <summary>
@@ -165,6 +172,4 @@ public static class ScriptableObjectData
 }
 
 // The popup manager imports this namespace; nothing in it is used.
-namespace Assets.Scripts.ScriptableObjectData
-{
-}
+namespace Assets.Scripts.ScriptableObjectData { }

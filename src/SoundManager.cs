@@ -48,11 +48,11 @@ public class SoundManager : Singleton<SoundManager>
 
     [SerializeField] private AudioSource menuMusic;
     [SerializeField] private AudioSource gameplayMusic;
-    [SerializeField] private AudioSource[] sfxUI = new AudioSource[0];
-    [SerializeField] private AudioSource[] sfxPlayer = new AudioSource[0];
-    [SerializeField] private AudioSource[] sfxEnemy = new AudioSource[0];
-    [SerializeField] private AudioSource[] sfxGold = new AudioSource[0];
-    [SerializeField] private AudioSource[] sfxMultiKill = new AudioSource[0];
+    [SerializeField] private AudioSource[] sfxUI;
+    [SerializeField] private AudioSource[] sfxPlayer;
+    [SerializeField] private AudioSource[] sfxEnemy;
+    [SerializeField] private AudioSource[] sfxGold;
+    [SerializeField] private AudioSource[] sfxMultiKill;
     [SerializeField] private AudioSource sfxItem;
     /// <summary>
     /// The sounds of each boss, by boss id.
@@ -212,7 +212,10 @@ public class SoundManager : Singleton<SoundManager>
         }
     }
 
-    private static void PlayFrom(AudioSource[] sources, int id)
+    /// <summary>
+    /// Plays entry id of sources, if it has one, while sound is on.
+    /// </summary>
+    public static void PlayFrom(AudioSource[] sources, int id)
     {
         if (sources != null && id >= 0 && id < sources.Length)
         {

@@ -16,12 +16,12 @@ namespace Gameplay
         /// <summary>
         /// Distance behind or ahead of the camera beyond which things count as off screen.
         /// </summary>
-        public static float outScreenOffset = 12f;
+        public const float outScreenOffset = 12f;
 
         /// <summary>
         /// A pulled pickup is collected once it is this close to the hero.
         /// </summary>
-        public static float rangeToHitItem = 0.5f;
+        public const float rangeToHitItem = 0.5f;
 
         public static ComponentCacher Instance
         {

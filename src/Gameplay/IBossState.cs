@@ -6,9 +6,6 @@ namespace Gameplay
     public interface IBossState
     {
         void Update();
-        void ToIdleState();
-        void ToAccostState();
-        void ToBackwardState();
         void GotHit();
     }
 }

@@ -1,5 +1,3 @@
-using UnityEngine;
-
 namespace Gameplay
 {
     /// <summary>
@@ -8,7 +6,6 @@ namespace Gameplay
     public interface IStickmanState
     {
         void Update();
-        void OnTriggerEnter2D(Collider2D col);
         void PointerDownAttack();
         void PointerDownJump();
         void PointerDownSkill(int skill);

@@ -6,3 +6,7 @@ namespace Multiplayer
 namespace Gameplay.Audio
 {
 }
+
+namespace Skill
+{
+}

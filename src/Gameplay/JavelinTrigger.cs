@@ -39,11 +39,8 @@ namespace Gameplay
                 warning.SetActive(false);
 
                 GameObject javelin = ObjectPooler.Instance.GetPooledObject(javelinItem);
-                if (javelin != null)
-                {
-                    javelin.transform.position = new Vector3(ComponentCacher.CameraTrans.position.x + ComponentCacher.outScreenOffset, height, 0);
-                    javelin.SetActive(true);
-                }
+                javelin.transform.position = new Vector3(ComponentCacher.CameraTrans.position.x + ComponentCacher.outScreenOffset, height, 0);
+                javelin.SetActive(true);
 
                 yield return new WaitForSeconds(delayEachJavelin);
             }

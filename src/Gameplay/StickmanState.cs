@@ -1,5 +1,3 @@
-using UnityEngine;
-
 namespace Gameplay
 {
     /// <summary>
@@ -18,10 +16,6 @@ namespace Gameplay
         protected PlayerMovement Movement => character.playerMovement;
 
         public virtual void Update()
-        {
-        }
-
-        public virtual void OnTriggerEnter2D(Collider2D col)
         {
         }
 

@@ -12,7 +12,7 @@ namespace Gameplay
     /// for the stage, brings in the stage's bosses, and once the last one falls opens the portal
     /// that leads to the next stage.
     /// </summary>
-    public partial class StuffGenerator : MonoBehaviour
+    public class StuffGenerator : MonoBehaviour
     {
         [HideInInspector] public bool generatorPaused;
 
@@ -207,26 +207,22 @@ namespace Gameplay
         private static void Spawn(ObjectPoolItem item, Vector3 position)
         {
             GameObject spawned = ObjectPooler.Instance.GetPooledObject(item);
-            if (spawned == null) return;
             spawned.transform.position = position;
             spawned.SetActive(true);
         }
 
         /// <summary>
-        /// The stage's next boss: a copy of its inactive object, set up before it wakes.
+        /// The stage's next boss: a copy of its inactive object, which finds its states and
+        /// transform before its OnEnable makes it appear.
         /// </summary>
         private void BringInBoss()
         {
             List<int> listBossID = stageManager.stageData.listBossID;
             GameObject boss = Instantiate(listBoss[listBossID[listBossID.Count - stageManager.numberOfBoss]]);
-            SetUpBoss(boss);
+            boss.GetComponent<BossController>().CacheComponent();
+            boss.GetComponent<BossHealth>().CacheComponent();
             boss.SetActive(true);
         }
-
-        /// <summary>
-        /// Caches the boss's parts; written with the boss code (StuffGenerator.Boss.cs).
-        /// </summary>
-        partial void SetUpBoss(GameObject boss);
 
         private IEnumerator BringInNextBoss()
         {

@@ -1,10 +1,9 @@
 namespace Inventory
 {
     /// <summary>
-    /// A reward that credits itself to the player when claimed.
+    /// Marks a reward that credits itself to the player when claimed (LBRewardData.OnRewardClaimed).
     /// </summary>
     public interface IReward
     {
-        void OnRewardClaimed();
     }
 }

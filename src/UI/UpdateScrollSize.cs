@@ -14,8 +14,8 @@ namespace UIControlder
         private float padding;
 
         /// <summary>
-        /// Height = padding + each active row's height + spacing between rows. resetPosition also
-        /// scrolls back to the top.
+        /// Height = padding + each active row's height + spacing between rows. Every caller passes
+        /// false for resetPosition, so the scroll position is kept.
         /// </summary>
         public void UpdateVerticleLayout(bool resetPosition)
         {
@@ -30,10 +30,6 @@ namespace UIControlder
             }
 
             content.sizeDelta = new Vector2(content.sizeDelta.x, height);
-            if (resetPosition)
-            {
-                content.anchoredPosition = new Vector2(content.anchoredPosition.x, 0f);
-            }
         }
     }
 }

@@ -4,15 +4,13 @@ using UnityEngine;
 namespace Common.Pooling
 {
     /// <summary>
-    /// A pooled prefab: how many copies to make at first and whether to make more when all are
-    /// in use.
+    /// A pooled prefab and how many copies to make at first.
     /// </summary>
     [System.Serializable]
     public class ObjectPoolItem
     {
         public GameObject objectToPool;
         public int amountToPool = 5;
-        public bool shouldExpand = true;
     }
 
     /// <summary>
@@ -40,8 +38,8 @@ namespace Common.Pooling
         }
 
         /// <summary>
-        /// An inactive copy for the caller to place and activate, or null when every copy is in
-        /// use and the pool may not grow.
+        /// An inactive copy for the caller to place and activate; a new one when every copy is in
+        /// use.
         /// </summary>
         public GameObject GetPooledObject(ObjectPoolItem item)
         {
@@ -62,7 +60,6 @@ namespace Common.Pooling
                 if (!pool[i].activeSelf) return pool[i];
             }
 
-            if (!item.shouldExpand) return null;
             GameObject created = CreatePooledObject(item);
             pool.Add(created);
             return created;

@@ -19,7 +19,6 @@ namespace Gameplay.Character
         void InitComponent(ICharacter character);
         void OnAwakeComponent();
         void OnEnableComponent();
-        void OnStartComponent();
         void OnGameStateChanged(GameState gameState);
     }
 

@@ -1,3 +1,4 @@
+using Assets.Scripts.ScriptableObjectData;
 using UI.Common;
 using UI.Common.Popups;
 using UniRx;
