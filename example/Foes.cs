@@ -95,46 +95,20 @@ namespace Example
             Set(generator.GetComponent<JavelinTrigger>(), "javelinItem", Pool("Javelin", 3));
         }
 
-        static BoxCollider2D Trigger(GameObject go, Vector2 size, float lift, int layer)
-        {
-            go.layer = layer;
-            var box = Add<BoxCollider2D>(go);
-            box.isTrigger = true;
-            box.size = size;
-            box.offset = new Vector2(0, lift);
-            return box;
-        }
-
-        static Transform At(string name, Transform parent, float x, float y)
-        {
-            var point = Child(name, parent, false).transform;
-            point.localPosition = new Vector3(x, y, 0);
-            return point;
-        }
-
         static void Bonus(GameObject go, int points) =>
             Add<BonusStuffGameplay>(go).listBonus.Add(new BonusUnit { bonusThing = BonusStuff.COIN, bonusValue = points });
 
-        static void SoftBody(GameObject go, Vector2 size, float lift, Transform center = null)
-        {
-            var soft = Trigger(Child("Soft Body", go.transform, false), size, lift, FoeLayer);
-            var body = Add<Body>(go);
-            Set(body, "bodyPivot", go.transform);
-            Set(body, "bodyCenter", center ?? soft.transform);
-            Set(body, "softBody", soft);
-        }
+        static void SoftBody(GameObject go, Vector2 size, float lift, Transform center = null) =>
+            AddBody<Body>(go, go.transform, Trigger(Child("Soft Body", go.transform, false), size, new Vector2(0, lift), FoeLayer), center);
 
         // A trap's parts: a soft body the hero breaks it by (its TrapBody on that child, so breaking hides only the
         // soft body), a stat that breaks on any hit, and a blade that hurts the hero by 1.
         static void TrapParts(Trap trap, Vector2 size, float lift)
         {
-            var soft = Trigger(Child("Soft Body", trap.transform, false), size, lift, FoeLayer);
-            var body = Add<TrapBody>(soft.gameObject);
-            Set(body, "softBody", soft);
-            Set(body, "bodyCenter", soft.transform);
-            Set(body, "bodyPivot", trap.transform);
+            var soft = Trigger(Child("Soft Body", trap.transform, false), size, new Vector2(0, lift), FoeLayer);
+            var body = AddBody<TrapBody>(soft.gameObject, trap.transform, soft);
             var impacter = Add<SkillImpacter>(Child("Impacter", trap.transform, false));
-            Trigger(impacter.gameObject, size * 0.8f, lift, FoeWeaponLayer);
+            Trigger(impacter.gameObject, size * 0.8f, new Vector2(0, lift), FoeWeaponLayer);
             impacter.SetDamage(1);
             Set(trap, "impacter", impacter);
             Set(trap, "trapBody", body);
@@ -220,16 +194,14 @@ namespace Example
         // A call that hides the object (a lambda would keep hiding the template's own, not its copy's).
         static UnityAction Hider(GameObject go)
         {
-            var change = Add<OnActivitiveChange>(go);
-            foreach (var events in new[] { "onEnableEvent", "onDisableEvent", "delayedEvent", "awakeEvent" }) Set(change, events, new UnityEvent[0]);
-            return (UnityAction)Delegate.CreateDelegate(typeof(UnityAction), change, "DisableObject");
+            return (UnityAction)Delegate.CreateDelegate(typeof(UnityAction), ActivityEvents(go), "DisableObject");
         }
 
         // A boss's weapon: a hitbox that hurts the hero by 1.
         static GameObject Weapon(GameObject boss, string name, Vector2 size)
         {
             var go = Hidden(name, boss.transform, false);
-            Trigger(go, size, 0, FoeWeaponLayer);
+            Trigger(go, size, Vector2.zero, FoeWeaponLayer);
             Set(Add<TrapImpacter>(go), "damage", 1);
             return go;
         }

@@ -217,15 +217,8 @@ namespace Example
             var box = Add<BoxCollider2D>(hero);
             box.size = new Vector2(0.5f, 1);
             box.offset = new Vector2(0, 0.5f);
-            var soft = Add<BoxCollider2D>(Child("Soft Body", hero.transform, false));
-            soft.gameObject.layer = HeroLayer;
-            soft.isTrigger = true;
-            soft.size = new Vector2(1.4f, 1.2f);
-            soft.offset = new Vector2(0, 0.6f);
-            var body = Add<Body>(hero);
-            Set(body, "bodyPivot", hero.transform);
-            Set(body, "bodyCenter", soft.transform);
-            Set(body, "softBody", soft);
+            var soft = Trigger(Child("Soft Body", hero.transform, false), new Vector2(1.4f, 1.2f), new Vector2(0, 0.6f), HeroLayer);
+            AddBody<Body>(hero, hero.transform, soft);
             var components = Add<PlayerComponents>(hero);
             Set(components, "playerAnimator", model);
             var health = Add<PlayerHealth>(hero);
@@ -262,14 +255,11 @@ namespace Example
         }
 
         // A blade's reach: a trigger that hurts what it touches and puts itself away a moment later.
-        public static GameObject Impacter(Transform parent, int damage)
+        static GameObject Impacter(Transform parent, int damage)
         {
             var go = Hidden("Impacter", parent, false);
-            go.layer = HeroWeaponLayer;
             go.transform.localPosition = new Vector3(1, 0.5f, 0);
-            var reach = Add<BoxCollider2D>(go);
-            reach.isTrigger = true;
-            reach.size = new Vector2(2, 1.5f);
+            Trigger(go, new Vector2(2, 1.5f), Vector2.zero, HeroWeaponLayer);
             Set(Add<SkillImpacter>(go), "damage", damage);
             return HideAfter(go, 0.1f);
         }
@@ -277,12 +267,45 @@ namespace Example
         // Each time the object is shown it turns itself off again after a delay.
         static GameObject HideAfter(GameObject go, float delay)
         {
-            var timer = Add<OnActivitiveChange>(go);
+            var timer = ActivityEvents(go);
             Set(timer, "onEnableEvent", new[] { Event(() => timer.InvokeDelayedEvent(delay)) });
             Set(timer, "delayedEvent", new[] { Event(() => go.SetActive(false)) });
-            Set(timer, "onDisableEvent", new UnityEvent[0]);
-            Set(timer, "awakeEvent", new UnityEvent[0]);
             return go;
+        }
+
+        // An OnActivitiveChange with its four event lists empty; the caller fills those it needs.
+        static OnActivitiveChange ActivityEvents(GameObject go)
+        {
+            var change = Add<OnActivitiveChange>(go);
+            foreach (var events in new[] { "onEnableEvent", "onDisableEvent", "delayedEvent", "awakeEvent" }) Set(change, events, new UnityEvent[0]);
+            return change;
+        }
+
+        static BoxCollider2D Trigger(GameObject go, Vector2 size, Vector2 offset, int layer)
+        {
+            go.layer = layer;
+            var box = Add<BoxCollider2D>(go);
+            box.isTrigger = true;
+            box.size = size;
+            box.offset = offset;
+            return box;
+        }
+
+        // A Body or TrapBody with the parts it reads: its pivot, its soft body and the centre (the soft body's, unless given).
+        static T AddBody<T>(GameObject go, Transform pivot, BoxCollider2D soft, Transform center = null) where T : Component
+        {
+            var body = Add<T>(go);
+            Set(body, "bodyPivot", pivot);
+            Set(body, "bodyCenter", center ?? soft.transform);
+            Set(body, "softBody", soft);
+            return body;
+        }
+
+        static Transform At(string name, Transform parent, float x, float y)
+        {
+            var point = Child(name, parent, false).transform;
+            point.localPosition = new Vector3(x, y, 0);
+            return point;
         }
 
         static GameObject Hidden(string name, Transform parent, bool ui = true)
@@ -336,11 +359,7 @@ namespace Example
             box.size = new Vector2(2 + 2 * level, 0.5f);
             box.offset = new Vector2(0, -0.25f);
             Set(Add<HighGround>(go), "box2D", box);
-            var sensor = Add<BoxCollider2D>(Child("Sensor", go.transform, false));
-            sensor.gameObject.layer = PlatformSensorLayer;
-            sensor.isTrigger = true;
-            sensor.size = new Vector2(box.size.x, 0.1f);
-            sensor.offset = new Vector2(0, -0.05f);
+            Trigger(Child("Sensor", go.transform, false), new Vector2(box.size.x, 0.1f), new Vector2(0, -0.05f), PlatformSensorLayer);
             go.transform.position = new Vector3(0, Ground.groundHeight + 2.5f * level, 0);
             return go;
         }

@@ -68,11 +68,7 @@ namespace Example
         static GameObject Carrier(string name, Transform parent, float w, float h, float ahead = 0)
         {
             var go = Hidden(name, parent, false);
-            go.layer = HeroWeaponLayer;
-            var box = Add<BoxCollider2D>(go);
-            box.isTrigger = true;
-            box.size = new Vector2(w, h);
-            box.offset = new Vector2(ahead, 0);
+            Trigger(go, new Vector2(w, h), new Vector2(ahead, 0), HeroWeaponLayer);
             Add<SkillImpacter>(go).SetDamage(1);
             return go;
         }
@@ -95,10 +91,7 @@ namespace Example
             var go = Template(name);
             Add<Rigidbody2D>(go).gravityScale = 0;
             var impacter = Child("Impacter", go.transform, false);
-            impacter.layer = HeroWeaponLayer;
-            var box = Add<BoxCollider2D>(impacter);
-            box.isTrigger = true;
-            box.size = new Vector2(size, size);
+            Trigger(impacter, new Vector2(size, size), Vector2.zero, HeroWeaponLayer);
             var shot = Add<T>(go);
             var damage = Add<SkillImpacter>(impacter);
             damage.SetDamage(1);
@@ -107,13 +100,6 @@ namespace Example
         }
 
         static List<AudioSource> Sounds(Transform parent, int count) => Many(count, i => Add<AudioSource>(Child("Sfx " + i, parent, false)));
-
-        static Transform Point(Transform parent, float x, float y)
-        {
-            var t = Child("Launch", parent, false).transform;
-            t.localPosition = new Vector3(x, y, 0);
-            return t;
-        }
 
         static Text StackText(Transform parent) => Add<Text>(Child("Stack Text", parent));
 
@@ -142,7 +128,7 @@ namespace Example
         {
             var attack = SwapBaseAttack<CaptainBaseAttack>(hero);
             Set(attack, "shieldPrefab", Shot<Projectile>("Shield Shot", 1).gameObject);
-            Set(attack, "launchPos", Point(hero.transform, 1.5f, 1));
+            Set(attack, "launchPos", At("Launch", hero.transform, 1.5f, 1));
             Set(attack, "sfxBaseAttack", Sounds(hero.transform, 1).ToArray());
             Engine.Fill(attack);
         }
@@ -151,7 +137,7 @@ namespace Example
         {
             var attack = SwapBaseAttack<Hero6BaseAttack>(hero);
             Set(attack, "projectilePrefab", Shot<Hero6NormalProjectile>("Bullet", 0.4f).gameObject);
-            Set(attack, "launchPos", Point(hero.transform, 1.5f, 1));
+            Set(attack, "launchPos", At("Launch", hero.transform, 1.5f, 1));
             Set(attack, "sfxNormalShot", Sounds(hero.transform, 1).ToArray());
             Engine.Fill(attack);
         }
@@ -177,7 +163,7 @@ namespace Example
         {
             var s = Skill<FireMultiSwordSkill>(hero, n);
             s.listMultiSwordBullet = Bullets("Sword", s.transform);
-            s.listPositionFireBullet = Many(3, i => Point(s.transform, 1.5f, 0.5f - 0.5f * i));
+            s.listPositionFireBullet = Many(3, i => At("Launch", s.transform, 1.5f, 0.5f - 0.5f * i));
             s.asSFXMultiBlade = Sounds(s.transform, 2);
             s.playerMovement = hero.GetComponent<PlayerMovement>();
             s.playerBaseAttack = hero.GetComponent<PlayerBaseAttack>();
@@ -247,7 +233,7 @@ namespace Example
             var bomb = Shot<HelicopterProjectile>("Bomb", 0.5f);
             bomb.GetComponent<Rigidbody2D>().gravityScale = 1;
             Set(heli, "projectilePrefab", bomb.gameObject);
-            Set(heli, "launchPos", Point(go.transform, 0, 0));
+            Set(heli, "launchPos", At("Launch", go.transform, 0, 0));
             Set(heli, "launchDir", new Vector2(1, -1));
             Set(heli, "speed", 8f);
             Set(heli, "fxExplosePrefab", Template("Explose Fx"));
@@ -283,7 +269,7 @@ namespace Example
             var s = Skill<SonicWaveSkill>(hero, n);
             s.animModelStickEvent = Anim(hero).GetComponent<AnimationEventTrigger>();
             Set(s, "sonicWavePool", Bullets("Wave", s.transform));
-            Set(s, "sourcePosition", Point(s.transform, 0.5f, 1));
+            Set(s, "sourcePosition", At("Launch", s.transform, 0.5f, 1));
             Set(s, "fxMusic", Hidden("Fx Music", s.transform, false));
             return s;
         }
@@ -362,10 +348,7 @@ namespace Example
             var rocket = Shot<Hero6RocketProjectile>("Rocket", 0.5f);
             Set(rocket, "visual", Child("Visual", rocket.transform, false).transform);
             // The finder looks ahead only, clear of the hero that launches it.
-            var finder = Add<BoxCollider2D>(Child("Finder", rocket.transform, false));
-            finder.isTrigger = true;
-            finder.size = new Vector2(5, 6);
-            finder.offset = new Vector2(3, 0);
+            var finder = Trigger(Child("Finder", rocket.transform, false), new Vector2(5, 6), new Vector2(3, 0), 0);
             Set(rocket, "targetFinder", Add<Hero6RocketTargetFinder>(finder.gameObject));
             Set(rocket, "fxExplose", Add<ParticleSystem>(Child("Fx Explose", rocket.transform, false)));
             Set(rocket, "originSize", new Vector2(0.5f, 0.5f));
@@ -375,7 +358,7 @@ namespace Example
             Set(rocket, "rangeToReachTarget", 0.3f);
             Set(rocket, "rotateSpeed", 600f);
             Set(s, "projectilePrefab", rocket.gameObject);
-            Set(s, "launchPos", Point(s.transform, 1.5f, 1));
+            Set(s, "launchPos", At("Launch", s.transform, 1.5f, 1));
             return s;
         }
 
@@ -384,7 +367,7 @@ namespace Example
             var s = Skill<Hero6BulletStorm>(hero, n);
             Set(s, "baseAttack", hero.GetComponent<Hero6BaseAttack>());
             Set(s, "bulletPrefab", Shot<Hero6NormalProjectile>("Storm Bullet", 0.4f).gameObject);
-            Set(s, "launchPos", Point(s.transform, 1.5f, 1));
+            Set(s, "launchPos", At("Launch", s.transform, 1.5f, 1));
             var impactor = Shot<Hero6StormImpactor>("Storm Impactor", 1);
             Set(impactor, "boxImpactor", impactor.transform.Find("Impacter").GetComponent<BoxCollider2D>());
             Set(s, "impactorPrefab", impactor.gameObject);
@@ -403,7 +386,7 @@ namespace Example
             Set(s, "starRocketPrefab", star.gameObject);
             Set(s, "rocketFragmentPrefab", Shot<StarRocketFragment>("Fragment", 0.4f).gameObject);
             Set(s, "textStackPrefab", StackText(s.transform));
-            Set(s, "launchPos", Point(s.transform, 1.5f, 1));
+            Set(s, "launchPos", At("Launch", s.transform, 1.5f, 1));
             Stacks(s, 2);
             return s;
         }
@@ -415,7 +398,7 @@ namespace Example
             var s = Skill<IchigoComboX>(hero, n);
             Set(s, "impacter", Carrier("Combo Impacter", s.transform, 3, 3).GetComponent<SkillImpacter>());
             Set(s, "projectileX", Shot<Projectile>("Projectile X", 2));
-            Set(s, "launchPos", Point(s.transform, 2, 1));
+            Set(s, "launchPos", At("Launch", s.transform, 2, 1));
             Set(s, "speed", 20f);
             Set(s, "timeLife", 0.5f);
             return s;
@@ -512,9 +495,7 @@ namespace Example
             }
             Set(s, "asSFXDragon", Add<AudioSource>(s.gameObject));
             // The skill's Awake finds each dragon's trail while it is out; this, woken next, puts them away.
-            var hide = Add<OnActivitiveChange>(s.gameObject);
-            Set(hide, "awakeEvent", new[] { Event(() => dragons.ForEach(go => go.SetActive(false))) });
-            foreach (var field in new[] { "onEnableEvent", "onDisableEvent", "delayedEvent" }) Set(hide, field, new UnityEvent[0]);
+            Set(ActivityEvents(s.gameObject), "awakeEvent", new[] { Event(() => dragons.ForEach(go => go.SetActive(false))) });
             s.playerHealth = hero.GetComponent<PlayerHealth>();
             return s;
         }
@@ -522,10 +503,7 @@ namespace Example
         static CharacterSkill Shadow(GameObject hero, int n)
         {
             var s = Skill<ShadowSkill>(hero, n);
-            var sensor = Add<BoxCollider2D>(s.gameObject);
-            sensor.isTrigger = true;
-            sensor.size = new Vector2(1, 4);
-            sensor.enabled = false;
+            Trigger(s.gameObject, new Vector2(1, 4), Vector2.zero, 0).enabled = false;
             var clone = Template("Shadow Clone");
             Add<Animator>(clone);
             Add<TheShadowController>(clone);

@@ -123,9 +123,7 @@ namespace Example
             var daily = Add<CanvasDailyLoginReward>(Canvas("Canvas Daily Login Reward"));
             Add<Animator>(daily.gameObject);
             var confirm = Child("Confirm Panel", daily.transform);
-            var claim = Add<Button>(Child("Claim", confirm.transform));
-            Add<Text>(Child("Text", claim.transform));
-            claim.onClick.AddListener(() => daily.GetDailyReward(1));
+            AddButton("Claim", confirm.transform, () => daily.GetDailyReward(1));
             Set(daily, "confirmPanel", confirm);
             Set(daily, "listRewardButton", Many(7, i =>
             {

@@ -35,14 +35,12 @@ namespace Example
             spin.singleSpinCurve = spin.multiSpinCurve = new AnimationCurve();
             // One slot per reward group of the spin table.
             var wheel = Child("Wheel", go.transform);
-            for (int i = 0; i < 8; i++) Engine.Fill(Add<SpinSlot>(Child("Slot " + i, wheel.transform)));
+            for (int i = 0; i < 8; i++) Filled<SpinSlot>(Child("Slot " + i, wheel.transform));
             Set(spin, "spineRect", wheel.transform);
             Set(spin, "txtTimeCounter", Add<Text>(Child("Text", Child("Free Chip Counter", go.transform).transform)));
             Set(spin, "buttonVideoSpin", AddButton("Button Video Spin", go.transform, spin.OnVideoSpinClicked).gameObject);
             var shower = Add<SpinRewardShower>(Child("Reward Shower", go.transform));
-            var slot = Add<RewardSlotShower>(Child("Slot", shower.transform));
-            Engine.Fill(slot);
-            Set(shower, "slotShowers", new List<RewardSlotShower> { slot });
+            Set(shower, "slotShowers", new List<RewardSlotShower> { Filled<RewardSlotShower>(Child("Slot", shower.transform)) });
             shower.gameObject.SetActive(false);
             Set(spin, "rewardShower", shower);
             AddButton("Button Spin", go.transform, () => spin.PressSpin());

@@ -108,12 +108,7 @@ namespace Example
         static GameObject RewardPopup(string name) =>
             Popup<ShowRewardPopup>(name, popup => Set(popup, "rewardUiPrefab", ItemVisual("Reward Item", null).gameObject));
 
-        static ItemVisualUi ItemVisual(string name, Transform parent)
-        {
-            var item = Add<ItemVisualUi>(Child(name, parent));
-            Engine.Fill(item);
-            return item;
-        }
+        static ItemVisualUi ItemVisual(string name, Transform parent) => Filled<ItemVisualUi>(Child(name, parent));
 
         static LBPlayerRankUi RankRow(string name, Transform parent)
         {

@@ -43,7 +43,7 @@ namespace Game.Tests
             Data.LevelUpPet(1);
             int petLevel = Data.GetPetData(1).Level;
             Data.BoughtPowerUpData.ModifyPowerUpItem(EPowerUp.MAGNET, 2);
-            Engine.ApplicationQuit();
+            Engine.ApplicationPause(true);
 
             Restart();
             Boot();

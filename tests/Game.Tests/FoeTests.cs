@@ -7,36 +7,21 @@ using Gameplay;
 using Gameplay.Character;
 using Gameplay.Combat;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
 using Xunit;
 using Object = UnityEngine.Object;
-using static ScriptableObjectData;
 
 namespace Game.Tests
 {
     // Runs of hero 0 in "Gameplay" with the generator held, so only the foes a test brings come at the hero.
-    public class FoeTests : GameTest
+    public class FoeTests : RunTest
     {
-        readonly List<GameState> states = new List<GameState>();
-
-        static ComponentCacher Scene => ComponentCacher.Instance;
-        static float HeroX => ComponentCacher.PlayerTrans.position.x;
+        static float HeroX => Hero.position.x;
         static int Hp => Scene.PlayerHealth.CurrentHealth;
         static int Points => Scene.PlayerScoreManager.KillingPoint;
 
-        ComponentCacher StartRun(int health = 6)
-        {
-            GameplayConstructor.ClearData();
-            MainCharacterData.ResetData();
-            MainCharacterData.Health = health;
-            SceneManager.LoadScene("Gameplay");
-            Scene.StuffGenerater.generatorPaused = true;
-            GameStateManager.gameStateChanged += states.Add;
-            Run(2.2f);
-            return Scene;
-        }
+        ComponentCacher StartRun() => base.StartRun(health: 6, hold: true, seconds: 2.2f);
 
         static GameObject Spawn(ObjectPoolItem item, float ahead)
         {
@@ -48,15 +33,10 @@ namespace Game.Tests
 
         static ObjectPoolItem Enemy(int id) => Host.Get<List<ObjectPoolItem>>(Scene.StuffGenerater, "listEnemy")[id];
 
-        static void StepUntil(Func<bool> done, float seconds = 10)
-        {
-            for (int i = 0; i < seconds * 60 && !done(); i++) Engine.Step();
-        }
-
         // The attack button, then its clip's hit frame and end.
         static void Strike()
         {
-            GameObject.Find("Canvas Controller/Button Attack").GetComponent<EventTrigger>().StandInFire(EventTriggerType.PointerDown);
+            Press("Button Attack");
             Scene.PlayerBaseAttack.MakeDamage();
             Scene.StickmanController.FinishAttackAnimation();
         }
@@ -294,19 +274,16 @@ namespace Game.Tests
             StepUntil(() => boss.isAttacking);
             cc.PlayerHealth.PlayerDie();
             Assert.False(boss.isPlayerAlive || boss.Body.SoftBody.enabled);
-            var saveMe = cc.CanvasController.listCanvas.OfType<CanvasSaveMe>().Single();
+            var saveMe = Canvas<CanvasSaveMe>();
             StepUntil(() => saveMe.gameObject.activeSelf);
             StepUntil(() => !boss.isAttacking);
             Run(3);
             Assert.False(boss.isAttacking);
 
             int health = boss.bossHealth.CurrentHealth;
-            Data.PlayerInGameAsset.Gold = 5000;
+            Wallet.Gold = 5000;
             saveMe.UseSaveMe(false);
-            saveMe.OnFinishHidingCanvas();
-            saveMe.gameObject.SetActive(false);
-            cc.StickmanController.ExploseOnReborn();
-            cc.StickmanController.MoveOnReborn();
+            HideClipEnds(saveMe);
             Assert.Equal(new[] { GameState.REBORN, GameState.START }, states.SkipWhile(s => s != GameState.REBORN));
             Assert.True(boss.isPlayerAlive && boss.Body.SoftBody.enabled);
             Assert.Equal(health + 1, boss.bossHealth.CurrentHealth);

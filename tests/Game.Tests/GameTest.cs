@@ -1,9 +1,12 @@
 using System;
 using System.IO;
+using System.Linq;
 using Example;
+using Publish;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
+using UnityEngine.UI;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -42,6 +45,16 @@ namespace Game.Tests
         protected static void Run(float seconds) => Engine.Run(seconds);
 
         protected static BinaryDataManager Data => GameInit.Instance.GameDataManager;
+
+        protected static PlayerInGameAsset Wallet => Data.PlayerInGameAsset;
+
+        // A canvas of the "Main" scene's menus.
+        protected static T Menu<T>() where T : MenuCanvas => CanvasController.Instance.listCanvas.OfType<T>().Single();
+
+        // A button's saved OnClick, as a tap makes it.
+        protected static void Click(GameObject button) => button.GetComponent<Button>().onClick.Invoke();
+
+        protected static void Click(Component root, string path) => Click(root.transform.Find(path).gameObject);
 
         // Unloads the scene first, so its objects' OnDestroy drop what they hooked on static events.
         private static void Unload()

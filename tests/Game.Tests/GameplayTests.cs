@@ -7,10 +7,8 @@ using Gameplay;
 using Gameplay.Character;
 using UniRx;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
-using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
 using static ScriptableObjectData;
@@ -18,60 +16,17 @@ using static ScriptableObjectData;
 namespace Game.Tests
 {
     // A run is started from the menu in the first test; the others load "Gameplay" as the menu leaves it.
-    public class GameplayTests : GameTest
+    public class GameplayTests : RunTest
     {
-        readonly List<GameState> states = new List<GameState>();
-
-        static ComponentCacher Scene => ComponentCacher.Instance;
-        static Transform Hero => ComponentCacher.PlayerTrans;
         static IStickmanState State => Scene.StickmanController.CurrentState;
-
-        // What the menu hands to a run of hero 0 (its 3 health, no bonuses), then the scene up to START.
-        ComponentCacher StartRun(GameMode mode = GameMode.NORMAL)
-        {
-            GameplayConstructor.ClearData();
-            GameplayConstructor.GameMode = mode;
-            MainCharacterData.ResetData();
-            MainCharacterData.Health = 3;
-            SceneManager.LoadScene("Gameplay");
-            GameStateManager.gameStateChanged += states.Add;
-            Run(1.1f);
-            return Scene;
-        }
-
-        static void Press(string button) =>
-            GameObject.Find("Canvas Controller/" + button).GetComponent<EventTrigger>().StandInFire(EventTriggerType.PointerDown);
-
-        static void Click(Component canvas, string button) => canvas.transform.Find(button).GetComponent<Button>().onClick.Invoke();
-
-        static T Canvas<T>() where T : GameplayCanvas => Scene.CanvasController.listCanvas.OfType<T>().Single();
-
-        // An enemy's blade lands (its attack clip's event), as often as asked.
-        static void Hit(int times)
-        {
-            var blade = new GameObject("Enemy Blade").AddComponent<EnemyAttacker>();
-            for (int i = 0; i < times; i++) blade.MakeDamage();
-        }
 
         // The last hits, then the fall until the overlay that follows is up.
         static CanvasSaveMe Die()
         {
             Hit(Scene.PlayerHealth.CurrentHealth);
             var saveMe = Canvas<CanvasSaveMe>();
-            for (int i = 0; i < 600 && !saveMe.gameObject.activeSelf && !Canvas<CanvasLose>().gameObject.activeSelf; i++) Engine.Step();
+            StepUntil(() => saveMe.gameObject.activeSelf || Canvas<CanvasLose>().gameObject.activeSelf);
             return saveMe;
-        }
-
-        // The save-me hide clip ends: its event, then the overlay is off; a revive's clip then calls its two events.
-        static void HideClipEnds(CanvasSaveMe saveMe)
-        {
-            saveMe.OnFinishHidingCanvas();
-            saveMe.gameObject.SetActive(false);
-            if (!Scene.StickmanController.enabled)
-            {
-                Scene.StickmanController.ExploseOnReborn();
-                Scene.StickmanController.MoveOnReborn();
-            }
         }
 
         // A foe in the hero's way that dies by one blade, worth a bonus.
@@ -90,19 +45,19 @@ namespace Game.Tests
             foe.SetActive(true);
         }
 
-        static int Gold => Data.PlayerInGameAsset.Gold;
+        static int Gold => Wallet.Gold;
 
         [Fact]
         public void MenuStartsARunOfTheSelectedHeroAtTheStageSpeed()
         {
             Boot();
-            int stamina = Data.PlayerInGameAsset.Stamina;
+            int stamina = Wallet.Stamina;
             Object.FindObjectOfType<Publish.CanvasMainMenu>().PrepareForTheRun(false);
             Run(1);
             Object.FindObjectOfType<Publish.CanvasPowerUp>().StartTheGame();
             Run(8);
             Assert.Equal("Gameplay", SceneManager.GetActiveScene().name);
-            Assert.Equal(stamina - 1, Data.PlayerInGameAsset.Stamina);
+            Assert.Equal(stamina - 1, Wallet.Stamina);
             Assert.Equal(Data.SelectedPlayCharacter.HeroID, GameplayConstructor.HeroID);
             Assert.Equal(1, Scene.StageManager.CurrentStageData);
             Assert.Equal(7 * Scene.StageManager.stageData.speedUp, Scene.PlayerMovement.currentSpeed);
@@ -181,10 +136,10 @@ namespace Game.Tests
             var platform = pools.poolHighGround1.Concat(pools.poolHighGround2).Concat(pools.poolHighGround3)
                 .Where(p => p.gameObject.activeSelf && p.position.x > Hero.position.x + 3).OrderBy(p => p.position.x).First();
             float left = platform.position.x - platform.GetComponent<BoxCollider2D>().size.x / 2;
-            while (Hero.position.x < left + 0.3f) Engine.Step();
+            StepUntil(() => Hero.position.x >= left + 0.3f);
             EasyTouch.StandInSwipe(EasyTouch.SwipeDirection.Up, Vector3.zero);
             Run(0.3f);
-            while (!cc.PlayerMovement.isGrounded) Engine.Step();
+            StepUntil(() => cc.PlayerMovement.isGrounded);
             Engine.Step();
             Assert.True(Hero.position.y > ground + 2);
             Assert.IsType<StickmanRunState>(State);
@@ -246,7 +201,7 @@ namespace Game.Tests
             Assert.Equal(3, cc.PlayerHealth.CurrentHealth);
             Assert.Equal(gold, Gold);
             Run(0.1f);
-            while (!cc.PlayerMovement.isGrounded) Engine.Step();
+            StepUntil(() => cc.PlayerMovement.isGrounded);
             float x = Hero.position.x;
             Run(1);
             Assert.Equal(x + 7, Hero.position.x, 1);
@@ -315,12 +270,12 @@ namespace Game.Tests
         public void ReviveCostsAThousandThenTwoThousandAndIsOfferedTwiceAtMost()
         {
             StartRun();
-            Data.PlayerInGameAsset.Gold = 999;
+            Wallet.Gold = 999;
             var saveMe = Die();
             Click(saveMe, "Button Gold");
             Assert.True(saveMe.isShowing);
             Assert.Equal(999, Gold);
-            Data.PlayerInGameAsset.Gold = 3000;
+            Wallet.Gold = 3000;
             Click(saveMe, "Button Gold");
             Assert.Equal(2000, Gold);
             HideClipEnds(saveMe);
@@ -341,7 +296,7 @@ namespace Game.Tests
         [Fact]
         public void HardModeDoublesTheDistanceAndTheKillScores()
         {
-            var cc = StartRun(GameMode.HARD);
+            var cc = StartRun(setup: () => GameplayConstructor.GameMode = GameMode.HARD);
             Run(3);
             var score = cc.PlayerScoreManager;
             Assert.Equal(score.DistanceRun * 97 * 2, score.TotalScore);

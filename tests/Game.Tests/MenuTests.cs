@@ -18,12 +18,6 @@ namespace Game.Tests
     // The jobs of the "Main" scene's menus, driven through their buttons and the methods those call.
     public class MenuTests : GameTest
     {
-        static PlayerInGameAsset Wallet => Data.PlayerInGameAsset;
-
-        static T Menu<T>() where T : MenuCanvas => CanvasController.Instance.listCanvas.OfType<T>().Single();
-
-        static void Click(GameObject button) => button.GetComponent<Button>().onClick.Invoke();
-
         static void Open(EMenuCanvas canvas)
         {
             Menu<CanvasMainMenu>().SwitchToCanvas((int)canvas);

@@ -258,12 +258,11 @@ namespace Game.Tests
         // ---- driving helpers ----
 
         static List<MenuCanvas> Canvases => CanvasController.Instance.listCanvas;
-        static MenuCanvas MainMenu => Canvases.Single(c => c.thisCanvas == EMenuCanvas.MAINMENU);
-        static SpinWheel.UI.SpinWheel Spin => Canvases.OfType<SpinWheel.UI.SpinWheel>().Single();
-        static TFCanvas TF => Canvases.OfType<TFCanvas>().Single();
+        static MenuCanvas MainMenu => Menu<CanvasMainMenu>();
+        static SpinWheel.UI.SpinWheel Spin => Menu<SpinWheel.UI.SpinWheel>();
+        static TFCanvas TF => Menu<TFCanvas>();
         static List<TFCardUi> Cards => Host.Get<List<TFCardUi>>(TF, "cardList");
         static TFManager Manager => Singleton<TFManager>.Instance;
-        static PlayerInGameAsset Wallet => Data.PlayerInGameAsset;
 
         // Runs frames; a canvas's hide clip ends with its OnFinishHideCanvas event.
         static void Settle(float seconds = 0.5f)
@@ -289,9 +288,9 @@ namespace Game.Tests
             Settle(1.5f);
         }
 
-        static void Click(Component root, string path) => Click(root.transform.Find(path).GetComponent<Button>());
-
         // A player can press only a shown button while input is on.
+        static new void Click(Component root, string path) => Click(root.transform.Find(path).GetComponent<Button>());
+
         static void Click(Button button)
         {
             Assert.True(button.gameObject.activeInHierarchy && GameEventSystem.Enable);

@@ -281,7 +281,7 @@ namespace Game.Tests
             Boot();
             var panel = Leaderboard(true);
             var table = Host.Get<RectTransform>(panel, "panelRewardList").GetComponent<LBRewardPanel>();
-            panel.transform.Find("Reward Button").GetComponent<Button>().onClick.Invoke();
+            Click(panel, "Reward Button");
             Run(0.05f);
             AssertOnTop(table);
             var rows = table.GetComponentsInChildren<LBRewardRowUi>();
@@ -293,10 +293,10 @@ namespace Game.Tests
             Assert.Equal(new[] { "Gold 500" }, Icons(rows[4]));
             Assert.Matches(@"^\d\dh:\d\dm:\d\ds$", Text(table, "resetTimeText"));
 
-            table.transform.Find("Close Button").GetComponent<Button>().onClick.Invoke();
+            Click(table, "Close Button");
             Assert.False(table.gameObject.activeSelf);
             Assert.False(Cover.enabled);
-            panel.transform.Find("Reward Button").GetComponent<Button>().onClick.Invoke();
+            Click(panel, "Reward Button");
             Assert.Equal(5, table.GetComponentsInChildren<LBRewardRowUi>().Length);
         }
 

@@ -6,8 +6,6 @@ using Gameplay.Character;
 using Gameplay.Combat;
 using Gameplay.Projectile;
 using UnityEngine;
-using UnityEngine.EventSystems;
-using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
 using Xunit;
@@ -17,33 +15,18 @@ using static ScriptableObjectData;
 namespace Game.Tests
 {
     // The heroes' skills, the carried power-ups, the pet and the monster form, played in the "Gameplay" scene.
-    public class SkillTests : GameTest
+    public class SkillTests : RunTest
     {
-        static ComponentCacher Scene => ComponentCacher.Instance;
-        static Transform Hero => ComponentCacher.PlayerTrans;
-
-        // A run of the hero as the menu hands it over, on empty grounds: its skills last 2 s and cool down for 4 s.
-        static ComponentCacher StartRun(int heroId, int petId = -1, float duration = 2)
+        // A run of the hero on empty grounds, as at a trial's end: its skills last 2 s and cool down for 4 s.
+        ComponentCacher StartRun(int heroId, int petId = -1, float duration = 2) => base.StartRun(heroId, hold: true, setup: () =>
         {
-            GameplayConstructor.ClearData();
-            GameplayConstructor.HeroID = heroId;
             GameplayConstructor.PetID = petId;
-            MainCharacterData.ResetData();
-            MainCharacterData.Health = 3;
             for (int i = 1; i < 4; i++)
             {
                 MainCharacterData.ListSkill[i].Duration = duration;
                 MainCharacterData.ListSkill[i].Cooldown = 4;
             }
-            SceneManager.LoadScene("Gameplay");
-            // Nothing is laid on the grounds, as at a trial's end: the foes and coins are each test's own.
-            Scene.StuffGenerater.generatorPaused = true;
-            Run(1.1f);
-            return Scene;
-        }
-
-        static void Press(string button) =>
-            GameObject.Find("Canvas Controller/" + button).GetComponent<EventTrigger>().StandInFire(EventTriggerType.PointerDown);
+        });
 
         // The hero's attack clip reaches its blade: every damage event the skills hooked on the model.
         static void ClipDamage()
@@ -152,7 +135,7 @@ namespace Game.Tests
             Run(15);
             Assert.Equal(1, cc.PlayerGoldManager.RuntimeBonusFactor);
         }
-    
+
         [Fact]
         public void ACarriedJetpackFliesTheHeroUnhittableUntilItsDistanceThenLands()
         {
@@ -164,14 +147,14 @@ namespace Game.Tests
             Assert.IsType<StickmanNoneState>(cc.StickmanController.CurrentState);
             Assert.True(jetpack.jetpackEffect.gameObject.activeSelf);
             Assert.True(cc.PlayerMovement.currentSpeed > 7);
-            new GameObject("Enemy Blade").AddComponent<EnemyAttacker>().MakeDamage();
+            Hit(1);
             Assert.Equal(3, cc.PlayerHealth.CurrentHealth);
             for (int i = 0; i < 60 && jetpack != null; i++) Run(1);
             Assert.True(jetpack == null);
             Assert.True(Hero.position.x >= 300);
             Run(2);
             Assert.IsType<StickmanRunState>(cc.StickmanController.CurrentState);
-            new GameObject("Enemy Blade").AddComponent<EnemyAttacker>().MakeDamage();
+            Hit(1);
             Assert.Equal(2, cc.PlayerHealth.CurrentHealth);
         }
 
@@ -190,7 +173,7 @@ namespace Game.Tests
                 Assert.Equal(Ground.groundHeight, pet.transform.position.y, 1);
             }
         }
-    
+
         [Fact]
         public void MonsterFormSwapsTheHeroSpeedsItUpRunsJumpsDashesAttacksAndTurnsBack()
         {
@@ -218,7 +201,7 @@ namespace Game.Tests
             Run(0.3f);
             Press("Button Jump");
             Assert.IsType<MonsterJump1State>(monster.currentState);
-            for (int i = 0; i < 60 && Hero.position.y < ground + 2.2f; i++) Engine.Step();
+            StepUntil(() => Hero.position.y >= ground + 2.2f, 1);
             EasyTouch.StandInSwipe(EasyTouch.SwipeDirection.Down, Vector3.zero);
             Run(0.2f);
             Assert.Equal(ground, Hero.position.y, 1);
@@ -227,7 +210,7 @@ namespace Game.Tests
             Assert.True(cc.PlayerHealth.CanBeHit);
             Assert.Equal(speed, cc.PlayerMovement.currentSpeed, 2);
         }
-    
+
         [Fact]
         public void TheBladeThrowersLongBladeWindBladesAndScytheWheelHitFoesWhileTheyLast()
         {
@@ -271,7 +254,7 @@ namespace Game.Tests
             Assert.False(wheel.gameObject.activeSelf);
             Assert.Equal(3, cc.PlayerHealth.CurrentHealth);
         }
-    
+
         [Fact]
         public void TheLightningHerosStackSkillsSpendAStackAPressHitFoesAndRefillAfterTheCooldown()
         {
@@ -306,7 +289,7 @@ namespace Game.Tests
             Assert.Equal(1, thunder.CurrentStack);
             Assert.Equal(3, cc.PlayerHealth.CurrentHealth);
         }
-    
+
         [Fact]
         public void TheCaptainThrowsHisShieldCallsTheHelicopterHealsAndRushes()
         {
@@ -332,9 +315,7 @@ namespace Game.Tests
             Assert.False(heli.gameObject.activeSelf);
             Assert.False(cc.PlayerInput.isSkillInUse);
 
-            var blade = new GameObject("Enemy Blade").AddComponent<EnemyAttacker>();
-            blade.MakeDamage();
-            blade.MakeDamage();
+            Hit(2);
             Assert.Equal(1, cc.PlayerHealth.CurrentHealth);
             Press("Button Skill 2");
             Assert.Equal(2, cc.PlayerHealth.CurrentHealth);
@@ -352,7 +333,7 @@ namespace Game.Tests
             Assert.True(foe.CurrentHealth < 100);
             Assert.Equal(1, rush.CurrentStack);
         }
-    
+
         [Fact]
         public void TheGunnerShootsAHomingRocketABulletStormAndAStarRocketThatBurstsIntoFragments()
         {
@@ -407,7 +388,7 @@ namespace Game.Tests
             Assert.Equal(8, Host.Get<List<StarRocketFragment>>(star, "fragmentPool").Count);
             Assert.Equal(3, cc.PlayerHealth.CurrentHealth);
         }
-    
+
         [Fact]
         public void TheMusicHerosSonicWavesCrescendoFlightAndAriaShieldDoTheirWork()
         {
@@ -442,7 +423,7 @@ namespace Game.Tests
 
             var aria = Object.FindObjectOfType<AriaOfPersistenceSkill>();
             Run(2);
-            while (!cc.PlayerMovement.isGrounded) Engine.Step();
+            StepUntil(() => cc.PlayerMovement.isGrounded);
             foe = Foe(Hero.position.x + 1.5f);
             Press("Button Skill 3");
             Engine.Step();
@@ -455,7 +436,7 @@ namespace Game.Tests
             Assert.True(cc.PlayerHealth.CanBeHit);
             Assert.Equal(3, cc.PlayerHealth.CurrentHealth);
         }
-    
+
         [Fact]
         public void TheDragonHerosDragonsShadowClonesAndMeteorsStrikeTheFoesAhead()
         {
@@ -497,7 +478,7 @@ namespace Game.Tests
             Assert.All(meteors, m => Assert.False(m.gameObject.activeSelf));
             Assert.Equal(3, cc.PlayerHealth.CurrentHealth);
         }
-    
+
         [Fact]
         public void IchigoHoversForHisComboXSlashesTheScreenAndSendsTornadoes()
         {
@@ -541,7 +522,7 @@ namespace Game.Tests
             Assert.Equal(2, tornado.CurrentStack);
             Assert.Equal(3, cc.PlayerHealth.CurrentHealth);
         }
-    
+
         [Fact]
         public void TheSwordSummonersFlyingSwordsAndHaloShootAtTheFoesAhead()
         {
@@ -602,7 +583,7 @@ namespace Game.Tests
             Assert.False(cc.PlayerInput.isSkillInUse);
             Assert.Equal(3, cc.PlayerHealth.CurrentHealth);
         }
-    
+
         [Fact]
         public void FallingBladesAreCutShortByThePortalAndTheBossEndAndReadyAgainOutOfThePortal()
         {

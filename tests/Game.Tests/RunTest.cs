@@ -1,0 +1,66 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Gameplay;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.StandIn;
+using static ScriptableObjectData;
+
+namespace Game.Tests
+{
+    // The tests played in "Gameplay": a run as the menu hands it over, its controls and a foe's blows.
+    public abstract class RunTest : GameTest
+    {
+        protected readonly List<GameState> states = new List<GameState>();
+
+        protected static ComponentCacher Scene => ComponentCacher.Instance;
+        protected static Transform Hero => ComponentCacher.PlayerTrans;
+
+        // The run's data (no bonuses; setup adds to it), then the scene's first seconds. A held generator lays
+        // nothing, so the foes and coins are the test's own.
+        protected ComponentCacher StartRun(int heroId = 0, int health = 3, bool hold = false, float seconds = 1.1f, Action setup = null)
+        {
+            GameplayConstructor.ClearData();
+            GameplayConstructor.HeroID = heroId;
+            MainCharacterData.ResetData();
+            MainCharacterData.Health = health;
+            setup?.Invoke();
+            SceneManager.LoadScene("Gameplay");
+            if (hold) Scene.StuffGenerater.generatorPaused = true;
+            GameStateManager.gameStateChanged += states.Add;
+            Run(seconds);
+            return Scene;
+        }
+
+        protected static void Press(string button) =>
+            GameObject.Find("Canvas Controller/" + button).GetComponent<EventTrigger>().StandInFire(EventTriggerType.PointerDown);
+
+        protected static T Canvas<T>() where T : GameplayCanvas => Scene.CanvasController.listCanvas.OfType<T>().Single();
+
+        protected static void StepUntil(Func<bool> done, float seconds = 10)
+        {
+            for (int i = 0; i < seconds * 60 && !done(); i++) Engine.Step();
+        }
+
+        // An enemy's blade lands (its attack clip's event), as often as asked.
+        protected static void Hit(int times)
+        {
+            var blade = new GameObject("Enemy Blade").AddComponent<EnemyAttacker>();
+            for (int i = 0; i < times; i++) blade.MakeDamage();
+        }
+
+        // The save-me hide clip ends: its event, then the overlay is off; a revive's clip then calls its two events.
+        protected static void HideClipEnds(CanvasSaveMe saveMe)
+        {
+            saveMe.OnFinishHidingCanvas();
+            saveMe.gameObject.SetActive(false);
+            if (!Scene.StickmanController.enabled)
+            {
+                Scene.StickmanController.ExploseOnReborn();
+                Scene.StickmanController.MoveOnReborn();
+            }
+        }
+    }
+}
