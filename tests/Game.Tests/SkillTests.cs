@@ -280,6 +280,31 @@ namespace Game.Tests
             Run(4.1f);
             Assert.Equal(2, flash.CurrentStack);
 
+            var spark = Object.FindObjectOfType<FinalSparkSkill>();
+            var light = Host.Get<GameObject>(spark, "lightWeapon");
+            foe = Foe(Hero.position.x + 3);
+            Press("Button Skill 2");
+            Assert.True(light.activeSelf);
+            Assert.IsType<StickmanRunAttackState>(cc.StickmanController.CurrentState);
+            Run(0.1f);
+            Assert.True(foe.CurrentHealth < 100);
+            // The light attack clip ends: it puts the light away (no code does) and ends the attack.
+            light.SetActive(false);
+            cc.StickmanController.FinishAttackAnimation();
+            Assert.Equal("1", spark.textStack.text);
+            Press("Button Skill 2");
+            light.SetActive(false);
+            cc.StickmanController.FinishAttackAnimation();
+            Assert.Equal("4", cc.ListTxtCDSkill[2].text);
+            Press("Button Skill 2");
+            Assert.False(light.activeSelf);
+            Run(4.1f);
+            Assert.Equal(2, spark.CurrentStack);
+            Press("Button Skill 2");
+            Assert.True(light.activeSelf);
+            light.SetActive(false);
+            cc.StickmanController.FinishAttackAnimation();
+
             var thunder = Object.FindObjectOfType<ThunderStormSkill>();
             foe = Foe(ComponentCacher.CameraTrans.position.x + 1);
             Press("Button Skill 3");
@@ -602,6 +627,31 @@ namespace Game.Tests
             Assert.True(cc.PlayerInput.isSkillInUse);
             cc.GameStateManager.InvokeGameStateEvent(GameState.FINISHBOSS);
             Assert.False(cc.PlayerInput.isSkillInUse);
+        }
+
+        [Fact]
+        public void FallingBladesAreCutShortByAReviveAndReadyAgainAtOnce()
+        {
+            var cc = StartRun(0, duration: 20);
+            var blades = Host.Get<List<FallBlade>>(Object.FindObjectOfType<BigBladeFallSkill>(), "fallBladePool");
+            var icon = cc.DurationSkillManager.listIconDuration[0].skillIcon.gameObject;
+            Press("Button Skill 1");
+            Run(0.5f);
+            Hit(3);
+            var saveMe = Canvas<CanvasSaveMe>();
+            StepUntil(() => saveMe.gameObject.activeSelf);
+            Assert.True(icon.activeSelf && cc.ListImgCDSkill[1].fillAmount > 0);
+            Assert.Contains(blades, blade => blade.gameObject.activeSelf);
+            Wallet.Gold = 5000;
+            saveMe.UseSaveMe(false);
+            HideClipEnds(saveMe);
+            Assert.Contains(GameState.REBORN, states);
+            Assert.False(icon.activeSelf);
+            Assert.All(blades, blade => Assert.False(blade.gameObject.activeSelf));
+            Assert.Equal(0, cc.ListImgCDSkill[1].fillAmount);
+            Assert.False(cc.PlayerInput.isSkillInUse);
+            Press("Button Skill 1");
+            Assert.True(cc.PlayerInput.isSkillInUse && icon.activeSelf);
         }
     }
 }
