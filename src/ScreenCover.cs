@@ -51,18 +51,6 @@ public class ScreenCover : MonoBehaviour
         onShowLoading += OnShowLoadingHandler;
     }
 
-    /// <summary>
-    /// Unhooks the static entry points, so a destroyed cover is not called after a new one wakes.
-    /// </summary>
-    private void OnDestroy()
-    {
-        SceneManager.sceneLoaded -= SceneManager_sceneLoaded;
-        onShowProcessCover -= processCover.EnableProcessCover;
-        onShowToast -= toastMessage.ShowToast;
-        onShowUiElement -= ShowUIWithCoverHandler;
-        onShowLoading -= OnShowLoadingHandler;
-    }
-
     private void OnEnable()
     {
         canvas.worldCamera = GameCameraUI.CameraUI;
