@@ -1,3 +1,4 @@
+global using GameplayStatistics = GameStatistics;
 using System;
 using System.Collections.Generic;
 using System.Runtime.Serialization;

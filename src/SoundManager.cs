@@ -87,18 +87,6 @@ public class SoundManager : Singleton<SoundManager>
         return text ?? key;
     }
 
-    public void ChangeLanguage(string language)
-    {
-        currentLanguage = language;
-        gameSettingData.currentLanguage = language;
-        gameSettingData.engOn = language == "ENG";
-        SaveSetting();
-        if (languageChanged != null)
-        {
-            languageChanged();
-        }
-    }
-
     public void ToggleMuteMusic(bool isOn)
     {
         musicOn = isOn;

@@ -89,7 +89,7 @@ namespace Gameplay
         /// </summary>
         public void CacheComponent()
         {
-            anim = GetComponentInChildren<Animator>(true);
+            anim = GetComponentInChildren<Animator>();
             trans = transform;
             bossHealth = GetComponent<BossHealth>();
             gameStateManager = ComponentCacher.Instance.GameStateManager;

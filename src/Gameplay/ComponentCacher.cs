@@ -1,4 +1,3 @@
-global using GameplayStatistics = GameStatistics;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;

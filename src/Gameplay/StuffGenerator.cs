@@ -212,16 +212,20 @@ namespace Gameplay
         }
 
         /// <summary>
-        /// The stage's next boss: a copy of its inactive object, which finds its states and
-        /// transform before its OnEnable makes it appear.
+        /// The stage's next boss: a copy of its inactive object, shown with its controller off so
+        /// that it finds its states, animator and transform before the controller's OnEnable
+        /// makes it appear.
         /// </summary>
         private void BringInBoss()
         {
             List<int> listBossID = stageManager.stageData.listBossID;
             GameObject boss = Instantiate(listBoss[listBossID[listBossID.Count - stageManager.numberOfBoss]]);
-            boss.GetComponent<BossController>().CacheComponent();
-            boss.GetComponent<BossHealth>().CacheComponent();
+            BossController controller = boss.GetComponent<BossController>();
+            controller.enabled = false;
             boss.SetActive(true);
+            controller.CacheComponent();
+            boss.GetComponent<BossHealth>().CacheComponent();
+            controller.enabled = true;
         }
 
         private IEnumerator BringInNextBoss()

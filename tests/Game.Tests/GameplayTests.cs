@@ -63,10 +63,10 @@ namespace Game.Tests
             Assert.Equal(7 * Scene.StageManager.stageData.speedUp, Scene.PlayerMovement.currentSpeed);
             Assert.IsType<StickmanRunState>(State);
             Assert.Equal(Data.GetCharacterData(GameplayConstructor.HeroID).Health, Scene.PlayerHealth.CurrentHealth);
-            float x = Hero.position.x, marker = Scene.VirtualRoad.rectTransform.anchoredPosition.x;
+            float x = Hero.position.x, marker = Scene.VirtualRoad.rectTransform.anchoredPosition3D.x;
             Run(1);
             Assert.Equal(x + 7, Hero.position.x, 1);
-            Assert.True(Scene.VirtualRoad.rectTransform.anchoredPosition.x > marker);
+            Assert.True(Scene.VirtualRoad.rectTransform.anchoredPosition3D.x > marker);
         }
 
         [Fact]

@@ -291,7 +291,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void SettingsPersistAndTheLanguageRedrawsTheLabels()
+        public void SettingsPersist()
         {
             BootMenu();
             Open(EMenuCanvas.SETTING);
@@ -301,11 +301,6 @@ namespace Game.Tests
             setting.toggleVibrate.isOn = false;
             Assert.False(SoundManager.musicOn || SoundManager.vibrateOn);
             Assert.True(SoundManager.soundOn);
-            var quest = Menu<CanvasQuest>();
-            Assert.Equal("New quests every day", quest.refreshDailyQuest.text);
-            // A language without a table falls back to the keys.
-            SoundManager.Instance.ChangeLanguage("VIE");
-            Assert.Equal("Refresh Daily Quest", quest.refreshDailyQuest.text);
 
             Restart();
             BootMenu();
@@ -313,11 +308,6 @@ namespace Game.Tests
             setting = Menu<CanvasSetting>();
             Assert.False(setting.toggleMusic.isOn || setting.toggleVibrate.isOn);
             Assert.True(setting.toggleSound.isOn);
-            Assert.False(setting.toggleLanguage.isOn);
-            quest = Menu<CanvasQuest>();
-            Assert.Equal("Refresh Daily Quest", quest.refreshDailyQuest.text);
-            SoundManager.Instance.ChangeLanguage("ENG");
-            Assert.Equal("New quests every day", quest.refreshDailyQuest.text);
         }
 
         [Fact]

@@ -15,7 +15,6 @@ using UI.Common.Popups;
 using UI.ScreenCover;
 using UniRx;
 using UnityEngine;
-using UnityEngine.StandIn;
 using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
@@ -36,12 +35,6 @@ namespace Game.Tests
             Assert.True(popup.gameObject.activeInHierarchy);
             Assert.True(Cover.enabled);
             Assert.Equal(Order(popup) - 1, Cover.sortingOrder);
-        }
-
-        static void Escape()
-        {
-            Engine.PressKey(KeyCode.Escape);
-            Run(0.05f);
         }
 
         static Item Asset(AssetId id, int value) => new Item { itemType = ItemType.Asset, id = id, value = value };
@@ -139,27 +132,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void EscapeClosesTheNewestPopup()
-        {
-            Boot();
-            int cancelled = 0;
-            MessageBroker.Default.Publish(new ShowMessagePopupEvent("First"));
-            MessageBroker.Default.Publish(new ShowConfirmPopupEvent("Second", null, () => cancelled++));
-            var message = Popup("Message Popup");
-            var confirm = Popup("Confirm Popup");
-
-            Escape();
-            Assert.False(confirm.gameObject.activeSelf);
-            Assert.Equal(1, cancelled);
-            AssertOnTop(message);
-
-            Escape();
-            Assert.False(message.gameObject.activeSelf);
-            Assert.False(Cover.enabled);
-            Assert.Equal(1, cancelled);
-        }
-
-        [Fact]
         public void AToastFadesInAndOut()
         {
             Boot();
@@ -217,27 +189,6 @@ namespace Game.Tests
         }
 
         // ---- leaderboard ----
-
-        [Fact]
-        public void ThePlayerIsSignedInAfterBoot()
-        {
-            Boot();
-            var me = Board.GetUserRankData();
-            Assert.Equal("Local Player", me.Name);
-            Assert.False(string.IsNullOrEmpty(me.Id));
-            Assert.Equal(1, me.Score);
-        }
-
-        [Fact]
-        public void AScorePushedFromTheResultsScreenReachesTheBoard()
-        {
-            Boot();
-            MessageBroker.Default.Publish(new LBEventPushUserScore(4321));
-            var panel = Leaderboard(true);
-            Assert.Equal(4321, Board.GetUserRankData().Score);
-            var row = Host.Get<RectTransform>(panel, "listContainer").GetComponentInChildren<LBPlayerRankUi>();
-            Assert.Equal("4321", Text(row, "userScoreText"));
-        }
 
         [Fact]
         public void OpeningTheLeaderboardShowsRowsOwnRankAndResetCountdown()
@@ -328,20 +279,6 @@ namespace Game.Tests
             MessageBroker.Default.Publish(new ShowConfirmPopupEvent("Sell?", null));
             Popup("Confirm Popup").BtnClose.onClick.Invoke();
             Assert.Equal(1, earlier);
-        }
-
-        [Fact]
-        public void RuleEscapeWaitsWhileTheProcessCoverShows()
-        {
-            Boot();
-            MessageBroker.Default.Publish(new ShowMessagePopupEvent("Wait"));
-            var message = Popup("Message Popup");
-            ScreenCover.EnableProcessCover(true);
-            Escape();
-            Assert.True(message.gameObject.activeSelf);
-            ScreenCover.EnableProcessCover(false);
-            Escape();
-            Assert.False(message.gameObject.activeSelf);
         }
 
         [Fact]

@@ -122,12 +122,11 @@ namespace Publish.Common.Popups
             btnConfirm.gameObject.SetActive(true);
         }
         /// <summary>
-        /// Runs each time the popup is shown. It hides btnConfirm, restarts the three-second
-        /// delay and makes back press close this popup, the newest one shown.
+        /// Runs each time the popup is shown. It hides btnConfirm and restarts the three-second
+        /// delay.
         /// </summary>
         void OnEnable()
         {
-            ApplicationHandler.AddBackPressListenner(OnCloseClick, gameObject);
             if(btnConfirm != null)
             {
                 if (btnConfirm.gameObject.activeSelf)
