@@ -120,6 +120,7 @@ namespace Example
         static GameObject Enemy(string name, bool ranged)
         {
             var go = Template(name);
+            Add<Rigidbody2D>(go).isKinematic = true;
             var anim = Add<Animator>(Child("Model", go.transform, false));
             SoftBody(go, new Vector2(0.8f, 1.6f), 0.8f);
             Set(Add<Stat>(go), "originHealth", 1);
@@ -213,6 +214,7 @@ namespace Example
         static GameObject Boss(string name, bool boomerang)
         {
             var go = Template(name);
+            Add<Rigidbody2D>(go).isKinematic = true;
             var anim = Add<Animator>(Child("Model", go.transform, false));
             SoftBody(go, new Vector2(2, 3), 0, go.transform);
             var health = Add<BossHealth>(go);

@@ -223,7 +223,6 @@ namespace Example
             Set(components, "playerAnimator", model);
             var health = Add<PlayerHealth>(hero);
             health.uePlayerHit = new[] { Event(cacher.CamFollow.ShakeOnHit), Event(blood.MakeSplash) };
-            health.ueBlockDamage = new UnityEvent[0];
             var movement = Add<PlayerMovement>(hero);
             movement.jumpForce = new Vector2(0, 500);
             movement.jumpForce2 = new Vector2(0, 450);
@@ -232,11 +231,7 @@ namespace Example
             Set(movement, "whatIsGround", (LayerMask)(1 << GroundLayer));
             Engine.Fill(movement);
             Get<Transform>(movement, "upperRayPoint").localPosition = new Vector3(0, 1.2f, 0);
-            var input = Add<PlayerInput>(hero);
-            input.ueBaseAttack = new UnityEvent();
-            input.ueHitSkill1 = new UnityEvent();
-            input.ueHitSkill2 = new UnityEvent();
-            input.ueHitSkill3 = new UnityEvent();
+            Add<PlayerInput>(hero);
             Add<PlayerScoreManager>(hero);
             Filled<PlayerGoldManager>(hero);
             var controller = Filled<StickmanController>(hero);
@@ -274,12 +269,7 @@ namespace Example
         }
 
         // An OnActivitiveChange with its four event lists empty; the caller fills those it needs.
-        static OnActivitiveChange ActivityEvents(GameObject go)
-        {
-            var change = Add<OnActivitiveChange>(go);
-            foreach (var events in new[] { "onEnableEvent", "onDisableEvent", "delayedEvent", "awakeEvent" }) Set(change, events, new UnityEvent[0]);
-            return change;
-        }
+        static OnActivitiveChange ActivityEvents(GameObject go) => Add<OnActivitiveChange>(go);
 
         static BoxCollider2D Trigger(GameObject go, Vector2 size, Vector2 offset, int layer)
         {

@@ -44,7 +44,6 @@ namespace Example
         static AnimationEventTrigger Events(GameObject model)
         {
             var events = Add<AnimationEventTrigger>(model);
-            events.listEvents = new UnityEvent[0];
             events.makeDamageEvents = new List<UnityEvent> { new UnityEvent() };
             events.makeSoundEvents = new List<UnityEvent>();
             return events;
@@ -192,7 +191,6 @@ namespace Example
             s.longWeapon = Carrier("Long Weapon", s.transform, 6, 2);
             s.animModelStickEvent = Anim(hero).GetComponent<AnimationEventTrigger>();
             s.listEffectDir = new List<ParticleSystem> { Add<ParticleSystem>(Child("Dirt", s.transform, false)) };
-            s.fireBladeEvent = new UnityEvent();
             return s;
         }
 
@@ -201,7 +199,6 @@ namespace Example
             var s = Skill<WindBladeSkill>(hero, n);
             s.bladeSpeed = 20;
             s.animModelStickEvent = Anim(hero).GetComponent<AnimationEventTrigger>();
-            s.fireBladeEvent = new UnityEvent();
             s.weaponBox2D = hero.transform.Find("Impacter").GetComponent<BoxCollider2D>();
             Set(s, "blade1Pool", Carriers<Transform>("Wind A", s.transform, 3, 0.5f, 0.5f, null, 0.6f));
             Set(s, "blade2Pool", Carriers<Transform>("Wind B", s.transform, 3, 0.5f, 0.5f, null, 0.6f));
@@ -213,7 +210,6 @@ namespace Example
             var s = Skill<ScytheWheelSkill>(hero, n);
             s.bladeSpeed = 20;
             s.animModelStickEvent = Anim(hero).GetComponent<AnimationEventTrigger>();
-            s.fireBladeEvent = new UnityEvent();
             s.weaponBox2D = hero.transform.Find("Impacter").GetComponent<BoxCollider2D>();
             Set(s, "wheelPool", Carriers<Transform>("Wheel", s.transform, 3, 0.5f, 0.5f, null, 0.6f));
             Set(s, "asSFXWheel", Add<AudioSource>(s.gameObject));
@@ -449,7 +445,6 @@ namespace Example
             monster.playerRigid2D = hero.GetComponent<Rigidbody2D>();
             monster.playerInput = hero.GetComponent<PlayerInput>();
             monster.anim = anim;
-            monster.attackEvent = new UnityEvent();
             s.monsterController = monster;
             return s;
         }

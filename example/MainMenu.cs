@@ -96,6 +96,9 @@ namespace Example
 
             foreach (var canvas in controller.listCanvas) Engine.Fill(canvas);
             controller.listCanvas.AddRange(menuCanvases);
+            // What the code only turns on starts hidden: the daily quest's claim button and the pets' upgrade buttons.
+            quest.claimDailyQuestRewardButton.SetActive(false);
+            pet.listVisualPetInfo.ForEach(row => row.buttonUpgrade.SetActive(false));
 
             Click(hero.buttonUnlock, hero.UnlockCharacter);
             Click(hero.buttonSelect, hero.SelectMainCharacter);
@@ -122,17 +125,23 @@ namespace Example
 
             var daily = Add<CanvasDailyLoginReward>(Canvas("Canvas Daily Login Reward"));
             Add<Animator>(daily.gameObject);
+            // The confirm panel is there when the canvas wakes (it finds its Claim button in it) and is put away on the
+            // first frame, as the canvas's clip keys it; a day button shows it.
             var confirm = Child("Confirm Panel", daily.transform);
             AddButton("Claim", confirm.transform, () => daily.GetDailyReward(1));
+            var hide = ActivityEvents(confirm);
+            Set(hide, "awakeEvent", new[] { Event(() => hide.InvokeDelayedEvent(0)) });
+            Set(hide, "delayedEvent", new[] { Event(() => confirm.SetActive(false)) });
             Set(daily, "confirmPanel", confirm);
             Set(daily, "listRewardButton", Many(7, i =>
             {
                 var day = Add<Image>(Child("Day " + i, daily.transform));
                 Add<Image>(Child("Reward Icon", day.transform));
+                Add<Button>(day.gameObject).onClick.AddListener(Bind(daily.ShowPopupConfirm, i));
                 return day;
             }));
             Set(daily, "listRewardValue", Many(7, i => Add<Text>(Child("Day Value " + i, daily.transform))));
-            Set(daily, "listCheckIcon", Many(7, i => Child("Check Icon " + i, daily.transform)));
+            Set(daily, "listCheckIcon", Many(7, i => Hidden("Check Icon " + i, daily.transform)));
             Set(daily, "canvasAsset", asset);
             Set(daily, "canvasPet", pet);
             Engine.Fill(daily);

@@ -101,6 +101,18 @@ namespace UnityEngine.StandIn
             return o;
         }
 
+        // Unity's serializer leaves no serialized UnityEvent (or array of them) null: a new component gets empty ones.
+        internal static void NewEvents(Component c)
+        {
+            for (var t = c.GetType(); t.Assembly != stubs; t = t.BaseType)
+                foreach (var f in t.GetFields(Fields))
+                {
+                    var e = f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType;
+                    if (typeof(Events.UnityEventBase).IsAssignableFrom(e) && Serial.IsField(f) && f.GetValue(c) == null)
+                        f.SetValue(c, f.FieldType.IsArray ? Array.CreateInstance(e, 0) : Activator.CreateInstance(e));
+                }
+        }
+
         public static void Fill(Component c) => Fill(c, 1);
 
         static void Fill(Component c, int depth)

@@ -92,6 +92,7 @@ namespace UnityEngine
                 return tr;
             }
             var c = Add(type);
+            Engine.NewEvents(c);
             if (c is MonoBehaviour b && !asset && Engine.suspend == 0 && activeInHierarchy) Engine.Wake(b);
             return c;
         }

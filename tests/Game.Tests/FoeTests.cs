@@ -144,11 +144,10 @@ namespace Game.Tests
             return boss;
         }
 
-        // A hero's shot on the boss's soft body for a few steps.
+        // A hero's shot on the boss's soft body for a few steps: like the skills' carriers, it has no body of its own.
         static void Shoot(BossController boss, int damage = 1)
         {
             var shot = new GameObject("Hero Shot");
-            shot.AddComponent<Rigidbody2D>().isKinematic = true;
             shot.AddComponent<BoxCollider2D>().isTrigger = true;
             shot.AddComponent<SkillImpacter>().SetDamage(damage);
             shot.transform.position = boss.Body.SoftBody.transform.position;

@@ -29,33 +29,43 @@ namespace Game.Tests
             return saveMe;
         }
 
-        // A foe in the hero's way that dies by one blade, worth a bonus.
-        static void Foe(float x, int bonus)
+        static int Gold => Wallet.Gold;
+
+        // The main menu's play button, then the power-up screen's start, until the run is on.
+        void PlayFromTheMenu()
         {
-            var foe = new GameObject("Foe");
-            foe.SetActive(false);
-            foe.transform.position = new Vector3(x, Ground.groundHeight, 0);
-            var body = foe.AddComponent<Body>();
-            Host.Set(body, "bodyPivot", foe.transform);
-            Host.Set(body, "softBody", foe.AddComponent<BoxCollider2D>());
-            body.SoftBody.isTrigger = true;
-            foe.AddComponent<Stat>();
-            foe.AddComponent<BonusStuffGameplay>().listBonus.Add(new BonusUnit { bonusThing = BonusStuff.COIN, bonusValue = bonus });
-            Engine.Fill(foe.AddComponent<EnemyController>());
-            foe.SetActive(true);
+            Object.FindObjectOfType<Publish.CanvasMainMenu>().PrepareForTheRun(false);
+            Run(1);
+            Object.FindObjectOfType<Publish.CanvasPowerUp>().StartTheGame();
+            GameStateManager.gameStateChanged += states.Add;
+            Run(8);
         }
 
-        static int Gold => Wallet.Gold;
+        // The player fights until the boss falls: every skill button, and the attack button with its clip's hit and end.
+        static void FightTheBoss(BossController boss)
+        {
+            var clip = Hero.Find("Model").GetComponent<AnimationEventTrigger>();
+            for (int i = 0; i < 60 * 4 && boss.bossHealth.CurrentHealth > 0; i++)
+            {
+                for (int skill = 1; skill < 4; skill++) Press("Button Skill " + skill);
+                if (State is StickmanRunState)
+                {
+                    Press("Button Attack");
+                    Run(0.03f);
+                    foreach (var e in clip.makeDamageEvents.ToList()) e.Invoke();
+                    Run(0.15f);
+                    Scene.StickmanController.FinishAttackAnimation();
+                }
+                Run(0.07f);
+            }
+        }
 
         [Fact]
         public void MenuStartsARunOfTheSelectedHeroAtTheStageSpeed()
         {
             Boot();
             int stamina = Wallet.Stamina;
-            Object.FindObjectOfType<Publish.CanvasMainMenu>().PrepareForTheRun(false);
-            Run(1);
-            Object.FindObjectOfType<Publish.CanvasPowerUp>().StartTheGame();
-            Run(8);
+            PlayFromTheMenu();
             Assert.Equal("Gameplay", SceneManager.GetActiveScene().name);
             Assert.Equal(stamina - 1, Wallet.Stamina);
             Assert.Equal(Data.SelectedPlayCharacter.HeroID, GameplayConstructor.HeroID);
@@ -72,7 +82,9 @@ namespace Game.Tests
         [Fact]
         public void RunFillsRecycledGroundsAdvancesTheStageAndPortalsToTheNext()
         {
-            var cc = StartRun();
+            Boot();
+            PlayFromTheMenu();
+            var cc = Scene;
             cc.PlayerHealth.CanBeHit = false;
             var ground = GameObject.Find("Ground 0").transform;
             float x = ground.position.x;
@@ -88,20 +100,19 @@ namespace Game.Tests
             Assert.Equal(1, cc.StageManager.currentSubStage);
             Assert.DoesNotContain(GameState.INVOKEBOSS, states);
 
-            Run(12);
-            Assert.Single(states, GameState.INVOKEBOSS);
-            // The hero's blades empty the boss's health; its death clip calls its two events.
+            StepUntil(() => states.Contains(GameState.INVOKEBOSS), 20);
             var boss = Object.FindObjectOfType<BossController>();
-            boss.Stat.GetDamaged(boss.GetComponent<BossHealth>().CurrentHealth);
-            Run(8);
-            Assert.Contains(GameState.FINISHBOSS, states);
-            Assert.Equal(0, cc.StageManager.numberOfBoss);
-            Run(6.5f);
-            Assert.Equal(new[] { GameState.COMEINPORTAL, GameState.SWITCHSTAGE, GameState.COMEOUTPORTAL },
-                states.SkipWhile(s => s != GameState.COMEINPORTAL));
+            Assert.Null(boss.GetComponent<Boomerang>());
+            FightTheBoss(boss);
+            StepUntil(() => states.Contains(GameState.COMEOUTPORTAL), 15);
+            Assert.Equal(new[] { GameState.FINISHBOSS, GameState.KILLEDBOSS, GameState.BOSSEXPLOSE, GameState.COMEINPORTAL, GameState.SWITCHSTAGE, GameState.COMEOUTPORTAL },
+                states.SkipWhile(s => s != GameState.FINISHBOSS));
             Assert.Equal(2, cc.StageManager.CurrentStageData);
             Assert.Equal(1, Data.GameStatistics.HighStage);
             Assert.Equal(7 * cc.StageManager.stageData.speedUp, cc.PlayerMovement.currentSpeed, 3);
+            // Stage 2 ends with the boomerang boss.
+            StepUntil(() => states.Count(s => s == GameState.INVOKEBOSS) == 2, 40);
+            Assert.NotNull(Object.FindObjectOfType<BossController>().GetComponent<Boomerang>());
         }
 
         [Fact]
@@ -163,15 +174,15 @@ namespace Game.Tests
             Assert.True(picked > 0);
             Assert.Equal(picked, cc.PlayerGoldManager.CollectedGold);
 
-            Foe(Hero.position.x + 1.2f, 300);
-            Foe(Hero.position.x + 1.6f, 300);
+            Foe(Hero.position.x + 1.2f);
+            Foe(Hero.position.x + 1.6f);
             Press("Button Attack");
             cc.PlayerBaseAttack.MakeDamage();
             Engine.Step();
-            Assert.Equal(600, score.KillingPoint);
-            Assert.Contains(cc.TextMeshManager.listPointText, text => text.gameObject.activeSelf && text.text == "+300");
+            Assert.Equal(20, score.KillingPoint);
+            Assert.Contains(cc.TextMeshManager.listPointText, text => text.gameObject.activeSelf && text.text == "+10");
             Run(1.1f);
-            Assert.Equal(600 + 1000, score.KillingPoint);
+            Assert.Equal(20 + 1000, score.KillingPoint);
             Assert.Equal(score.KillingPoint + score.DistanceRun * 97, score.TotalScore);
         }
 

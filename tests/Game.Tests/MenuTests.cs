@@ -132,6 +132,10 @@ namespace Game.Tests
             Run(5);
             Assert.Equal(new[] { "Gameplay" }, loaded);
             Assert.False(Data.GetCharacterData(4).Available);
+            // The trial stage ends and the run goes back to the menu.
+            Gameplay.ComponentCacher.Instance.PlayerHealth.CanBeHit = false;
+            Run(40);
+            Assert.Equal(new[] { "Gameplay", "Main" }, loaded);
         }
 
         [Fact]
@@ -142,12 +146,13 @@ namespace Game.Tests
             var pet = Menu<CanvasPet>();
             var rows = pet.listVisualPetInfo;
             Wallet.ModifyAsset(AssetId.GOLD_ID, 1000);
+            Assert.DoesNotContain(rows, row => row.buttonUpgrade.activeSelf);
             Click(rows[0].buttonSummon);
             Assert.True(Data.GetPetData(0).Available);
             Assert.Equal(0, Wallet.Gold);
             Run(0.6f);
             Assert.Equal(0, Data.SelectedPlayCharacter.PetID);
-            Assert.True(rows[0].buttonUpgrade.activeSelf);
+            Assert.Equal(new[] { true, false }, rows.Take(2).Select(row => row.buttonUpgrade.activeSelf));
 
             pet.ExchangeMaterial((int)EPetMaterial.HEADSTONE);
             Assert.Equal(1, Wallet.Stamina);
@@ -238,6 +243,7 @@ namespace Game.Tests
         public void QuestsFollowTheStatisticsAndPayTheirRewards()
         {
             BootMenu();
+            Assert.False(Menu<CanvasQuest>().claimDailyQuestRewardButton.activeSelf);
             Data.GameStatistics.DistanceRunAGame = 600;
             Data.GameStatistics.TotalDistanceRun = 600;
             GameInit.Instance.DailyQuestManager.ReportData(EDailyQuest.RUNAGAME, 600);
@@ -266,11 +272,19 @@ namespace Game.Tests
         {
             BootMenu();
             var daily = Object.FindObjectOfType<CanvasDailyLoginReward>();
+            var confirm = Get<GameObject>(daily, "confirmPanel");
+            var checks = Get<List<GameObject>>(daily, "listCheckIcon");
             Assert.Equal(HashAnim.hashShowCanvas, State(daily));
-            Click(daily.transform.Find("Confirm Panel/Claim").gameObject);
+            Assert.False(confirm.activeSelf);
+            Assert.DoesNotContain(checks, check => check.activeSelf);
+            Click(daily.transform.Find("Day 0").gameObject);
+            Assert.True(confirm.activeSelf);
+            Run(3);
+            Click(confirm.transform.Find("Claim").gameObject);
             Assert.Equal(1500, Wallet.Gold);
             Assert.Equal(0, Data.GameStatistics.CurrentClaimedLoginReward);
             Assert.Equal(HashAnim.hashHideCanvas, State(daily));
+            Assert.Equal(new[] { true, false }, checks.Take(2).Select(check => check.activeSelf));
             daily.DestroyPanelOnClose();
             Assert.False(daily.gameObject.activeSelf);
 

@@ -1,7 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Common.Pooling;
+using Example;
 using Gameplay;
+using Gameplay.Character;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
@@ -38,6 +41,15 @@ namespace Game.Tests
             GameObject.Find("Canvas Controller/" + button).GetComponent<EventTrigger>().StandInFire(EventTriggerType.PointerDown);
 
         protected static T Canvas<T>() where T : GameplayCanvas => Scene.CanvasController.listCanvas.OfType<T>().Single();
+
+        // An "Enemy 0" at x, on the ground unless raised, spawned from the generator's pool as the run spawns it.
+        protected static Stat Foe(float x, float rise = 0)
+        {
+            var foe = ObjectPooler.Instance.GetPooledObject(Host.Get<List<ObjectPoolItem>>(Scene.StuffGenerater, "listEnemy")[0]);
+            foe.transform.position = new Vector3(x, Ground.groundHeight + rise, 0);
+            foe.SetActive(true);
+            return foe.GetComponent<Stat>();
+        }
 
         protected static void StepUntil(Func<bool> done, float seconds = 10)
         {

@@ -18,7 +18,7 @@ namespace Game.Tests
     public class SkillTests : RunTest
     {
         // A run of the hero on empty grounds, as at a trial's end: its skills last 2 s and cool down for 4 s.
-        ComponentCacher StartRun(int heroId, int petId = -1, float duration = 2) => base.StartRun(heroId, hold: true, setup: () =>
+        ComponentCacher StartRun(int heroId, int petId = -1, float duration = 2, int health = 3) => base.StartRun(heroId, health, true, setup: () =>
         {
             GameplayConstructor.PetID = petId;
             for (int i = 1; i < 4; i++)
@@ -32,32 +32,6 @@ namespace Game.Tests
         static void ClipDamage()
         {
             foreach (var e in Hero.Find("Model").GetComponent<AnimationEventTrigger>().makeDamageEvents.ToList()) e.Invoke();
-        }
-
-        // A sturdy foe at x, on the ground unless raised, in the game's own enemy parts.
-        static Stat Foe(float x, float rise = 0)
-        {
-            var foe = new GameObject("Foe");
-            foe.SetActive(false);
-            foe.transform.position = new Vector3(x, Ground.groundHeight + rise, 0);
-            foe.AddComponent<Rigidbody2D>().isKinematic = true;
-            var body = foe.AddComponent<Body>();
-            Host.Set(body, "bodyPivot", foe.transform);
-            var center = new GameObject("Center").transform;
-            center.SetParent(foe.transform);
-            center.localPosition = new Vector3(0, 1, 0);
-            Host.Set(body, "bodyCenter", center);
-            var soft = foe.AddComponent<BoxCollider2D>();
-            soft.isTrigger = true;
-            soft.size = new Vector2(1, 2);
-            soft.offset = new Vector2(0, 1);
-            Host.Set(body, "softBody", soft);
-            var stat = foe.AddComponent<Stat>();
-            Host.Set(stat, "originHealth", 100);
-            foe.AddComponent<BonusStuffGameplay>();
-            Engine.Fill(foe.AddComponent<EnemyController>());
-            foe.SetActive(true);
-            return stat;
         }
 
         [Fact]
@@ -76,7 +50,7 @@ namespace Game.Tests
             var blades = Host.Get<List<FallBlade>>(skill, "fallBladePool");
             Assert.True(blades[0].gameObject.activeSelf);
             Run(1.2f);
-            Assert.True(foe.CurrentHealth < 100);
+            Assert.Equal(0, foe.CurrentHealth);
             Run(1);
             Assert.False(cc.PlayerInput.isSkillInUse);
             Assert.False(cc.DurationSkillManager.listIconDuration[0].skillIcon.gameObject.activeSelf);
@@ -196,7 +170,7 @@ namespace Game.Tests
             Assert.IsType<MonsterRunAttackState>(monster.currentState);
             monsterModel.GetComponent<AnimationEventTrigger>().makeDamageEvents[0].Invoke();
             Run(0.05f);
-            Assert.True(foe.CurrentHealth < 100);
+            Assert.Equal(0, foe.CurrentHealth);
             monster.FinishAttackAnimation();
             Run(0.3f);
             Press("Button Jump");
@@ -223,7 +197,7 @@ namespace Game.Tests
             longBlade.fireBladeEvent.Invoke();
             Assert.True(longBlade.longWeapon.activeSelf);
             Run(0.05f);
-            Assert.True(foe.CurrentHealth < 100);
+            Assert.Equal(0, foe.CurrentHealth);
             cc.StickmanController.FinishAttackAnimation();
             Run(2.2f);
             Assert.False(cc.PlayerInput.isSkillInUse);
@@ -237,7 +211,7 @@ namespace Game.Tests
             ClipDamage();
             Assert.Single(pools, blade => blade.gameObject.activeSelf);
             Run(0.6f);
-            Assert.True(foe.CurrentHealth < 100);
+            Assert.Equal(0, foe.CurrentHealth);
             cc.StickmanController.FinishAttackAnimation();
             Run(2);
             Assert.True(wind.weaponBox2D.enabled);
@@ -249,7 +223,7 @@ namespace Game.Tests
             ClipDamage();
             Assert.True(wheel.gameObject.activeSelf);
             Run(0.8f);
-            Assert.True(foe.CurrentHealth < 100);
+            Assert.Equal(0, foe.CurrentHealth);
             Run(1.5f);
             Assert.False(wheel.gameObject.activeSelf);
             Assert.Equal(3, cc.PlayerHealth.CurrentHealth);
@@ -268,7 +242,7 @@ namespace Game.Tests
             Run(0.4f);
             Assert.True(Hero.position.x - x > 6);
             Assert.True(!flash.boxWeapon.activeSelf && flash.meshRenderer.enabled);
-            Assert.True(foe.CurrentHealth < 100);
+            Assert.Equal(0, foe.CurrentHealth);
             Assert.Equal("1", flash.textStack.text);
             Press("Button Skill 1");
             Run(0.4f);
@@ -287,7 +261,7 @@ namespace Game.Tests
             Assert.True(light.activeSelf);
             Assert.IsType<StickmanRunAttackState>(cc.StickmanController.CurrentState);
             Run(0.1f);
-            Assert.True(foe.CurrentHealth < 100);
+            Assert.Equal(0, foe.CurrentHealth);
             // The light attack clip ends: it puts the light away (no code does) and ends the attack.
             light.SetActive(false);
             cc.StickmanController.FinishAttackAnimation();
@@ -306,11 +280,11 @@ namespace Game.Tests
             cc.StickmanController.FinishAttackAnimation();
 
             var thunder = Object.FindObjectOfType<ThunderStormSkill>();
-            foe = Foe(ComponentCacher.CameraTrans.position.x + 1);
+            foe = Foe(ComponentCacher.CameraTrans.position.x);
             Press("Button Skill 3");
             Run(0.2f);
             Assert.All(Host.Get<List<Transform>>(thunder, "listThunder"), bolt => Assert.True(bolt.gameObject.activeSelf));
-            Assert.True(foe.CurrentHealth < 100);
+            Assert.Equal(0, foe.CurrentHealth);
             Assert.Equal(1, thunder.CurrentStack);
             Assert.Equal(3, cc.PlayerHealth.CurrentHealth);
         }
@@ -324,7 +298,7 @@ namespace Game.Tests
             Press("Button Attack");
             ClipDamage();
             Run(0.3f);
-            Assert.True(foe.CurrentHealth < 100);
+            Assert.Equal(0, foe.CurrentHealth);
             cc.StickmanController.FinishAttackAnimation();
 
             var helicopter = Object.FindObjectOfType<CaptainBackup>();
@@ -335,7 +309,7 @@ namespace Game.Tests
             Assert.NotEmpty(Host.Get<List<HelicopterProjectile>>(heli, "projectilePools"));
             foe = Foe(ComponentCacher.CameraTrans.position.x + 5);
             Run(0.7f);
-            Assert.True(foe.CurrentHealth < 100);
+            Assert.Equal(0, foe.CurrentHealth);
             Run(2.3f);
             Assert.False(heli.gameObject.activeSelf);
             Assert.False(cc.PlayerInput.isSkillInUse);
@@ -355,7 +329,7 @@ namespace Game.Tests
             Run(0.4f);
             Assert.True(Hero.position.x - x > 6);
             Assert.True(cc.PlayerHealth.CanBeHit);
-            Assert.True(foe.CurrentHealth < 100);
+            Assert.Equal(0, foe.CurrentHealth);
             Assert.Equal(1, rush.CurrentStack);
         }
 
@@ -368,7 +342,7 @@ namespace Game.Tests
             Press("Button Attack");
             ClipDamage();
             Run(0.25f);
-            Assert.True(foe.CurrentHealth < 100);
+            Assert.Equal(0, foe.CurrentHealth);
             cc.StickmanController.FinishAttackAnimation();
             foe.gameObject.SetActive(false);
             Run(0.3f);
@@ -382,7 +356,7 @@ namespace Game.Tests
             var rockets = Host.Get<List<GameObject>>(rocket, "projectilePool");
             Assert.True(Assert.Single(rockets).activeSelf);
             Run(0.6f);
-            Assert.True(foe.CurrentHealth < 100);
+            Assert.Equal(0, foe.CurrentHealth);
             cc.StickmanController.FinishAttackAnimation();
             Run(1.6f);
             Assert.Equal(Hero6BaseAttack.normalFire, gun.FireType);
@@ -396,7 +370,8 @@ namespace Game.Tests
             ClipDamage();
             Assert.Equal(8, Host.Get<List<Gameplay.Projectile.Projectile>>(storm, "bulletPool").Count(b => b.IsActive()));
             Run(0.3f);
-            Assert.True(foes.Count(f => f.CurrentHealth < 100) >= 2);
+            Assert.True(foes.Count(f => f.CurrentHealth == 0) >= 2);
+            foes.ForEach(f => f.gameObject.SetActive(false));
             cc.StickmanController.FinishAttackAnimation();
             Run(2);
             Assert.Equal(Hero6BaseAttack.normalFire, gun.FireType);
@@ -409,7 +384,7 @@ namespace Game.Tests
             star.FireStarRocket();
             star.FinishAttackAnimation();
             Run(0.4f);
-            Assert.True(foe.CurrentHealth < 100);
+            Assert.Equal(0, foe.CurrentHealth);
             Assert.Equal(8, Host.Get<List<StarRocketFragment>>(star, "fragmentPool").Count);
             Assert.Equal(3, cc.PlayerHealth.CurrentHealth);
         }
@@ -427,7 +402,7 @@ namespace Game.Tests
             sonic.FireSonicWave();
             Assert.Single(waves, wave => wave.IsObjectActive());
             Run(0.3f);
-            Assert.True(foe.CurrentHealth < 100);
+            Assert.Equal(0, foe.CurrentHealth);
             sonic.FireSonicWave();
             sonic.FireSonicWave();
             Assert.True(waves.Count(wave => wave.IsObjectActive()) >= 4);
@@ -455,7 +430,7 @@ namespace Game.Tests
             Assert.True(Host.Get<GameObject>(aria, "shieldEffect").activeSelf);
             Assert.False(cc.PlayerHealth.CanBeHit);
             Run(0.1f);
-            Assert.True(foe.CurrentHealth < 100);
+            Assert.Equal(0, foe.CurrentHealth);
             Run(2);
             Assert.False(Host.Get<GameObject>(aria, "shieldEffect").activeSelf);
             Assert.True(cc.PlayerHealth.CanBeHit);
@@ -465,7 +440,8 @@ namespace Game.Tests
         [Fact]
         public void TheDragonHerosDragonsShadowClonesAndMeteorsStrikeTheFoesAhead()
         {
-            var cc = StartRun(8);
+            // The foes that outlive the skills strike back, so the hero has the health to outlast them.
+            var cc = StartRun(8, health: 20);
             var dragon = Host.Get<DragonController>(Object.FindObjectOfType<DragonDanceSkill>(), "dragon1");
             Assert.False(dragon.gameObject.activeSelf);
             Press("Button Skill 1");
@@ -473,7 +449,7 @@ namespace Game.Tests
             Assert.True(dragon.gameObject.activeSelf);
             var foes = Enumerable.Range(0, 6).Select(i => Foe(ComponentCacher.CameraTrans.position.x - 2 + 2.5f * i, i % 3)).ToList();
             Run(2);
-            Assert.Contains(foes, foe => foe.CurrentHealth < 100);
+            Assert.Contains(foes, foe => foe.CurrentHealth == 0);
             Run(3);
             Assert.False(dragon.gameObject.activeSelf);
             Assert.False(cc.PlayerInput.isSkillInUse);
@@ -484,7 +460,7 @@ namespace Game.Tests
             Run(0.4f);
             var clones = Host.Get<List<TheShadowController>>(shadow, "clonePool").Where(clone => clone.IsActive()).ToList();
             Assert.Equal(2, clones.Count);
-            Assert.All(foes, foe => Assert.True(foe.CurrentHealth < 100));
+            Assert.All(foes, foe => Assert.True(foe.CurrentHealth == 0));
             clones.ForEach(clone => clone.DeactiveClone());
             Run(2);
             Assert.False(cc.PlayerInput.isSkillInUse);
@@ -497,11 +473,10 @@ namespace Game.Tests
             var meteors = Host.Get<List<Transform>>(meteor, "listMeteor");
             Assert.Contains(meteors, m => m.gameObject.activeSelf);
             Run(1.5f);
-            Assert.Contains(foes, foe => foe.CurrentHealth < 100);
+            Assert.Contains(foes, foe => foe.CurrentHealth == 0);
             Run(1.5f);
             Assert.False(cc.PlayerInput.isSkillInUse);
             Assert.All(meteors, m => Assert.False(m.gameObject.activeSelf));
-            Assert.Equal(3, cc.PlayerHealth.CurrentHealth);
         }
 
         [Fact]
@@ -516,10 +491,10 @@ namespace Game.Tests
             Assert.Equal(0, body.gravityScale);
             combo.MakeDamage();
             Run(0.05f);
-            Assert.True(near.CurrentHealth < 100);
+            Assert.Equal(0, near.CurrentHealth);
             combo.LaunchProjectTileX();
             Run(0.3f);
-            Assert.True(far.CurrentHealth < 100);
+            Assert.Equal(0, far.CurrentHealth);
             combo.FinishCastingSkill();
             Assert.IsNotType<StickmanNoneState>(cc.StickmanController.CurrentState);
             Assert.True(body.gravityScale > 0);
@@ -532,7 +507,7 @@ namespace Game.Tests
             Press("Button Skill 2");
             Run(0.05f);
             Assert.True(slasher.activeSelf && !cc.PlayerHealth.CanBeHit);
-            Assert.True(foe.CurrentHealth < 100);
+            Assert.Equal(0, foe.CurrentHealth);
             slash.FinishCastingSkill();
             Assert.True(!slasher.activeSelf && cc.PlayerHealth.CanBeHit);
 
@@ -540,7 +515,7 @@ namespace Game.Tests
             foe = Foe(Hero.position.x + 4);
             Press("Button Skill 3");
             Run(0.3f);
-            Assert.True(foe.CurrentHealth < 100);
+            Assert.Equal(0, foe.CurrentHealth);
             Press("Button Skill 3");
             Assert.Equal(0, tornado.CurrentStack);
             Run(4.1f);
@@ -560,7 +535,7 @@ namespace Game.Tests
             swords.FireSwordCallback2();
             Assert.Equal(3, swords.listMultiSwordBullet.Count(sword => sword.IsObjectActive()));
             Run(0.4f);
-            Assert.True(foe.CurrentHealth < 100);
+            Assert.Equal(0, foe.CurrentHealth);
             cc.StickmanController.FinishAttackAnimation();
             Run(2);
             Assert.All(swords.listMultiSwordBullet, sword => Assert.False(sword.IsObjectActive()));
@@ -575,7 +550,7 @@ namespace Game.Tests
             Run(0.5f);
             Assert.True(Host.Get<List<MultiSwordBullet>>(halo, "lightBulletPool").Count(light => light.IsObjectActive()) >= 2);
             Run(0.7f);
-            Assert.True(foe.CurrentHealth < 100);
+            Assert.Equal(0, foe.CurrentHealth);
             Run(1);
             Assert.False(haloEffect.gameObject.activeSelf);
             Assert.False(cc.PlayerInput.isSkillInUse);
@@ -593,7 +568,7 @@ namespace Game.Tests
             Engine.Step();
             Assert.True(tornado.dynamicWeapon.gameObject.activeInHierarchy && !model.activeSelf);
             Run(0.5f);
-            Assert.True(foe.CurrentHealth < 100);
+            Assert.Equal(0, foe.CurrentHealth);
             Run(2);
             Assert.True(!tornado.dynamicWeapon.gameObject.activeInHierarchy && model.activeSelf);
             Assert.False(cc.PlayerInput.isSkillInUse);
