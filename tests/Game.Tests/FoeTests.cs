@@ -23,16 +23,6 @@ namespace Game.Tests
 
         ComponentCacher StartRun() => base.StartRun(health: 6, hold: true, seconds: 2.2f);
 
-        static GameObject Spawn(ObjectPoolItem item, float ahead)
-        {
-            var go = ObjectPooler.Instance.GetPooledObject(item);
-            go.transform.position = new Vector3(HeroX + ahead, Ground.groundHeight, 0);
-            go.SetActive(true);
-            return go;
-        }
-
-        static ObjectPoolItem Enemy(int id) => Host.Get<List<ObjectPoolItem>>(Scene.StuffGenerater, "listEnemy")[id];
-
         // The attack button, then its clip's hit frame and end.
         static void Strike()
         {
@@ -52,11 +42,11 @@ namespace Game.Tests
         public void EnemyHitsTheHeroAndDiesByItsBladeForPointsKillsAndQuests()
         {
             StartRun();
-            Spawn(Enemy(0), 8);
+            Spawn(Enemy(0), HeroX + 8);
             Run(1.2f);
             Assert.Equal(5, Hp);
 
-            var enemy = Spawn(Enemy(0), 6);
+            var enemy = Spawn(Enemy(0), HeroX + 6);
             StepUntil(() => enemy.transform.position.x - HeroX <= 2.3f);
             int points = Points;
             Strike();
@@ -77,10 +67,10 @@ namespace Game.Tests
         {
             var cc = StartRun();
             var sword = Host.Get<ObjectPoolItem>(cc.StuffGenerater, "swordTrap");
-            Spawn(sword, 4);
+            Spawn(sword, HeroX + 4);
             Run(1);
             Assert.Equal(5, Hp);
-            var trap = Spawn(sword, 4);
+            var trap = Spawn(sword, HeroX + 4);
             StepUntil(() => trap.transform.position.x - HeroX <= 2);
             int points = Points;
             Strike();
@@ -118,7 +108,7 @@ namespace Game.Tests
         public void EnemyShotsFlyAtTheHeroHurtAndBreakOnImpactOrWhenHit()
         {
             StartRun();
-            var shooter = Spawn(Enemy(1), 9);
+            var shooter = Spawn(Enemy(1), HeroX + 9);
             Run(1.5f);
             Assert.Equal(5, Hp);
             var shot = Live("Enemy Shot").Single();
@@ -126,7 +116,7 @@ namespace Game.Tests
             Assert.Equal(Vector2.zero, shot.GetComponent<Rigidbody2D>().velocity);
             Assert.Equal(1, shooter.GetComponent<Stat>().CurrentHealth);
 
-            Spawn(Enemy(1), 9);
+            Spawn(Enemy(1), HeroX + 9);
             StepUntil(() => Live("Enemy Shot").Any(b => Shown(b, "Visual") && b.transform.position.x - HeroX <= 2.2f));
             var next = Live("Enemy Shot").First(b => Shown(b, "Visual"));
             Strike();

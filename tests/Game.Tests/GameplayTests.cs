@@ -44,7 +44,6 @@ namespace Game.Tests
         // The player fights until the boss falls: every skill button, and the attack button with its clip's hit and end.
         static void FightTheBoss(BossController boss)
         {
-            var clip = Hero.Find("Model").GetComponent<AnimationEventTrigger>();
             for (int i = 0; i < 60 * 4 && boss.bossHealth.CurrentHealth > 0; i++)
             {
                 for (int skill = 1; skill < 4; skill++) Press("Button Skill " + skill);
@@ -52,7 +51,7 @@ namespace Game.Tests
                 {
                     Press("Button Attack");
                     Run(0.03f);
-                    foreach (var e in clip.makeDamageEvents.ToList()) e.Invoke();
+                    ClipDamage();
                     Run(0.15f);
                     Scene.StickmanController.FinishAttackAnimation();
                 }

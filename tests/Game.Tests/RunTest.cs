@@ -42,13 +42,24 @@ namespace Game.Tests
 
         protected static T Canvas<T>() where T : GameplayCanvas => Scene.CanvasController.listCanvas.OfType<T>().Single();
 
-        // An "Enemy 0" at x, on the ground unless raised, spawned from the generator's pool as the run spawns it.
-        protected static Stat Foe(float x, float rise = 0)
+        protected static ObjectPoolItem Enemy(int id) => Host.Get<List<ObjectPoolItem>>(Scene.StuffGenerater, "listEnemy")[id];
+
+        // A copy from the generator's pool at x, on the ground unless raised, as the run spawns it.
+        protected static GameObject Spawn(ObjectPoolItem item, float x, float rise = 0)
         {
-            var foe = ObjectPooler.Instance.GetPooledObject(Host.Get<List<ObjectPoolItem>>(Scene.StuffGenerater, "listEnemy")[0]);
-            foe.transform.position = new Vector3(x, Ground.groundHeight + rise, 0);
-            foe.SetActive(true);
-            return foe.GetComponent<Stat>();
+            var go = ObjectPooler.Instance.GetPooledObject(item);
+            go.transform.position = new Vector3(x, Ground.groundHeight + rise, 0);
+            go.SetActive(true);
+            return go;
+        }
+
+        // An "Enemy 0" at x, on the ground unless raised.
+        protected static Stat Foe(float x, float rise = 0) => Spawn(Enemy(0), x, rise).GetComponent<Stat>();
+
+        // The hero's attack clip reaches its blade: every damage event the skills hooked on the model.
+        protected static void ClipDamage()
+        {
+            foreach (var e in Hero.Find("Model").GetComponent<AnimationEventTrigger>().makeDamageEvents.ToList()) e.Invoke();
         }
 
         protected static void StepUntil(Func<bool> done, float seconds = 10)

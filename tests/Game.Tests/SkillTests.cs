@@ -28,12 +28,6 @@ namespace Game.Tests
             }
         });
 
-        // The hero's attack clip reaches its blade: every damage event the skills hooked on the model.
-        static void ClipDamage()
-        {
-            foreach (var e in Hero.Find("Model").GetComponent<AnimationEventTrigger>().makeDamageEvents.ToList()) e.Invoke();
-        }
-
         [Fact]
         public void FallingBladesStartOnAPressShowTheirTimesHitAFoeEndAndAreReadyAfterTheCooldown()
         {
