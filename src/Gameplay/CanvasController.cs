@@ -17,7 +17,7 @@ namespace Gameplay
         public static event InvokeMenuCanvas invokeGameplayCanvasEvent;
 
         /// <summary>
-        /// Both subscriptions go to static events, so they outlive any single controller.
+        /// Both subscriptions go to static events; OnDestroy leaves them.
         /// </summary>
         private void Awake()
         {
@@ -40,6 +40,7 @@ namespace Gameplay
         /// </summary>
         private void OnDestroy()
         {
+            GameStateManager.gameStateChanged -= GameStateCallback;
             invokeGameplayCanvasEvent = null;
         }
 

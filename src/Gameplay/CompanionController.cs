@@ -29,6 +29,7 @@ namespace Gameplay
 
         private void OnDestroy()
         {
+            GameStateManager.gameStateChanged -= GameStateCallback;
         }
 
         private void GameStateCallback(GameState state)

@@ -20,6 +20,11 @@ namespace Gameplay
             GameStateManager.gameStateChanged += GameStateCallback;
         }
 
+        private void OnDestroy()
+        {
+            GameStateManager.gameStateChanged -= GameStateCallback;
+        }
+
         private void GameStateCallback(GameState state)
         {
             switch (state)

@@ -30,6 +30,11 @@ namespace Gameplay
             stuffGenerator = ComponentCacher.Instance.StuffGenerater;
         }
 
+        private void OnDestroy()
+        {
+            GameStateManager.gameStateChanged -= ReceiveGameStateEvent;
+        }
+
         // Update is called once per frame
         private void Update()
         {

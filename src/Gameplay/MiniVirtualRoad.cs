@@ -23,6 +23,10 @@ public class MiniVirtualRoad : MonoBehaviour {
 		StartCoroutine(GetPlayerTransform());
 		miniRoadLength = GetComponent<RectTransform>().rect.width;
 	}
+
+	void OnDestroy () {
+		GameStateManager.gameStateChanged -= GameStateCallback;
+	}
 	
 	// Update is called once per frame
 	void Update () {

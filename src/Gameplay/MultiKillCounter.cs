@@ -81,6 +81,7 @@ namespace Gameplay
 
         void OnDestroy()
         {
+            GameStateManager.gameStateChanged -= GameStateCallback;
             EnemyController.enemyKilled -= EnemyKilledCallback;
         }
 

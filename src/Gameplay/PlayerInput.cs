@@ -58,8 +58,13 @@ namespace Gameplay
             imageSkill3 = GameObject.Find("Canvas Controller/Button Skill 3").GetComponent<Image>();
             imageLockSkill3 = imageSkill3.rectTransform.Find("Image Lock").GetComponent<Image>();
 
-            // The handler is subscribed here and is never removed in this class.
+            // The handler is subscribed here and removed in OnDestroy.
             GameStateManager.gameStateChanged += GameStateCallback;
+        }
+
+        private void OnDestroy()
+        {
+            GameStateManager.gameStateChanged -= GameStateCallback;
         }
 
         private void GameStateCallback(GameState state)

@@ -66,6 +66,8 @@ namespace Gameplay
 
         private void OnDestroy()
         {
+            GameStateManager.gameStateChanged -= GameStateCallback;
+            GameStateManager.speedyChanged -= GameSpeedCallback;
             EasyTouch.On_SwipeEnd -= On_SwipeEnd;
         }
 

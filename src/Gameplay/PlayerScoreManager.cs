@@ -170,6 +170,7 @@ namespace Gameplay
         {
             BonusStuffGameplay.plusTheBonus -= PlusBonusCallback;
             EnemyController.enemyKilled -= EnemyKilledCallback;
+            GameStateManager.gameStateChanged -= GameStateCallback;
             GameInit.Instance.DailyQuestManager.ReportData(EDailyQuest.KILLADAY, enemyKilled);
             GameInit.Instance.DailyQuestManager.ReportData(EDailyQuest.KILLAGAME, enemyKilled);
             // The distance is reported before PlayerScoreStatistics, which resets it to zero.

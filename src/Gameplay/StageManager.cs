@@ -64,6 +64,11 @@ namespace Gameplay
             GameStateManager.gameStateChanged += GameStateCallback;
         }
 
+        private void OnDestroy()
+        {
+            GameStateManager.gameStateChanged -= GameStateCallback;
+        }
+
         private IEnumerator Start()
         {
             CacheComponent();

@@ -137,6 +137,7 @@ namespace Gameplay
 
         void OnDestroy()
         {
+            GameStateManager.gameStateChanged -= GameStateCallback;
             DoListenToTheSwipeEvent(false);
         }
 

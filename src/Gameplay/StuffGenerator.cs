@@ -52,6 +52,11 @@ namespace Gameplay
             gameStateManager = ComponentCacher.Instance.GameStateManager;
         }
 
+        private void OnDestroy()
+        {
+            GameStateManager.gameStateChanged -= GameStateCallback;
+        }
+
         private void Update()
         {
             if (isPortalOpen && ComponentCacher.PlayerTrans.position.x >= portal.position.x)
