@@ -422,7 +422,8 @@ namespace Gameplay
                 currentState = runState;
                 
             }
-            currentState = fallState;
+            else
+                currentState = fallState;
             enabled = true;
         }
 
