@@ -16,6 +16,11 @@ namespace Gameplay
             GameStateManager.gameStateChanged += GameStateChangedCallback;
         }
 
+        private void OnDestroy()
+        {
+            GameStateManager.gameStateChanged -= GameStateChangedCallback;
+        }
+
         private void GetPetComponent()
         {
             if (ScriptableObjectData.GameplayConstructor.PetID >= 0)

@@ -219,6 +219,19 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ARevivedHeroKeepsItsPetWhereItWas()
+        {
+            StartRun(hold: true, setup: () => GameplayConstructor.PetID = 1);
+            var pet = Object.FindObjectOfType<CompanionController>().transform;
+            var saveMe = Die();
+            float x = pet.position.x;
+            Wallet.Gold = 1000;
+            Click(saveMe, "Button Gold");
+            HideClipEnds(saveMe);
+            Assert.Equal(x, pet.position.x);
+        }
+
+        [Fact]
         public void GivingUpShowsTheResultsCreditsGoldAndSavesTheScoreThenFinishReturnsToMain()
         {
             var cc = StartRun();
