@@ -31,6 +31,7 @@ namespace Gameplay
         {
             if (string.Equals(arg0.name, "Gameplay"))
             {
+                GameStateManager.gameStateChanged -= GameStateCallback;
                 GameStateManager.gameStateChanged += GameStateCallback;
             }
             else
@@ -41,6 +42,12 @@ namespace Gameplay
                     gameObject.SetActive(false);
                 }
             }
+        }
+
+        private void OnDestroy()
+        {
+            SceneManager.sceneLoaded -= SceneManagerOnSceneLoaded;
+            GameStateManager.gameStateChanged -= GameStateCallback;
         }
 
         private void OnEnable()

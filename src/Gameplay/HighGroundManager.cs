@@ -19,6 +19,16 @@ namespace Gameplay
         }
 
         /// <summary>
+        /// The platforms keep themselves across scenes, so they go with the manager that made them.
+        /// </summary>
+        private void OnDestroy()
+        {
+            poolHighGround1.ForEach(p => Destroy(p.gameObject));
+            poolHighGround2.ForEach(p => Destroy(p.gameObject));
+            poolHighGround3.ForEach(p => Destroy(p.gameObject));
+        }
+
+        /// <summary>
         /// Pool sizes are fixed at 10, 8 and 5 instances, created once in Awake and appended to
         /// whatever the lists already hold.
         /// </summary>

@@ -265,7 +265,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void PauseStopsTimeResumeRestoresItAndHomeReturnsToMain()
+        public void PauseStopsTimeResumeRestoresItAndHomeReturnsToMainLeavingNoPlatformsBehind()
         {
             var cc = StartRun();
             var pause = Canvas<CanvasPause>();
@@ -282,9 +282,13 @@ namespace Game.Tests
             Run(1);
             Assert.Equal(x + 7, Hero.position.x, 1);
             Click(cc.CanvasController, "Button Pause");
+            var platforms = Object.FindObjectOfType<HighGroundManager>();
+            var old = platforms.poolHighGround1.Concat(platforms.poolHighGround2).Concat(platforms.poolHighGround3).ToList();
             Click(pause, "Button Home");
             Assert.Equal("Main", SceneManager.GetActiveScene().name);
             Assert.Equal(1, Time.timeScale);
+            StartRun();
+            Assert.All(old, p => Assert.True(p == null));
         }
 
         // ---- the rules the jobs rest on ----
