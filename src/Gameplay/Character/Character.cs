@@ -109,6 +109,7 @@ namespace Gameplay.Character
         {
             if (string.Equals(arg0.name, "Gameplay"))
             {
+                GameStateManager.gameStateChanged -= OnGameStateChanged;
                 GameStateManager.gameStateChanged += OnGameStateChanged;
             }
             else
