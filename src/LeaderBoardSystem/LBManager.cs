@@ -75,11 +75,12 @@ namespace LeaderBoardSystem
         {
             if (userData.userRankData != null && eventMessage.playerRankData != null)
             {
-                if (userData.userRankData.Rank < eventMessage.playerRankData.Rank)
+                // Rank 1 is best, so a smaller number is a rise.
+                if (userData.userRankData.Rank > eventMessage.playerRankData.Rank)
                 {
                     MessageBroker.Default.Publish(default(LBEventUserRankUp));
                 }
-                else
+                else if (userData.userRankData.Rank < eventMessage.playerRankData.Rank)
                 {
                     MessageBroker.Default.Publish(default(LBEventUserRankDown));
                 }
@@ -152,16 +153,18 @@ namespace LeaderBoardSystem
                     string userId = userData.userRankData.Id;
                     Debug.Log("----- User Id: " + userId);
                     // Only the first entry matching the user's Id is taken. The republished event
-                    // runs OnGetUserRankData before this loop ends.
+                    // runs OnGetUserRankData before this loop ends, and before the entry is stored,
+                    // so it compares the stored rank with the new one.
                     foreach (var data in eventMessage.dataList)
                     {
                         if (data.Id == userId)
                         {
+                            MessageBroker.Default.Publish(new LBEventOnGetUserRankData(data));
+
                             userData.userRankData = data;
                                 
                             userData.RecordTime = System.DateTime.Now.Ticks;
                             
-                            MessageBroker.Default.Publish(new LBEventOnGetUserRankData(userData.userRankData));
                             Debug.Log("----- User Scoreeee: " + userData.userRankData.Score);
                             break;
                         }

@@ -227,6 +227,20 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ARiseFromYesterdaysRankIsReportedOnceAsARise()
+        {
+            Boot();
+            Leaderboard(true);
+            Leaderboard(false);
+            var moves = new List<string>();
+            MessageBroker.Default.Receive<LBEventUserRankUp>().Subscribe(_ => moves.Add("up"));
+            MessageBroker.Default.Receive<LBEventUserRankDown>().Subscribe(_ => moves.Add("down"));
+            Host.Get<LBUserData>(Board, "userData").userRankData.Rank = 5;
+            Leaderboard(true);
+            Assert.Equal(new[] { "up" }, moves);
+        }
+
+        [Fact]
         public void TheRewardTablePanelOpensAndCloses()
         {
             Boot();
