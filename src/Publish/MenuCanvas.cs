@@ -99,6 +99,8 @@ namespace Publish
 
 		public virtual void HideCanvas()
 		{
+			// A show still pending from a switch within delayShow is dropped.
+			CancelInvoke(HashAnim.showCanvas);
 			anim.Play(HashAnim.hashHideCanvas);
 		}
 

@@ -73,6 +73,12 @@ namespace Game.Tests
             Run(0.5f);
             Assert.True(main.isShowing && main.gameObject.activeSelf);
             Assert.Equal(HashAnim.hashShowCanvas, State(main));
+            // Back within the show delay: the canvas left is never shown.
+            main.SwitchToCanvas((int)EMenuCanvas.SPIN);
+            Run(0.1f);
+            main.SwitchToCanvas((int)EMenuCanvas.MAINMENU);
+            Run(0.5f);
+            Assert.False(Menu<SpinWheel.UI.SpinWheel>().gameObject.activeSelf);
 
             main.SwitchToCanvas((int)EMenuCanvas.SHOP);
             Assert.Equal(HashAnim.hashHideCanvas, State(main));
