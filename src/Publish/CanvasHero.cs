@@ -210,6 +210,7 @@ namespace Publish
             GameInit.Instance.GameDataManager.GameStatistics.CharacterUnlocked += 1;
             buttonUnlock.SetActive(false);
             buttonTry.SetActive(false);
+            textGoldBonus.gameObject.SetActive(true);
             ShowCharacterUnlockStatus(currentShowedID);
             SelectMainCharacter();
             StartCoroutine(canvasQuest.UpdateSpecificQuestStatus(EMainQuest.UNLOCKCHARACTER));
@@ -226,6 +227,7 @@ namespace Publish
             SoundManager.Instance.MakeSFXUISound(1);
             buttonUnlock.SetActive(false);
             buttonTry.SetActive(false);
+            textGoldBonus.gameObject.SetActive(true);
             // Only the lock icon for this hero is hidden, instead of recomputing status from the
             // saved data.
             listVisualCharacterInfo[characterID].iconLock.SetActive(false);
@@ -495,6 +497,8 @@ namespace Publish
             buttonTry.SetActive(!isAvailable);
             // Select is offered only when the browsed hero differs from the play hero.
             buttonSelect.SetActive(currentShowedID != GameplayConstructor.HeroID);
+            // Shown again here; the locked priced cases below hide it.
+            textGoldBonus.gameObject.SetActive(true);
             // Only IDs 0 to 8 are supported; any other ID throws. The price texts here must match
             // the amounts charged in UnlockCharacter.
             switch (characterID)

@@ -109,8 +109,10 @@ namespace Game.Tests
             Assert.Equal("300钻石", hero.textPrice.text);
 
             Wallet.ModifyAsset(AssetId.GEM_ID, 250);
+            Assert.False(hero.textGoldBonus.gameObject.activeSelf);
             Click(hero.buttonUnlock);
             Assert.True(Data.GetCharacterData(2).Available);
+            Assert.True(hero.textGoldBonus.gameObject.activeSelf);
             Assert.Equal(50, Wallet.Gem);
             Assert.Equal(2, Data.SelectedPlayCharacter.HeroID);
             Assert.Equal(2, GameplayConstructor.HeroID);
@@ -424,6 +426,7 @@ namespace Game.Tests
 
             Click(icons[0].gameObject);
             Run(0.6f);
+            Assert.True(hero.textGoldBonus.gameObject.activeSelf);
             Click(skill.buttonUpgrade);
             Click(skill.buttonUpgrade);
             Assert.Equal(2, Data.GetCharacterData(0).LevelSkill[0]);
