@@ -207,6 +207,9 @@ namespace Game.Tests
             Click(Get<GameObject>(slot, "buttonBuy"));
             Assert.Equal(90, Wallet.Gem);
             Assert.Equal("1", Get<Text>(slot.GetComponent<PowerUpShower>(), "txtVolume").text);
+            // A passive one is carried only after a tap on Use.
+            Assert.False(Data.BoughtPowerUpData.IsCarryPowerUp(EPowerUp.PLUSHEALTH));
+            Click(Get<GameObject>(slot, "buttonUse"));
             Assert.True(Data.BoughtPowerUpData.IsCarryPowerUp(EPowerUp.PLUSHEALTH));
 
             var loaded = ScenesLoaded();
@@ -493,6 +496,29 @@ namespace Game.Tests
             Assert.Empty(loaded);
             Assert.Equal(0, Wallet.Stamina);
             Assert.Equal(1, Data.BoughtPowerUpData.GetPowerUpItemValue(EPowerUp.PLUSHEALTH));
+        }
+
+        [Fact]
+        public void ASpentPowerUpsSlotOffersOnlyBuyWhenShownAgain()
+        {
+            BootMenu();
+            var main = Menu<CanvasMainMenu>();
+            var powerUp = Menu<CanvasPowerUp>();
+            main.PrepareForTheRun(false);
+            Run(0.4f);
+            var slot = powerUp.GetComponentsInChildren<CanvasPowerUpSlotView>().Single(s => Get<EPowerUp>(s, "powerUp") == EPowerUp.MAGNET);
+            var parts = new[] { "buttonBuy", "buttonUse", "coverUsing" }.Select(field => Get<GameObject>(slot, field)).ToList();
+            Click(parts[0]);
+            Assert.Equal(new[] { false, false, true }, parts.Select(part => part.activeSelf));
+
+            // A run spends it, then the screen opens again.
+            main.SwitchToCanvas((int)EMenuCanvas.MAINMENU);
+            Run(0.4f);
+            powerUp.OnFinishHideCanvas();
+            Data.BoughtPowerUpData.ModifyPowerUpItem(EPowerUp.MAGNET, -1);
+            main.PrepareForTheRun(false);
+            Run(0.4f);
+            Assert.Equal(new[] { true, false, false }, parts.Select(part => part.activeSelf));
         }
 
         [Fact]
