@@ -23,6 +23,17 @@ public class BoughtPowerUpData
         carryPowerUps = new List<EPowerUp>();
     }
 
+    /// <summary>
+    /// OnDeserializing runs before stored fields are read, so a save made before these optional
+    /// fields existed loads them empty instead of null.
+    /// </summary>
+    [OnDeserializing]
+    void SetDefaultOptionalValue(StreamingContext sc)
+    {
+        powerUpData = new Dictionary<EPowerUp, int>();
+        carryPowerUps = new List<EPowerUp>();
+    }
+
     public List<EPowerUp> CarryPowerUps
     {
         get { return carryPowerUps; }

@@ -1,7 +1,10 @@
 using System;
 using Object = UnityEngine.Object;
 using System.Collections.Generic;
+using System.IO;
+using System.Text.RegularExpressions;
 using GameEvent;
+using Publish;
 using UI.Common.Popups;
 using UniRx;
 using UnityEngine;
@@ -52,6 +55,25 @@ namespace Game.Tests
             Assert.Equal(2, Data.SelectedPlayCharacter.HeroID);
             Assert.Equal(petLevel, Data.GetPetData(1).Level);
             Assert.Equal(2, Data.BoughtPowerUpData.GetPowerUpItemValue(EPowerUp.MAGNET));
+        }
+
+        [Fact]
+        public void ASaveFromBeforeTheCarryListStillStartsARun()
+        {
+            Boot();
+            Data.BoughtPowerUpData.ModifyPowerUpItem(EPowerUp.PLUSHEALTH, 1);
+            // The record as an older version wrote it, without the carry list.
+            var path = Path.Combine(DataDir, "BoughtPowerUp.dat");
+            File.WriteAllText(path, Regex.Replace(File.ReadAllText(path), "<carryPowerUps[^>]*(/>|>.*?</carryPowerUps>)", "", RegexOptions.Singleline));
+            Restart();
+            Boot();
+            Run(1);
+            Menu<CanvasMainMenu>().PrepareForTheRun(false);
+            Run(0.4f);
+            Menu<CanvasPowerUp>().StartTheGame();
+            Run(5.2f);
+            Assert.Equal("Gameplay", SceneManager.GetActiveScene().name);
+            Assert.Equal(1, Data.BoughtPowerUpData.GetPowerUpItemValue(EPowerUp.PLUSHEALTH));
         }
 
         [Fact]
