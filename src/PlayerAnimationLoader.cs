@@ -4,11 +4,10 @@ using UnityEngine;
 
 public class PlayerAnimationLoader {
   /// <summary>
-  /// Skips the Animator, which stays null, so any non-null triggersToReset causes a failure when
-  /// ResetTrigger is called on it.
+  /// Keeps the controller; the triggers are reset on the Animator that drives the SkeletonAnimator.
   /// </summary>
   public static void LoadCharacterAnimation(SkeletonAnimator skeletonAnimator, SkeletonDataAsset skeletonDataAsset, string[] triggersToReset) {
-    LoadCharacterAnimation(null, skeletonAnimator, null, skeletonDataAsset, triggersToReset);
+    LoadCharacterAnimation(skeletonAnimator.GetComponent<Animator>(), skeletonAnimator, null, skeletonDataAsset, triggersToReset);
   }
 
   public static void LoadCharacterAnimation(Animator animator, SkeletonAnimator skeletonAnimator, RuntimeAnimatorController runtimeAnimatorController, SkeletonDataAsset skeletonDataAsset, string[] triggersToReset) {

@@ -160,7 +160,8 @@ public class ScreenCover : MonoBehaviour
             }
 
             popupsRect.gameObject.SetActive(false);
-            if (stackLayer.Contains(popupsRect))
+            // An unstacked popup is in no stack, yet the cover under it moves too.
+            if (stackLayer.Contains(popupsRect) || coverCanvas.enabled)
             {
                 stackLayer.Remove(popupsRect);
 

@@ -32,7 +32,9 @@ namespace Publish.Common
         void OnDestroy()
         {
             //we need to reset static field otherwise pending enable statement for newly created Canvas getting called within seen-loaded method
-            eventSystem = null;
+            // Only this instance's own: a newer instance may already have run Awake.
+            if (eventSystem == GetComponent<EventSystem>())
+                eventSystem = null;
         }
     }
 }
