@@ -123,7 +123,7 @@ public class GameInit : MonoBehaviour
             PlayerPrefs.SetInt("DayNumber", PlayerPrefs.GetInt("DayNumber") + 1);
             int HeroID = 0;
             // Days 1 and 2 give nothing, days 3 to 6 give hero 7 and day 7 onward gives hero 3.
-            // The unlock call and the counter increment repeat on every later day.
+            // A hero already unlocked is not unlocked or counted again.
             if(PlayerPrefs.GetInt("DayNumber") >= 3)
             {
                 HeroID = 7;
@@ -132,7 +132,7 @@ public class GameInit : MonoBehaviour
             {
                 HeroID = 3;
             }
-            if (HeroID != 0)
+            if (HeroID != 0 && !Instance.GameDataManager.GetCharacterData(HeroID).Available)
             {
                 Debug.Log("UnlockHero=================");
                 Instance.GameDataManager.UnlockCharacter(HeroID);

@@ -352,10 +352,9 @@ namespace Publish
             }
             else
             {
-                // The claim button stays on in the cleared state, so ClaimDailyQuestReward can
-                // still be called with an out-of-range ID; the try blocks there catch that.
+                // Nothing is left to claim, so the claim button is off in the cleared state.
                 dailyQuestProgressBar.SetActive(false);
-                claimDailyQuestRewardButton.SetActive(true);
+                claimDailyQuestRewardButton.SetActive(false);
                 dailyQuestContent.text = SoundManager.Instance.GetString("Daily Quest Cleared");
                 goldDailyReward.gameObject.SetActive(false);
                 staminaDailyReward.gameObject.SetActive(false);

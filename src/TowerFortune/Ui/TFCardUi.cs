@@ -152,7 +152,7 @@ namespace TowerFortune.Ui
 		                SetActive(false);
 		                MessageBroker.Default.Publish(new TFShowLosePanel());
 	                }
-	                else
+	                else if (isChoosen)
 	                {
 		                MessageBroker.Default.Publish(new TFShowWinPanel());
 	                }

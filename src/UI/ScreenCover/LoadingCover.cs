@@ -60,9 +60,8 @@ namespace UI.ScreenCover
             {
                 gameObject.SetActive(false);
 
-                // Only negative ids clear the sprite here, so with a positive id the hero image
-                // stays assigned.
-                if (loadingTextureId < 0)
+                // Only positive ids loaded a hero image, so only they clear and unload it.
+                if (loadingTextureId > 0)
                 {
                     loadingImage.sprite = null;
                     Resources.UnloadAsset(loadingTexture);
