@@ -90,10 +90,11 @@ namespace Publish
                 GameInit.Instance.GameDataManager.PlayerInGameAsset.IsAssetAvailable(AssetId.GEM_ID, powerUpItem.price);
             if (available)
             {
-                // Gems are taken, then one item is added; the redraw marks the other three carried
-                // and offers Use for the passive ones.
+                // Gems are taken, then one item is added and it is marked carried, so a purchase
+                // is always selected for the next run.
                 GameInit.Instance.GameDataManager.PlayerInGameAsset.ModifyAsset(AssetId.GEM_ID, -powerUpItem.price);
                 GameInit.Instance.GameDataManager.BoughtPowerUpData.ModifyPowerUpItem(powerUp, 1);
+                GameInit.Instance.GameDataManager.BoughtPowerUpData.AddCarryPowerUp(powerUp);
                 ShowPowerUpItemPlayerData();
             }
         }

@@ -207,9 +207,6 @@ namespace Game.Tests
             Click(Get<GameObject>(slot, "buttonBuy"));
             Assert.Equal(90, Wallet.Gem);
             Assert.Equal("1", Get<Text>(slot.GetComponent<PowerUpShower>(), "txtVolume").text);
-            // A passive one is carried only after a tap on Use.
-            Assert.False(Data.BoughtPowerUpData.IsCarryPowerUp(EPowerUp.PLUSHEALTH));
-            Click(Get<GameObject>(slot, "buttonUse"));
             Assert.True(Data.BoughtPowerUpData.IsCarryPowerUp(EPowerUp.PLUSHEALTH));
 
             var loaded = ScenesLoaded();

@@ -141,8 +141,8 @@ namespace TowerFortune.Ui
         
         private void OnRefresh(TFRefreshUi tfRefreshUi)
         {
-            // Refresh deals the cards itself, through its timer's TFChiaBai.
             Refresh();
+            RefreshCardReward();
         }
         
         private void OnContinuePlay(TFPlayOnEvent tfPlayOnEvent)
