@@ -43,6 +43,8 @@ namespace Publish
             if (available <= 0)
             {
                 buttonBuy.SetActive(true);
+                buttonUse.SetActive(false);
+                coverUsing.SetActive(false);
             }
             else
             {

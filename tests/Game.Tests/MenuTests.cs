@@ -73,6 +73,12 @@ namespace Game.Tests
             Run(0.5f);
             Assert.True(main.isShowing && main.gameObject.activeSelf);
             Assert.Equal(HashAnim.hashShowCanvas, State(main));
+            // Back within the show delay: the canvas left is never shown.
+            main.SwitchToCanvas((int)EMenuCanvas.SPIN);
+            Run(0.1f);
+            main.SwitchToCanvas((int)EMenuCanvas.MAINMENU);
+            Run(0.5f);
+            Assert.False(Menu<SpinWheel.UI.SpinWheel>().gameObject.activeSelf);
 
             main.SwitchToCanvas((int)EMenuCanvas.SHOP);
             Assert.Equal(HashAnim.hashHideCanvas, State(main));
@@ -103,8 +109,10 @@ namespace Game.Tests
             Assert.Equal("300钻石", hero.textPrice.text);
 
             Wallet.ModifyAsset(AssetId.GEM_ID, 250);
+            Assert.False(hero.textGoldBonus.gameObject.activeSelf);
             Click(hero.buttonUnlock);
             Assert.True(Data.GetCharacterData(2).Available);
+            Assert.True(hero.textGoldBonus.gameObject.activeSelf);
             Assert.Equal(50, Wallet.Gem);
             Assert.Equal(2, Data.SelectedPlayCharacter.HeroID);
             Assert.Equal(2, GameplayConstructor.HeroID);
@@ -418,6 +426,7 @@ namespace Game.Tests
 
             Click(icons[0].gameObject);
             Run(0.6f);
+            Assert.True(hero.textGoldBonus.gameObject.activeSelf);
             Click(skill.buttonUpgrade);
             Click(skill.buttonUpgrade);
             Assert.Equal(2, Data.GetCharacterData(0).LevelSkill[0]);
@@ -484,6 +493,29 @@ namespace Game.Tests
             Assert.Empty(loaded);
             Assert.Equal(0, Wallet.Stamina);
             Assert.Equal(1, Data.BoughtPowerUpData.GetPowerUpItemValue(EPowerUp.PLUSHEALTH));
+        }
+
+        [Fact]
+        public void ASpentPowerUpsSlotOffersOnlyBuyWhenShownAgain()
+        {
+            BootMenu();
+            var main = Menu<CanvasMainMenu>();
+            var powerUp = Menu<CanvasPowerUp>();
+            main.PrepareForTheRun(false);
+            Run(0.4f);
+            var slot = powerUp.GetComponentsInChildren<CanvasPowerUpSlotView>().Single(s => Get<EPowerUp>(s, "powerUp") == EPowerUp.MAGNET);
+            var parts = new[] { "buttonBuy", "buttonUse", "coverUsing" }.Select(field => Get<GameObject>(slot, field)).ToList();
+            Click(parts[0]);
+            Assert.Equal(new[] { false, false, true }, parts.Select(part => part.activeSelf));
+
+            // A run spends it, then the screen opens again.
+            main.SwitchToCanvas((int)EMenuCanvas.MAINMENU);
+            Run(0.4f);
+            powerUp.OnFinishHideCanvas();
+            Data.BoughtPowerUpData.ModifyPowerUpItem(EPowerUp.MAGNET, -1);
+            main.PrepareForTheRun(false);
+            Run(0.4f);
+            Assert.Equal(new[] { true, false, false }, parts.Select(part => part.activeSelf));
         }
 
         [Fact]
