@@ -20,7 +20,7 @@ namespace Gameplay
         
         private void Start()
         {
-            // Subscribed in Start. OnDestroy and OnSceneDestroy remove only the gotItem handler.
+            // Subscribed in Start. OnDestroy removes all three; OnSceneDestroy only the gotItem handler.
             GameplayItem.gotItem += GotItemCallback;
             GameStateManager.gameStateChanged += GameStateCallback;
             GameStateManager.onPlayerSpawned += OnPlayerSpawned;
@@ -36,6 +36,8 @@ namespace Gameplay
         private void OnDestroy()
         {
             GameplayItem.gotItem -= GotItemCallback;
+            GameStateManager.gameStateChanged -= GameStateCallback;
+            GameStateManager.onPlayerSpawned -= OnPlayerSpawned;
         }
 
         private void GotItemCallback(EGameplayItem item, float value)

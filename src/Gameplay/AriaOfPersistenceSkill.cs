@@ -36,6 +36,12 @@ namespace Gameplay
 			base.Awake ();
 			GameStateManager.gameStateChanged += GameStateCallback;
 		}
+
+		protected override void OnDestroy ()
+		{
+			base.OnDestroy ();
+			GameStateManager.gameStateChanged -= GameStateCallback;
+		}
 		
 		protected override void OnTriggerSkill ()
 		{

@@ -34,6 +34,12 @@ namespace Gameplay
             GameStateManager.gameStateChanged += GameStateCallback;
         }
 
+        protected override void OnDestroy()
+        {
+            base.OnDestroy();
+            GameStateManager.gameStateChanged -= GameStateCallback;
+        }
+
         private void GenerateBlade()
         {
             for (int i = 0; i < fallBladePool.Count; i++)

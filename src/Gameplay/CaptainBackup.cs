@@ -13,6 +13,12 @@ namespace Gameplay
             GameStateManager.gameStateChanged += GameStateCallback;
         }
 
+        protected override void OnDestroy()
+        {
+            base.OnDestroy();
+            GameStateManager.gameStateChanged -= GameStateCallback;
+        }
+
         /// <summary>
         /// Availability is checked here before the base trigger runs; duration comes from the skill
         /// base.

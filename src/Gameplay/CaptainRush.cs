@@ -53,6 +53,12 @@ namespace Gameplay
             InitTextStack();
         }
 
+        protected override void OnDestroy()
+        {
+            base.OnDestroy();
+            GameStateManager.gameStateChanged -= GameStateCallback;
+        }
+
         private void InitTextStack()
         {
             // Replaces the serialized reference with a clone attached to the skill icon.

@@ -62,8 +62,7 @@ namespace Gameplay
             AddListenerToSkillEvent(OnTriggerSkill);
             GetControlImage();
             GetSkillData();
-            // OnDestroy unsubscribes from silentShout but not from gameStateChanged, so this
-            // handler stays on the static event after the object is gone.
+            // Both static handlers are removed again in OnDestroy.
             SilentShout.silentShout += SilentShoutCallback;
             GameStateManager.gameStateChanged += UpdateSkillState;
         }
@@ -254,6 +253,7 @@ namespace Gameplay
         {
             
             SilentShout.silentShout -= SilentShoutCallback;
+            GameStateManager.gameStateChanged -= UpdateSkillState;
         }
         #endregion
         

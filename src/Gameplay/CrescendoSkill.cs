@@ -53,6 +53,12 @@ namespace Gameplay
             trailRender.sortingOrder = 3;
         }
 
+        protected override void OnDestroy()
+        {
+            base.OnDestroy();
+            GameStateManager.gameStateChanged -= GameStateCallback;
+        }
+
         protected override void OnTriggerSkill()
         {
             if (!IsAvailable()) return;

@@ -26,6 +26,12 @@ namespace Gameplay
 			dragon1.Init ();
 			dragon2.Init ();
 		}
+
+		protected override void OnDestroy ()
+		{
+			base.OnDestroy ();
+			GameStateManager.gameStateChanged -= GameStateCallback;
+		}
 		
 		protected override void OnTriggerSkill ()
 		{

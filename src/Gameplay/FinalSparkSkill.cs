@@ -41,6 +41,12 @@ namespace Gameplay
 
         }
 
+        protected override void OnDestroy()
+        {
+            base.OnDestroy();
+            GameStateManager.gameStateChanged -= GameStateCallback;
+        }
+
         private void GameStateCallback(GameState gameState)
         {
             switch (gameState)

@@ -34,6 +34,12 @@ namespace Gameplay
             GameStateManager.gameStateChanged += GameStateCallback;
         }
 
+        protected override void OnDestroy()
+        {
+            base.OnDestroy();
+            GameStateManager.gameStateChanged -= GameStateCallback;
+        }
+
         private void GenerateSword()
         {
             for (int i = 0; i < listMultiSwordBullet.Count; i++)

@@ -49,6 +49,12 @@ namespace Gameplay
             textStack.rectTransform.localScale = Vector3.one;
         }
 
+        protected override void OnDestroy()
+        {
+            base.OnDestroy();
+            GameStateManager.gameStateChanged -= GameStateCallback;
+        }
+
         protected override void OnTriggerSkill()
         {
             if (this.IsAvailable())

@@ -38,6 +38,12 @@ namespace Gameplay
 			baseAttack.onRocketLaunch.AddListener(OnRocketLaunch);
 		}
 
+		protected override void OnDestroy()
+		{
+			base.OnDestroy();
+			GameStateManager.gameStateChanged -= OnGameStateChanged;
+		}
+
 		private void OnGameStateChanged(GameState gamestate)
 		{
 			// These states kill the duration without DeactiveSkill, so the shots are put back here.

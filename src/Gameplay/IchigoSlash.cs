@@ -26,6 +26,12 @@ namespace Gameplay
 			GameStateManager.gameStateChanged += GameStateManagerOnGameStateChanged;
 		}
 
+		protected override void OnDestroy ()
+		{
+			base.OnDestroy ();
+			GameStateManager.gameStateChanged -= GameStateManagerOnGameStateChanged;
+		}
+
 		private void GameStateManagerOnGameStateChanged (GameState gameState)
 		{
 			switch (gameState)

@@ -56,6 +56,12 @@ namespace Gameplay
 			// Detached so the halo stays where it was placed instead of following the player.
 			haloEffect.parent = null;
 		}
+
+		protected override void OnDestroy ()
+		{
+			base.OnDestroy ();
+			GameStateManager.gameStateChanged -= GameStateCallback;
+		}
 		
 		private void InitHaloLightBullet ()
 		{

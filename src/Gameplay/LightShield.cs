@@ -17,6 +17,12 @@ namespace Gameplay
             GameStateManager.gameStateChanged += GameStateCallback;
         }
 
+        protected override void OnDestroy()
+        {
+            base.OnDestroy();
+            GameStateManager.gameStateChanged -= GameStateCallback;
+        }
+
         protected override void OnTriggerSkill()
         {
             // The base class does not check availability; each subclass must, or a press during

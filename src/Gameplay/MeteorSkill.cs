@@ -57,6 +57,12 @@ namespace Gameplay
 			GameStateManager.gameStateChanged += GameStateCallback;
 		}
 
+		protected override void OnDestroy()
+		{
+			base.OnDestroy();
+			GameStateManager.gameStateChanged -= GameStateCallback;
+		}
+
 		private void Init()
 		{
 			cameraTrans = ComponentCacher.CameraTrans;

@@ -40,6 +40,12 @@ namespace Gameplay
             GameStateManager.gameStateChanged += GameStateCallback;
         }
 
+        protected override void OnDestroy()
+        {
+            base.OnDestroy();
+            GameStateManager.gameStateChanged -= GameStateCallback;
+        }
+
         private void CacheComponent()
         {
             // Needs a child named "Monster Model" that has an Animator, otherwise this throws

@@ -42,6 +42,12 @@ namespace Gameplay
 			GenerateScytheBullet ();
 			GameStateManager.gameStateChanged += GameStateCallback;
 		}
+
+		protected override void OnDestroy ()
+		{
+			base.OnDestroy ();
+			GameStateManager.gameStateChanged -= GameStateCallback;
+		}
 		
 		private void GetComponents ()
 		{

@@ -27,6 +27,12 @@ namespace Gameplay
             this.detecter = GetComponent<BoxCollider2D>();
         }
 
+        protected override void OnDestroy()
+        {
+            base.OnDestroy();
+            GameStateManager.gameStateChanged -= GameStateCallback;
+        }
+
         private void GameStateCallback(GameState state)
         {
             switch (state)

@@ -55,6 +55,12 @@ namespace Gameplay
            GameStateManager.gameStateChanged += GameStateCallback;
         }
 
+        protected override void OnDestroy()
+        {
+            base.OnDestroy();
+            GameStateManager.gameStateChanged -= GameStateCallback;
+        }
+
         private void GetComponents()
         {
             playerBaseAttack = FindObjectOfType(typeof(PlayerBaseAttack)) as PlayerBaseAttack;

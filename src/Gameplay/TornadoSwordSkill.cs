@@ -20,8 +20,14 @@ namespace Gameplay
         protected override void Awake()
         {
             base.Awake();
-            // Subscribed for the object's lifetime; no unsubscribe is shown here.
+            // Subscribed for the object's lifetime; OnDestroy unsubscribes.
             GameStateManager.gameStateChanged += GameStateCallback;
+        }
+
+        protected override void OnDestroy()
+        {
+            base.OnDestroy();
+            GameStateManager.gameStateChanged -= GameStateCallback;
         }
 
         protected override void OnTriggerSkill()
