@@ -71,8 +71,10 @@ namespace Gameplay
         public override void SuddenInterrupt()
         {
             base.SuddenInterrupt();
-            // Restores control and speed without destroying the effect or this object, unlike
-            // Deactivate.
+            // Stops the flight and restores control, speed and hits without destroying the effect
+            // or this object, unlike Deactivate.
+            StopAllCoroutines();
+            playerHealth.SetPlayerHitListener();
             playerInput.SetLockControl(true);
             gameStateManager.InvokeSpeedyEvent(1f, false);
             GameStateManager.gameStateChanged -= GameStateCallback;

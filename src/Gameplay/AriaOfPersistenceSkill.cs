@@ -83,8 +83,9 @@ namespace Gameplay
 			shieldEffect.SetActive (false);
 			playerComponents.Stat.CanBeHit = true;
 			// Requires that the skill was triggered first, since the coroutine field is only set
-			// there.
+			// there. The weapon is put away too, in case the loop stopped in its active phase.
 			StopCoroutine (dynamicAttackCoroutine);
+			dynamicWeapon.SetActive (false);
 			sfxMusicShield.Stop ();
 		}
 		
@@ -95,7 +96,7 @@ namespace Gameplay
 			case GameState.COMEINPORTAL:
 			case GameState.FINISHBOSS:
 				// Stopping all coroutines here is what ends the attack loop on these states; the
-				// weapon may remain visible if it was active.
+				// interrupt puts the weapon away.
 				StopAllCoroutines ();
 				SuddenInterruptSkill ();
 				break;
@@ -107,7 +108,9 @@ namespace Gameplay
 			base.SuddenInterruptSkill ();
 			playerInput.IsSkillInUse (false, skillNumber);
 			sfxMusicShield.Stop ();
+			if (shieldEffect.activeSelf) playerComponents.Stat.CanBeHit = true;
 			shieldEffect.SetActive (false);
+			dynamicWeapon.SetActive (false);
 		}
 
 		protected override void SilentShoutCallback (float duration)
@@ -117,6 +120,8 @@ namespace Gameplay
 			}
 
 			durationSkillManager.KillCharacterDurationSkill ();
+			StopCoroutine (dynamicAttackCoroutine);
+			dynamicWeapon.SetActive (false);
 
 			shieldEffect.SetActive (false);
 			playerInput.IsSkillInUse (false, skillNumber);

@@ -143,7 +143,8 @@ namespace Gameplay
         }
 
         /// <summary>
-        /// Stops every coroutine on this component and refills stacks to max.
+        /// Stops every coroutine on this component, undoes a rush it cut short (its impacter is
+        /// out only while rushing) as the rush's own end does, and refills stacks to max.
         /// </summary>
         protected override void SuddenInterruptSkill()
         {
@@ -151,6 +152,13 @@ namespace Gameplay
             fxRush.Stop();
             playerInput.IsSkillInUse(false, skillNumber);
             StopAllCoroutines();
+            if (impacter.gameObject.activeSelf)
+            {
+                impacter.SetActive(false);
+                playerComponents.Stat.CanBeHit = true;
+                playerComponents.PlayerMovement.SetNormalGravityMultiplier(1f);
+                playerComponents.PlayerInput.SetLockControl(true);
+            }
             CurrentStack = maxStack;
         }
 

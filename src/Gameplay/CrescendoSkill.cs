@@ -40,6 +40,7 @@ namespace Gameplay
         private float delayWave = 0.2f;
         private int flyClip = Animator.StringToHash("Play Fly");
         private bool isAbleToSwipe = true;
+        private Tweener flyTween;
 
         protected override void Awake()
         {
@@ -79,7 +80,7 @@ namespace Gameplay
             playerComponents.PlayerMovement.Velocity = Vector2.zero;
             // The weapon, swipe demo and sound start only after the one-second climb to y 0
             // completes.
-            ComponentCacher.PlayerTrans.DOMoveY(0f, 1f).OnComplete(()=>{
+            flyTween = ComponentCacher.PlayerTrans.DOMoveY(0f, 1f).OnComplete(()=>{
                 weapon.gameObject.SetActive(true);
                 StartCoroutine(DoSwipeDemoCoroutine());
                 SoundManager.PlaySound(mainSound);
@@ -145,6 +146,16 @@ namespace Gameplay
         protected override void SuddenInterruptSkill()
         {
             base.SuddenInterruptSkill();
+            // A flight cut short (its trail is out only while flying) is ended as DeactiveSkill
+            // does, and its climb is killed before it brings the weapon out.
+            flyTween.Kill();
+            if (trail.gameObject.activeSelf)
+            {
+                playerComponents.Stat.CanBeHit = true;
+                UnsubscribeSwipeEvent();
+                stickmanController.EndFlyState();
+                playerComponents.PlayerMovement.SetNormalGravityMultiplier(1f);
+            }
             playerInput.IsSkillInUse(false, skillNumber);
             DeactivateSkillComponent();
             SoundManager.StopSound(mainSound);
@@ -155,6 +166,7 @@ namespace Gameplay
             // Only reacts when this skill is the one in use.
             if (!playerInput.IsUsingSpecificSkill(skillNumber)) return;
             durationSkillManager.KillCharacterDurationSkill();
+            flyTween.Kill();
             playerInput.IsSkillInUse(false, skillNumber);
             playerComponents.Stat.CanBeHit = true;
             SoundManager.StopSound(mainSound);

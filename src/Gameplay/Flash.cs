@@ -71,6 +71,7 @@ namespace Gameplay
             {
                 case GameState.COMEINPORTAL:
                     SuddenInterruptSkill();
+                    this.playerComponents.PlayerMovement.SetNormalGravityMultiplier(1);
                     break;
                 case GameState.REBORN:
                     SuddenInterruptSkill();
@@ -149,6 +150,11 @@ namespace Gameplay
             base.SuddenInterruptSkill();
             this.playerInput.IsSkillInUse(false, skillNumber);
             this.StopAllCoroutines();
+            // A dash cut short is undone as Surf's end does (its gravity on portal entry; a
+            // revive's START gives that back).
+            this.meshRenderer.enabled = true;
+            playerComponents.Body.EnableSoftBody(true);
+            this.boxWeapon.SetActive(false);
             // Any interrupt refills all stacks.
             this.CurrentStack = this.maxStack;
         }

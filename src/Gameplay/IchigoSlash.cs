@@ -56,8 +56,9 @@ namespace Gameplay
 				case GameState.BOSSEXPLOSE:
 				case GameState.FINISHBOSS:
 				case GameState.CLEARSTAGE:
-					// Hides the slasher and restores the hero's look and gravity if a state change
-					// cuts the cast short.
+					// Hides the slasher and restores the hero's look, hits and gravity if a state
+					// change cuts the cast short.
+					if (slasher.activeSelf) playerComponents.PlayerHealth.CanBeHit = true;
 					slasher.SetActive (false);
 					playerInput.IsSkillInUse(false, skillNumber);
 					characterRenderer.enabled = true;

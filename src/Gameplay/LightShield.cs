@@ -54,15 +54,18 @@ namespace Gameplay
             switch (state)
             {
                 case GameState.COMEINPORTAL:
-                    // Stopping all coroutines here also kills the countdown text. On entering a
-                    // portal only the visual is hidden; CanBeHit is left unchanged.
+                    // Stopping all coroutines here also kills the countdown text. A shield still
+                    // up is taken down as DeactiveSkill does, hits included.
                     StopAllCoroutines();
                     SuddenInterruptSkill();
+                    if (shieldEffect.activeSelf) playerComponents.Stat.CanBeHit = true;
                     shieldEffect.SetActive(false);
                     break;
                 case GameState.REBORN:
                     StopAllCoroutines();
                     SuddenInterruptSkill();
+                    if (shieldEffect.activeSelf) playerComponents.Stat.CanBeHit = true;
+                    shieldEffect.SetActive(false);
                     break;
             }
         }

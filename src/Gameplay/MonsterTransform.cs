@@ -33,6 +33,8 @@ namespace Gameplay
         public MonsterController monsterController;
         public PlayerHealth playerHealth;
 
+        IEnumerator transformerCoroutine;
+
         protected override void Awake()
         {
             base.Awake();
@@ -60,7 +62,7 @@ namespace Gameplay
             if (IsAvailable())
             {
                 base.OnTriggerSkill();
-                StartCoroutine(this.TransformerCoroutine());
+                StartCoroutine(this.transformerCoroutine = this.TransformerCoroutine());
             }
         }
 
@@ -160,25 +162,29 @@ namespace Gameplay
         {
             base.SuddenInterruptSkill();
             this.StopAllCoroutines();
-            // An active monster model marks the transformed state. If the swap hasn't happened
-            // yet, there is nothing to restore.
+            // The animator and hit immunity are taken at the start, before the swap, so they come
+            // back either way. An active monster model marks the transformed state: the models,
+            // speed and base attack cooldown are then restored as TransformToNormal does.
+            playerMovement.GetAnimatorComponent(this.characterModel);
             if (this.animMonster.gameObject.activeSelf)
             {
-                playerMovement.GetAnimatorComponent(this.characterModel);
                 this.SetCharacterModelActivitive(true);
                 this.SetMonsterModelActivitive(false);
-                this.playerComponents.Stat.CanBeHit = true;
+                ComponentCacher.Instance.PlayerBaseAttack.GetSkillData();
+                this.gameStateManager.InvokeSpeedyEvent(1f);
             }
+            this.playerComponents.Stat.CanBeHit = true;
         }
 
         void OnComingInPortal()
         {
+            // A transform still in its 0.5 s delay is stopped too, with the animator it took.
+            this.StopAllCoroutines();
+
+            playerMovement.GetAnimatorComponent(this.characterModel);
+
             if (this.animMonster.gameObject.activeSelf)
             {
-                this.StopAllCoroutines();
-
-                playerMovement.GetAnimatorComponent(this.characterModel);
-
                 this.stickmanController.SetPlayerActionControl();
 
                 this.playerInput.SetSkillControlButton();
@@ -211,6 +217,8 @@ namespace Gameplay
 
             durationSkillManager.KillCharacterDurationSkill();
             playerInput.IsSkillInUse(false, skillNumber);
+            // A transform still in its delay must not swap, speed up or override the cooldown later.
+            StopCoroutine(this.transformerCoroutine);
 
             ComponentCacher.Instance.PlayerBaseAttack.GetSkillData();
             StartCoroutine(this.TransformToNormal());

@@ -41,8 +41,8 @@ namespace Gameplay
 
         private IEnumerator TornadoCoroutine()
         {
-            // These effects are undone by DeactiveSkill, SilentShoutCallback or the FINISHBOSS
-            // branch; SuddenInterruptSkill restores CanBeHit but not the speed or attack lock.
+            // These effects are undone by DeactiveSkill, SilentShoutCallback, the FINISHBOSS
+            // branch or SuddenInterruptSkill.
             playerComponents.Stat.CanBeHit = false;
             ComponentCacher.Instance.PlayerBaseAttack.LockBaseAttack(true);
             activeTornado.Invoke();
@@ -92,8 +92,8 @@ namespace Gameplay
 					SuddenInterruptSkill();
 					break;
 				case GameState.FINISHBOSS:
-                    // Unlike the other states, a boss finish also resets speed and the attack lock
-                    // here, because SuddenInterruptSkill leaves them in place.
+                    // A boss finish resets speed and the attack lock here, whether or not the
+                    // tornado runs.
                     StopAllCoroutines();
 					deActiveTornado.Invoke();
                     SoundManager.StopSound(mainSound);
@@ -109,6 +109,13 @@ namespace Gameplay
 		{
 			base.SuddenInterruptSkill();
 			StopAllCoroutines();
+            // A tornado cut short (its weapon is out only while it spins) gives back the speed
+            // and the base attack, as DeactiveSkill does.
+            if (dynamicWeapon.gameObject.activeInHierarchy)
+            {
+                ComponentCacher.Instance.GameStateManager.InvokeSpeedyEvent(1, false);
+                ComponentCacher.Instance.PlayerBaseAttack.LockBaseAttack(false);
+            }
             playerComponents.Stat.CanBeHit = true;
 			deActiveTornado.Invoke();
             SoundManager.StopSound(mainSound);
