@@ -188,8 +188,10 @@ namespace Gameplay
             }
 
             // The fill drains from 1 to 0 over cooldown seconds, and when it completes it unlocks
-            // the skill. With cooldown 5, the fill is 0.5 after 2.5 seconds.
-            tweenerImageCooldown = DOTween.To(()=> 1, x=> imageCooldown.fillAmount = x , 0, cooldown)
+            // the skill. With cooldown 5, the fill is 0.5 after 2.5 seconds. A cooldown still
+            // running (after an early refresh) is killed first, so it cannot unlock this one.
+            tweenerImageCooldown.Kill();
+            tweenerImageCooldown = DOTween.To(()=> 1f, x=> imageCooldown.fillAmount = x , 0f, cooldown)
                 .OnComplete(OnSkillRefresh);
             coroutineTextCooldown = ShowTextCooldown();
             StartCoroutine(coroutineTextCooldown);

@@ -127,7 +127,7 @@ namespace Gameplay
             // started.
             if (imageCooldown.fillAmount != 0)
                 return;
-            tweenerImageCooldown = DOTween.To(() => 1, x => imageCooldown.fillAmount = x, 0,cooldown).OnComplete(() => {
+            tweenerImageCooldown = DOTween.To(() => 1f, x => imageCooldown.fillAmount = x, 0f,cooldown).OnComplete(() => {
                 CurrentStack = maxStack;
             });
             coroutineTextCooldown = ShowTextCooldown();
