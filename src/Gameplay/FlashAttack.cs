@@ -20,6 +20,7 @@ namespace Gameplay
             // The idle state is given back only after the boss has been placed again at the end.
             bossController.currentState = bossController.noneState;
             bossController.Body.EnableSoftBody(false);
+            bossController.anim.SetTrigger(HashAnim.fadeOutHashAnim);
             yield return new WaitForSeconds(fadeTime);
             // Parks the boss far off-screen while it is invisible.
             trans.localPosition = new Vector3(0f, -100, 10f);

@@ -243,6 +243,9 @@ namespace Gameplay
 
 		private void MakeMeteorFallSound()
 		{
+			if (SoundManager.soundOn == false)
+				return;
+
 			for (int i = 0; i < listFallSound.Count; i++)
 			{
 				if (!listFallSound[i].isPlaying)
