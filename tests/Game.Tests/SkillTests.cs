@@ -570,9 +570,7 @@ namespace Game.Tests
             var shield = Object.FindObjectOfType<LightShield>();
             Press("Button Skill 3");
             Assert.True(shield.shieldEffect.activeSelf && !cc.PlayerHealth.CanBeHit);
-            // The shout's note reaches the hero (SilentShout.MakePlayerSilent raises this event).
-            var shout = typeof(SilentShout).GetField("silentShout", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic);
-            ((SilentShout.Silent)shout.GetValue(null))(3);
+            Shout();
             Assert.True(!shield.shieldEffect.activeSelf && cc.PlayerHealth.CanBeHit);
             Assert.False(cc.PlayerInput.isSkillInUse);
             Assert.Equal(3, cc.PlayerHealth.CurrentHealth);
@@ -598,6 +596,18 @@ namespace Game.Tests
             Assert.False(cc.PlayerInput.isSkillInUse);
         }
 
+        // The hero reaches the portal (the generator's call) and runs through it until the generator brings it out.
+        void ThroughThePortal(ComponentCacher cc)
+        {
+            int outs = states.Count(state => state == GameState.COMEOUTPORTAL);
+            cc.GameStateManager.InvokeGameStateEvent(GameState.COMEINPORTAL);
+            StepUntil(() => states.Count(state => state == GameState.COMEOUTPORTAL) > outs);
+        }
+
+        // The boss's shout reaches the hero (SilentShout.MakePlayerSilent raises this event).
+        static void Shout() =>
+            ((SilentShout.Silent)typeof(SilentShout).GetField("silentShout", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null))(3);
+
         [Fact]
         public void FallingBladesAreCutShortByAReviveAndReadyAgainAtOnce()
         {
@@ -621,6 +631,143 @@ namespace Game.Tests
             Assert.False(cc.PlayerInput.isSkillInUse);
             Press("Button Skill 1");
             Assert.True(cc.PlayerInput.isSkillInUse && icon.activeSelf);
+        }
+
+        [Fact]
+        public void ARushCutShortByThePortalGivesBackGravityAndControlAndAHealRefreshedThereKeepsItsOwnCooldown()
+        {
+            var cc = StartRun(2);
+            var body = Hero.GetComponent<Rigidbody2D>();
+            float gravity = body.gravityScale;
+            Hit(2);
+            Press("Button Skill 2");
+            Press("Button Skill 3");
+            Engine.Step();
+            ThroughThePortal(cc);
+            Assert.Equal(gravity, body.gravityScale);
+            Assert.True(Host.Get<GraphicRaycaster>(cc.PlayerInput, "grapRaycaster").enabled);
+            Assert.False(Host.Get<SkillImpacter>(Object.FindObjectOfType<CaptainRush>(), "impacter").gameObject.activeSelf);
+
+            // Out of the portal the heal is ready at once; a second heal drains its own cooldown.
+            Press("Button Skill 2");
+            Assert.Equal(3, cc.PlayerHealth.CurrentHealth);
+            Hit(1);
+            Run(1);
+            Assert.InRange(cc.ListImgCDSkill[2].fillAmount, 0.65f, 0.85f);
+            Press("Button Skill 2");
+            Assert.Equal(2, cc.PlayerHealth.CurrentHealth);
+            Run(3.1f);
+            Press("Button Skill 2");
+            Assert.Equal(3, cc.PlayerHealth.CurrentHealth);
+        }
+
+        [Fact]
+        public void ADashCutShortByThePortalShowsTheHeroAgainAndTheSparksCooldownDrains()
+        {
+            var cc = StartRun(4);
+            var flash = Object.FindObjectOfType<Flash>();
+            var body = Hero.GetComponent<Rigidbody2D>();
+            float gravity = body.gravityScale;
+            Press("Button Skill 1");
+            Engine.Step();
+            ThroughThePortal(cc);
+            Assert.True(flash.meshRenderer.enabled && !flash.boxWeapon.activeSelf);
+            Assert.Equal(gravity, body.gravityScale);
+
+            var light = Host.Get<GameObject>(Object.FindObjectOfType<FinalSparkSkill>(), "lightWeapon");
+            for (int i = 0; i < 2; i++)
+            {
+                Press("Button Skill 2");
+                light.SetActive(false);
+                cc.StickmanController.FinishAttackAnimation();
+            }
+            Run(2);
+            Assert.InRange(cc.ListImgCDSkill[2].fillAmount, 0.4f, 0.6f);
+        }
+
+        [Fact]
+        public void TheMonsterFormTornadoAndShoutCutShortGiveBackTheHeroItsModelSpeedAndAttack()
+        {
+            var cc = StartRun(7);
+            var monster = Object.FindObjectOfType<MonsterTransform>().transform.Find("Monster Model").gameObject;
+            var attack = cc.PlayerBaseAttack;
+            float cooldown = Host.Get<float>(attack, "cooldown");
+            // The portal is reached before the form has swapped in.
+            Press("Button Skill 1");
+            Run(0.2f);
+            ThroughThePortal(cc);
+            Assert.True(!monster.activeSelf && cc.StickmanController.enabled);
+            Assert.Equal(cooldown, Host.Get<float>(attack, "cooldown"));
+
+            // The tornado spins into the portal; out of it the hero attacks again.
+            Press("Button Skill 2");
+            Run(0.5f);
+            ThroughThePortal(cc);
+            Press("Button Attack");
+            Assert.IsType<StickmanRunAttackState>(cc.StickmanController.CurrentState);
+            cc.StickmanController.FinishAttackAnimation();
+
+            // A shout before the form has swapped in leaves the hero's own attack cooldown.
+            Press("Button Skill 1");
+            Run(0.2f);
+            Shout();
+            Run(1);
+            Assert.False(monster.activeSelf);
+            Assert.Equal(cooldown, Host.Get<float>(attack, "cooldown"));
+        }
+
+        [Fact]
+        public void TheMusicHerosFlightCutShortByThePortalLandsAndTheAriaWeaponStopsWithItsShield()
+        {
+            var cc = StartRun(3, duration: 1.5f);
+            var crescendo = Object.FindObjectOfType<CrescendoSkill>();
+            Press("Button Skill 2");
+            Run(0.5f);
+            ThroughThePortal(cc);
+            Run(0.7f);
+            Assert.False(Host.Get<Transform>(crescendo, "weapon").gameObject.activeSelf);
+            Assert.IsNotType<StickmanNoneState>(cc.StickmanController.CurrentState);
+            Assert.True(Hero.GetComponent<Rigidbody2D>().gravityScale > 0);
+
+            // The shield ends in its weapon's strike, then a shout cuts the next shield short: the weapon stops.
+            var aria = Object.FindObjectOfType<AriaOfPersistenceSkill>();
+            var shield = Host.Get<GameObject>(aria, "shieldEffect");
+            var weapon = Host.Get<GameObject>(aria, "dynamicWeapon");
+            Press("Button Skill 3");
+            StepUntil(() => !shield.activeSelf);
+            Run(1);
+            Assert.False(weapon.activeSelf);
+            Run(3);
+            Press("Button Skill 3");
+            Run(0.1f);
+            Shout();
+            StepUntil(() => weapon.activeSelf, 1);
+            Assert.False(weapon.activeSelf);
+        }
+
+        [Fact]
+        public void MeteorsFallSilentlyWhenTheSoundIsOff()
+        {
+            SoundManager.Instance.ToggleMuteSound(false);
+            StartRun(8);
+            var meteor = Object.FindObjectOfType<MeteorSkill>();
+            Press("Button Skill 3");
+            Run(0.5f);
+            Assert.Contains(Host.Get<List<Transform>>(meteor, "listMeteor"), m => m.gameObject.activeSelf);
+            Assert.All(Host.Get<List<AudioSource>>(meteor, "listFallSound"), sound => Assert.False(sound.isPlaying));
+            SoundManager.Instance.ToggleMuteSound(true);
+        }
+
+        // The stage-1 boss's attacks come in turn; its flash attack parks it far below the screen.
+        [Fact]
+        public void TheBossFadesOutBeforeItsFlashAttackParksItOffScreen()
+        {
+            var cc = StartRun(0, health: 20);
+            cc.GameStateManager.InvokeGameStateEvent(GameState.INVOKEBOSS);
+            var boss = Object.FindObjectOfType<BossController>();
+            StepUntil(() => boss.transform.localPosition.y == -100, 60);
+            Assert.Equal(-100, boss.transform.localPosition.y);
+            Assert.Contains(HashAnim.fadeOutHashAnim, boss.anim.StandInTriggers);
         }
     }
 }
