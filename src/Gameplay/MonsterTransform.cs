@@ -82,7 +82,7 @@ namespace Gameplay
             this.SetMonsterModelActivitive(true);
             // Game speed is scaled by speedUpFactor while transformed. Passing 1f restores normal
             // speed.
-            this.gameStateManager.InvokeSpeedyEvent(this.speedUpFactor);
+            this.gameStateManager.InvokeSpeedyEvent(this.speedUpFactor, false);
             SoundManager.Vibrate();
         }
 
@@ -105,7 +105,7 @@ namespace Gameplay
             this.playerInput.SetSkillControlButton();
             this.SetCharacterModelActivitive(true);
             this.SetMonsterModelActivitive(false);
-            this.gameStateManager.InvokeSpeedyEvent(1f);
+            this.gameStateManager.InvokeSpeedyEvent(1f, false);
 
             // Hit immunity ends only after the character model is active again.
             this.playerComponents.Stat.CanBeHit = true;
@@ -171,7 +171,7 @@ namespace Gameplay
                 this.SetCharacterModelActivitive(true);
                 this.SetMonsterModelActivitive(false);
                 ComponentCacher.Instance.PlayerBaseAttack.GetSkillData();
-                this.gameStateManager.InvokeSpeedyEvent(1f);
+                this.gameStateManager.InvokeSpeedyEvent(1f, false);
             }
             this.playerComponents.Stat.CanBeHit = true;
         }

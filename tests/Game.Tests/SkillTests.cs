@@ -707,13 +707,15 @@ namespace Game.Tests
             Assert.IsType<StickmanRunAttackState>(cc.StickmanController.CurrentState);
             cc.StickmanController.FinishAttackAnimation();
 
-            // A shout before the form has swapped in leaves the hero's own attack cooldown.
+            // A shout before the form has swapped in leaves the hero's own attack cooldown and the stage's speed.
+            float speed = cc.PlayerMovement.currentSpeed;
             Press("Button Skill 1");
             Run(0.2f);
             Shout();
             Run(1);
             Assert.False(monster.activeSelf);
             Assert.Equal(cooldown, Host.Get<float>(attack, "cooldown"));
+            Assert.Equal(speed, cc.PlayerMovement.currentSpeed, 2);
         }
 
         [Fact]
