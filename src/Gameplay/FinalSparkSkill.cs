@@ -41,6 +41,12 @@ namespace Gameplay
 
         }
 
+        protected override void OnDestroy()
+        {
+            base.OnDestroy();
+            GameStateManager.gameStateChanged -= GameStateCallback;
+        }
+
         private void GameStateCallback(GameState gameState)
         {
             switch (gameState)
@@ -121,7 +127,7 @@ namespace Gameplay
             // started.
             if (imageCooldown.fillAmount != 0)
                 return;
-            tweenerImageCooldown = DOTween.To(() => 1, x => imageCooldown.fillAmount = x, 0,cooldown).OnComplete(() => {
+            tweenerImageCooldown = DOTween.To(() => 1f, x => imageCooldown.fillAmount = x, 0f,cooldown).OnComplete(() => {
                 CurrentStack = maxStack;
             });
             coroutineTextCooldown = ShowTextCooldown();

@@ -57,6 +57,12 @@ namespace Gameplay
 			GameStateManager.gameStateChanged += GameStateCallback;
 		}
 
+		protected override void OnDestroy()
+		{
+			base.OnDestroy();
+			GameStateManager.gameStateChanged -= GameStateCallback;
+		}
+
 		private void Init()
 		{
 			cameraTrans = ComponentCacher.CameraTrans;
@@ -237,6 +243,9 @@ namespace Gameplay
 
 		private void MakeMeteorFallSound()
 		{
+			if (SoundManager.soundOn == false)
+				return;
+
 			for (int i = 0; i < listFallSound.Count; i++)
 			{
 				if (!listFallSound[i].isPlaying)

@@ -20,8 +20,14 @@ namespace Gameplay
         protected override void Awake()
         {
             base.Awake();
-            // Subscribed for the object's lifetime; no unsubscribe is shown here.
+            // Subscribed for the object's lifetime; OnDestroy unsubscribes.
             GameStateManager.gameStateChanged += GameStateCallback;
+        }
+
+        protected override void OnDestroy()
+        {
+            base.OnDestroy();
+            GameStateManager.gameStateChanged -= GameStateCallback;
         }
 
         protected override void OnTriggerSkill()
@@ -35,8 +41,8 @@ namespace Gameplay
 
         private IEnumerator TornadoCoroutine()
         {
-            // These effects are undone by DeactiveSkill, SilentShoutCallback or the FINISHBOSS
-            // branch; SuddenInterruptSkill restores CanBeHit but not the speed or attack lock.
+            // These effects are undone by DeactiveSkill, SilentShoutCallback, the FINISHBOSS
+            // branch or SuddenInterruptSkill.
             playerComponents.Stat.CanBeHit = false;
             ComponentCacher.Instance.PlayerBaseAttack.LockBaseAttack(true);
             activeTornado.Invoke();
@@ -86,8 +92,8 @@ namespace Gameplay
 					SuddenInterruptSkill();
 					break;
 				case GameState.FINISHBOSS:
-                    // Unlike the other states, a boss finish also resets speed and the attack lock
-                    // here, because SuddenInterruptSkill leaves them in place.
+                    // A boss finish resets speed and the attack lock here, whether or not the
+                    // tornado runs.
                     StopAllCoroutines();
 					deActiveTornado.Invoke();
                     SoundManager.StopSound(mainSound);
@@ -103,6 +109,13 @@ namespace Gameplay
 		{
 			base.SuddenInterruptSkill();
 			StopAllCoroutines();
+            // A tornado cut short (its weapon is out only while it spins) gives back the speed
+            // and the base attack, as DeactiveSkill does.
+            if (dynamicWeapon.gameObject.activeInHierarchy)
+            {
+                ComponentCacher.Instance.GameStateManager.InvokeSpeedyEvent(1, false);
+                ComponentCacher.Instance.PlayerBaseAttack.LockBaseAttack(false);
+            }
             playerComponents.Stat.CanBeHit = true;
 			deActiveTornado.Invoke();
             SoundManager.StopSound(mainSound);
