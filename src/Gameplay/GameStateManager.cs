@@ -30,8 +30,7 @@ namespace Gameplay
 
     /// <summary>
     /// Raises the run's state and speed events. The run starts once every Start has run and the
-    /// delay has passed; the static events are cleared with the scene, since most listeners never
-    /// leave them.
+    /// delay has passed; each listener leaves the static events when it is destroyed.
     /// </summary>
     public class GameStateManager : MonoBehaviour
     {
@@ -78,9 +77,6 @@ namespace Gameplay
         private void OnDestroy()
         {
             EndSwipeParty();
-            gameStateChanged = null;
-            speedyChanged = null;
-            onPlayerSpawned = null;
         }
 
         public void InvokeGameStateEvent(GameState state)

@@ -57,13 +57,13 @@ namespace Game.Tests
         protected static void Click(Component root, string path) => Click(root.transform.Find(path).gameObject);
 
         // Unloads the scene first, so its objects' OnDestroy drop what they hooked on static events.
-        private static void Unload()
+        protected static void Unload()
         {
             Engine.RegisterScene("Unloaded", () => { });
             SceneManager.LoadScene("Unloaded");
         }
 
-        public void Dispose()
+        public virtual void Dispose()
         {
             Unload();
             Engine.Reset();

@@ -1,5 +1,7 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using Common.Pooling;
 using Example;
 using GameEvents;
@@ -332,6 +334,31 @@ namespace Game.Tests
             foe.PlusAllBonus();
             Assert.Equal(600, score.KillingPoint);
             Assert.Equal(600 + score.DistanceRun * 97 * 2, score.TotalScore);
+        }
+
+        // Each hero's run with a pet and a carried magnet, its skills used, then the scene unloaded: no static
+        // event of the game holds one of its objects any more.
+        [Fact]
+        public void NoStaticEventKeepsAnObjectOfAnUnloadedRun()
+        {
+            var events = typeof(GameStateManager).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters)
+                .SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+                .Where(f => typeof(Delegate).IsAssignableFrom(f.FieldType)).ToList();
+            List<string> Kept() => events.SelectMany(f => ((Delegate)f.GetValue(null))?.GetInvocationList() ?? new Delegate[0],
+                    (f, d) => (f, d.Target as Object)).Where(h => h.Item2 is not null && h.Item2 == null)
+                .Select(h => $"{h.f.Name} keeps {h.Item2.GetType().Name}").ToList();
+            var before = Kept();
+            for (int hero = 0; hero < 9; hero++)
+            {
+                Data.BoughtPowerUpData.ModifyPowerUpItem(EPowerUp.MAGNET, 1);
+                Data.BoughtPowerUpData.AddCarryPowerUp(EPowerUp.MAGNET);
+                StartRun(hero, setup: () => GameplayConstructor.PetID = 1);
+                for (int skill = 1; skill < 4; skill++) Press("Button Skill " + skill);
+                Click(GameObject.Find("Canvas Power Up/MAGNET"));
+                Run(1);
+                Unload();
+                Assert.Equal("", string.Join(", ", Kept().Except(before).Select(h => $"hero {hero}: {h}")));
+            }
         }
     }
 }

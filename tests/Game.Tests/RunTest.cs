@@ -32,9 +32,17 @@ namespace Game.Tests
             setup?.Invoke();
             SceneManager.LoadScene("Gameplay");
             if (hold) Scene.StuffGenerater.generatorPaused = true;
+            GameStateManager.gameStateChanged -= states.Add;
             GameStateManager.gameStateChanged += states.Add;
             Run(seconds);
             return Scene;
+        }
+
+        // The test's own listener leaves with the test, as the scene's listeners leave with their objects.
+        public override void Dispose()
+        {
+            GameStateManager.gameStateChanged -= states.Add;
+            base.Dispose();
         }
 
         protected static void Press(string button) =>
