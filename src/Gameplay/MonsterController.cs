@@ -150,8 +150,8 @@ namespace Gameplay
 
         public void GetMonsterControlButton()
         {
-            // These listeners are added on every enable and never removed here, so repeated
-            // enables may stack them.
+            // Added on every enable; PlayerInput removes the previous entry first, so repeated
+            // enables do not stack them.
             playerInput.AddCharacterAttackListener(PointerDownAttack);
             playerInput.AddCharacterJumpListener(PointerDownJump);
         }
