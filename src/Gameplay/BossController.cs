@@ -234,9 +234,9 @@ namespace Gameplay
             yield return new WaitForSeconds(1.0f);
             if (randomBehavior)
             {
-                int a = UnityEngine.Random.Range(0, bossAttack.Count);
+                int attackIndex = UnityEngine.Random.Range(0, bossAttack.Count);
                 yield return new WaitUntil(() => !isAttacking && isPlayerAlive);
-                StartCoroutine(bossAttack[a].MakeAttack());
+                StartCoroutine(bossAttack[attackIndex].MakeAttack());
             }
             else
             {

@@ -160,7 +160,7 @@ namespace Gameplay
             if (triggerFlag) return;
 
             StickmanController.isStrikeHit = true;
-            FireMultiSwordCoroutine();
+            FireMultiSwordBullets();
             triggerFlag = true;
 
             MakeSFXMultiBladeSound();
@@ -179,7 +179,7 @@ namespace Gameplay
             }
         }
 
-        private void FireMultiSwordCoroutine()
+        private void FireMultiSwordBullets()
         {
             // One bullet per fire point. When the pool runs out, the remaining points fire
             // nothing.

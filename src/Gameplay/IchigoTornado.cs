@@ -91,15 +91,15 @@ namespace Gameplay
 
         public void LaunchTornado()
         {
-            var obj = GetATornado();
-            if (obj != null)
+            var tornado = GetATornado();
+            if (tornado != null)
             {
                 // Spawned at ground height, so the tornado runs along the ground even when the
                 // hero is in the air.
                 Vector3 pos = new Vector3(playerComponents.Transform.position.x, Ground.groundHeight);
                 // Speed scales with the player's current speed. Example: player 5 × multiplier 2
                 // gives 10.
-                obj.Launch(pos, Vector2.right, playerComponents.PlayerMovement.currentSpeed * speedMultiplier, timeLife);
+                tornado.Launch(pos, Vector2.right, playerComponents.PlayerMovement.currentSpeed * speedMultiplier, timeLife);
             }
             PlayMainSound();
         }
@@ -118,9 +118,9 @@ namespace Gameplay
             }
 
             var obj = Instantiate(tornadoPrefab);
-            var p = obj.GetComponent<Projectile.Projectile>();
-            tornadoPool.Add(p);
-            return p;
+            var tornado = obj.GetComponent<Projectile.Projectile>();
+            tornadoPool.Add(tornado);
+            return tornado;
         }
 
         protected override void OnSkillRefresh()

@@ -19,7 +19,7 @@ namespace Gameplay
 			offsetFire;
 		
 		private float
-			fallBladeDurationLeft;
+			haloDurationLeft;
 		
 		[SerializeField]
 		private Transform
@@ -91,9 +91,9 @@ namespace Gameplay
 			Vector3 playerPos = ComponentCacher.PlayerTrans.position;
 			haloEffect.position = new Vector3 (playerPos.x + 2f, playerPos.y + 1f, 0);
 			haloEffect.gameObject.SetActive (true);
-			fallBladeDurationLeft = duration;
+			haloDurationLeft = duration;
 			
-			while (fallBladeDurationLeft > 0) {
+			while (haloDurationLeft > 0) {
 				// Uses the first inactive bullet from the pool; if all are in flight, this tick
 				// fires nothing. The fire effect list is indexed in step with the bullet pool, so
 				// it needs at least as many entries.
@@ -117,7 +117,7 @@ namespace Gameplay
 				// Time runs down by delayFire per shot, so a duration of 3 with delayFire 0.5
 				// gives six firing ticks. Setting the remaining time to zero elsewhere ends the
 				// loop after the current wait.
-				fallBladeDurationLeft -= delayFire;
+				haloDurationLeft -= delayFire;
 			}			
 			
 			haloEffect.gameObject.SetActive (false);
@@ -193,7 +193,7 @@ namespace Gameplay
 			durationSkillManager.KillCharacterDurationSkill ();
 
 			playerInput.IsSkillInUse (false, skillNumber);
-			fallBladeDurationLeft = 0;
+			haloDurationLeft = 0;
 
 			ComponentCacher.Instance.PlayerBaseAttack.GetSkillData ();
 		}

@@ -10,7 +10,7 @@ namespace Gameplay
 	/// </summary>
 	public class MeteorSkill : CharacterSkill
 	{
-		private float fallBladeDurationLeft;
+		private float meteorDurationLeft;
 
 		[SerializeField]
 		private float meteorSpeed;
@@ -101,12 +101,12 @@ namespace Gameplay
 
 		private IEnumerator DoFallMeteorCoroutine()
 		{
-			fallBladeDurationLeft = duration;
+			meteorDurationLeft = duration;
 
 			// Duration is spent in random steps of delayFall seconds, so the last wait can
 			// overshoot; setting the counter to zero from outside ends the loop after the current
 			// wait.
-			while (fallBladeDurationLeft > 0)
+			while (meteorDurationLeft > 0)
 			{
 				for (int i = 0; i < listMeteor.Count; i++)
 				{
@@ -128,7 +128,7 @@ namespace Gameplay
 
 				yield return new WaitForSeconds(randomDelay);
 
-				fallBladeDurationLeft -= randomDelay;
+				meteorDurationLeft -= randomDelay;
 			}
 		}
 
@@ -284,7 +284,7 @@ namespace Gameplay
 
 				playerInput.IsSkillInUse(false, skillNumber);
 
-				fallBladeDurationLeft = 0;
+				meteorDurationLeft = 0;
 			}
 		}
 	}

@@ -254,23 +254,23 @@ namespace Gameplay
         {
             // Clearing vertical speed before every jump makes the height the same whether the
             // player was rising or falling.
-            var yVelocity = rigid2D.velocity;
-            rigid2D.velocity = new Vector2(yVelocity.x, 0);
+            var velocity = rigid2D.velocity;
+            rigid2D.velocity = new Vector2(velocity.x, 0);
             rigid2D.AddForce(jumpForce);
         }
 
         public void AddForceOnAirJump()
         {
-            var yVelocity = rigid2D.velocity;
-            rigid2D.velocity = new Vector2(yVelocity.x, 0);
+            var velocity = rigid2D.velocity;
+            rigid2D.velocity = new Vector2(velocity.x, 0);
 
             rigid2D.AddForce(jumpForce2);
         }
 
         public void AddForceOnAirAttack()
         {
-            var yVelocity = rigid2D.velocity;
-            rigid2D.velocity = new Vector2(yVelocity.x, 0);
+            var velocity = rigid2D.velocity;
+            rigid2D.velocity = new Vector2(velocity.x, 0);
 
             rigid2D.AddForce(jumpOnAirAttack);
         }

@@ -67,11 +67,11 @@ namespace Gameplay
 		{
 			if (IsAvailable ()) {
 				base.OnTriggerSkill ();
-				ScytheWheelCoroutine ();
+				StartScytheWheel ();
 			}
 		}
 		
-		private void ScytheWheelCoroutine ()
+		private void StartScytheWheel ()
 		{
 			// Disabling the weapon box and hooking the damage event must be undone together;
 			// ReactiveNormalAttackEvent is called on every exit path.

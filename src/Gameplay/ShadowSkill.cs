@@ -54,11 +54,11 @@ namespace Gameplay
             if (this.IsAvailable())
             {
                 base.OnTriggerSkill();
-                this.ShadowBattleCoroutine();
+                this.StartShadowBattle();
             }
         }
 
-        void ShadowBattleCoroutine()
+        void StartShadowBattle()
         {
             
             // The detector starts at the local origin and tweens to x = 10 over 0.3 s, so each

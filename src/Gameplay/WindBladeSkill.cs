@@ -78,13 +78,12 @@ namespace Gameplay
             if (this.IsAvailable())
             {
                 base.OnTriggerSkill();
-                // Despite the name, no coroutine runs. This only swaps melee damage for blade
-                // firing.
-                this.WindBladeCoroutine();
+                // This only swaps melee damage for blade firing.
+                this.StartWindBlade();
             }
         }
 
-        private void WindBladeCoroutine()
+        private void StartWindBlade()
         {
             this.InactiveNornalAttackEvent();
             // Attack cooldown is overridden (0.2 s by default) until the skill ends.
@@ -166,8 +165,7 @@ namespace Gameplay
         {
             // Shared static value. Only 1 and 2 fire anything, so values such as 3 or 4 fire no
             // blade.
-            int numBlade = StickmanController.BladeNumber;
-            switch (numBlade)
+            switch (StickmanController.BladeNumber)
             {
                 case 1:
                     for (int index = 0; index < blade1Pool.Count; index++)

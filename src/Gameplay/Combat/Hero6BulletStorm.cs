@@ -94,10 +94,10 @@ namespace Gameplay.Combat
 
 		private Projectile.Projectile GetProjectile()
 		{
-			foreach (Projectile.Projectile per in bulletPool)
+			foreach (Projectile.Projectile pooled in bulletPool)
 			{
-				if (!per.IsActive())
-					return per;
+				if (!pooled.IsActive())
+					return pooled;
 			}
 
 			GameObject newObj = Instantiate(bulletPrefab);
@@ -109,10 +109,10 @@ namespace Gameplay.Combat
 
 		private Hero6StormImpactor GetImpactor()
 		{
-			foreach (Hero6StormImpactor per in impactorPool)
+			foreach (Hero6StormImpactor pooled in impactorPool)
 			{
-				if (!per.IsActive())
-					return per;
+				if (!pooled.IsActive())
+					return pooled;
 			}
 
 			GameObject newObj = Instantiate(impactorPrefab);

@@ -110,12 +110,12 @@ namespace Gameplay.Combat
 
         public void FireStarRocket()
         {
-            var obj = GetRocketProjectTile();
-            if (obj != null)
+            var rocket = GetRocketProjectTile();
+            if (rocket != null)
             {
                 // Rocket speed scales with the player's current speed. Example: player 6 ×
                 // multiplier 2 gives 12.
-                obj.Launch(launchPos.position, Vector2.right, playerComponents.PlayerMovement.currentSpeed * speedMultiplier, timeLife);
+                rocket.Launch(launchPos.position, Vector2.right, playerComponents.PlayerMovement.currentSpeed * speedMultiplier, timeLife);
             }
             PlayMainSound();
         }
@@ -135,10 +135,10 @@ namespace Gameplay.Combat
             }
 
             var obj = Instantiate(starRocketPrefab);
-            var p = obj.GetComponent<StarRocketProjectile>();
-            starRocketPool.Add(p);
-            p.onExploseAtPos += StarExploseAtPos;
-            return p;
+            var rocket = obj.GetComponent<StarRocketProjectile>();
+            starRocketPool.Add(rocket);
+            rocket.onExploseAtPos += StarExploseAtPos;
+            return rocket;
         }
 
         private void StarExploseAtPos(Vector3 pos)
@@ -151,14 +151,14 @@ namespace Gameplay.Combat
             float speed = playerComponents.PlayerMovement.currentSpeed * fragSpeedMultiplier;
             for (int i = 0; i < numberOfFragment; i++)
             {
-                var obj = GetFragment();
-                if (obj != null)
+                var fragment = GetFragment();
+                if (fragment != null)
                 {
                     Vector3 angleVector3 = new Vector3(0, 0, angle);
-                    obj.SetAngle(angleVector3);
+                    fragment.SetAngle(angleVector3);
                     Quaternion eulerRotation = Quaternion.Euler(angleVector3);
                     // Rotating Vector2.right by the angle gives the fragment's flight direction.
-                    obj.Launch(pos, eulerRotation * Vector2.right, speed, fragTimeLife);
+                    fragment.Launch(pos, eulerRotation * Vector2.right, speed, fragTimeLife);
                 }
                 angle += offset;
             }
@@ -175,9 +175,9 @@ namespace Gameplay.Combat
             }
 
             var obj = Instantiate(rocketFragmentPrefab);
-            var p = obj.GetComponent<StarRocketFragment>();
-            fragmentPool.Add(p);
-            return p;
+            var fragment = obj.GetComponent<StarRocketFragment>();
+            fragmentPool.Add(fragment);
+            return fragment;
         }
 
         protected override void OnSkillRefresh()

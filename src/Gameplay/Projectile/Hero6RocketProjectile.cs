@@ -72,9 +72,9 @@ namespace Gameplay.Projectile
             }
         }
 
-        private void OnTargetFound(Transform transform)
+        private void OnTargetFound(Transform foundTarget)
         {
-            target = transform;
+            target = foundTarget;
             shotType = ShotType.Tracking;
             // Turning the finder off after the first contact locks the target, so later contacts
             // cannot retarget the rocket.
