@@ -75,8 +75,7 @@ namespace Gameplay
 
         float RangeToTarget()
         {
-            float range = Mathf.Abs(moveTarget.x - transBoomerang.localPosition.x);
-            return range;
+            return Mathf.Abs(moveTarget.x - transBoomerang.localPosition.x);
         }
     }
 }

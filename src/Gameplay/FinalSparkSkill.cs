@@ -34,7 +34,7 @@ namespace Gameplay
             // The prefab reference is replaced by its clone. Assigning parent keeps the world
             // transform, so position and scale are reset afterwards.
             textStack = Instantiate<Text>(textStack);
-            textStack.rectTransform.parent = (RectTransform)imageSkill.rectTransform;
+            textStack.rectTransform.parent = imageSkill.rectTransform;
             textStack.rectTransform.anchoredPosition3D = new Vector3(-15, 15, 0);
             textStack.rectTransform.localScale = Vector3.one;
 

@@ -26,7 +26,7 @@ namespace Gameplay
                 if(skeletonDataAsset[i] != null){
                     // The result is discarded because the call is made for the loading it
                     // performs.
-                    var sub = skeletonDataAsset[i].GetSkeletonData(true);
+                    skeletonDataAsset[i].GetSkeletonData(true);
 
                 }
                 // One asset per frame spreads the loading cost, and null entries still take a

@@ -90,15 +90,13 @@ namespace Gameplay {
 
         private float RangeToTarget() {
             Vector2 rangeToTarget;
-            Vector3 tempPos = targetTrans.position;
             // Planar distance that ignores z.
-            rangeToTarget = new Vector2(tempPos.x - trans.position.x, targetTrans.position.y  - trans.position.y);
+            rangeToTarget = new Vector2(targetTrans.position.x - trans.position.x, targetTrans.position.y  - trans.position.y);
             return rangeToTarget.magnitude;
         }
 
         private void DeactiveOnPassScreen() {
-            var pos = trans.position;
-            if(pos.x < ComponentCacher.CameraTrans.position.x - ComponentCacher.outScreenOffset) {
+            if(trans.position.x < ComponentCacher.CameraTrans.position.x - ComponentCacher.outScreenOffset) {
                 gameObject.SetActive(false);
             }
         }

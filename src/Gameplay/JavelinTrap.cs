@@ -40,9 +40,8 @@ namespace Gameplay {
         }
 
         private void DeactiveOnPassScreen() {
-            var pos = trans.position;
             // Deactivates once it is more than outScreenOffset left of the camera.
-            if (pos.x < ComponentCacher.CameraTrans.position.x - ComponentCacher.outScreenOffset) {
+            if (trans.position.x < ComponentCacher.CameraTrans.position.x - ComponentCacher.outScreenOffset) {
                 gameObject.SetActive(false);
             }
         }

@@ -57,9 +57,7 @@ namespace Gameplay
 
         private void PlusBonusCallback(BonusUnit unit, Vector3 position)
         {
-            var bonusStuff = unit.bonusThing;
-
-            switch (bonusStuff)
+            switch (unit.bonusThing)
             {
                 case BonusStuff.COIN:
                     // Coin value is multiplied by the mode factor, for example 10 coins in HARD

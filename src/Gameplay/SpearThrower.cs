@@ -49,9 +49,7 @@ namespace Gameplay
             // Looks along the reversed direction, then moves the x tilt to z so the spear points
             // along its 2D path.
             Vector3 forward = new Vector3(throwTarget.x - transSpear.position.x, throwTarget.y - transSpear.position.y, 0);
-            Quaternion target = Quaternion.LookRotation(-forward);
-
-            transSpear.rotation = target;
+            transSpear.rotation = Quaternion.LookRotation(-forward);
             transSpear.eulerAngles = new Vector3(0, 0, -transSpear.eulerAngles.x);
 
             transSpear.gameObject.SetActive(true);

@@ -65,7 +65,7 @@ namespace Gameplay
 
 			// Makes a copy of the inspector text and places it in the skill icon's corner, so the
 			// field then refers to the copy.
-			textStack = Instantiate(textStack) as Text;
+			textStack = Instantiate(textStack);
 			textStack.rectTransform.parent = imageSkill.rectTransform;
 			textStack.rectTransform.anchoredPosition3D = new Vector3(-15, 15, 0);
 			textStack.rectTransform.localScale = Vector3.one;
