@@ -119,8 +119,8 @@ namespace Gameplay
 		{
 			base.SuddenInterruptSkill();
 			playerInput.IsSkillInUse(false, skillNumber);
-            // Also stops DeactiveOnPassScreen? No: that runs on each FallBlade; this only stops
-            // coroutines on this component.
+            // This only stops coroutines on this component; DeactiveOnPassScreen runs on each
+            // FallBlade and goes on.
             StopAllCoroutines();            
 		}
 

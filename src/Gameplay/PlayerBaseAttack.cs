@@ -31,8 +31,8 @@ namespace Gameplay
         {
             switch (gameState)
             {
-                // default(GameState) shares the COMEINPORTAL branch and reloads the skill data.
-                case default(GameState):
+                // START shares the COMEINPORTAL branch and reloads the skill data.
+                case GameState.START:
                 case GameState.COMEINPORTAL:
                     GetSkillData();
                     break;
