@@ -45,8 +45,7 @@ namespace Publish {
         int OfflineStamina(DateTime currentTime) {
             // One stamina per full 300 seconds since LastLogin, e.g. 17 minutes gives 3; the int
             // cast drops the remainder.
-            int result = (int)currentTime.Subtract(GameInit.Instance.GameDataManager.GameStatistics.LastLogin).TotalSeconds / 300;
-            return result;
+            return (int)currentTime.Subtract(GameInit.Instance.GameDataManager.GameStatistics.LastLogin).TotalSeconds / 300;
         }
 
         public void GetStaminaOffline() {

@@ -39,7 +39,7 @@ namespace Publish
         private int currentClaimedLoginReward;
         private int indexAvailableDay;
         /// <summary>
-        /// Only the field setting here is shown; no shown code reads it.
+        /// Set here and read nowhere.
         /// </summary>
         private int secondToNextDay = 3;
         private Button closeButton;

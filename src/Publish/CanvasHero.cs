@@ -346,22 +346,19 @@ namespace Publish
         public void ShowSkillInfoDetail(int ID)
         {
             skillName.text = SoundManager.Instance.GetString(listSkillInfo[ID].manualSkillData.SkillName);
-            int maxLevel = 0;
-            // Despite the names, currentSkillLevel holds the number of levels and maxLevel holds
-            // the 0-based current level.
-            int currentSkillLevel = listSkillInfo[ID].manualSkillData.SkillDataLevel.Length;
-            maxLevel = GameInit.Instance.GameDataManager.GetCharacterData(currentShowedID).LevelSkill[ID] - 1;
-            currentLevel.text = string.Format("{0} {1}", SoundManager.Instance.GetString("Level word"), maxLevel + 1);
-            currentDuration.text = string.Format("{0}: <color=#08F700FF>{1}s</color>", SoundManager.Instance.GetString("Duration word"), listSkillInfo[ID].manualSkillData.SkillDataLevel[maxLevel].Duration);
-            currentCooldown.text = string.Format("{0}: <color=#08F700FF>{1}s</color>", SoundManager.Instance.GetString("Cooldown word"), listSkillInfo[ID].manualSkillData.SkillDataLevel[maxLevel].Cooldown);
+            int levelCount = listSkillInfo[ID].manualSkillData.SkillDataLevel.Length;
+            int levelIndex = GameInit.Instance.GameDataManager.GetCharacterData(currentShowedID).LevelSkill[ID] - 1;
+            currentLevel.text = string.Format("{0} {1}", SoundManager.Instance.GetString("Level word"), levelIndex + 1);
+            currentDuration.text = string.Format("{0}: <color=#08F700FF>{1}s</color>", SoundManager.Instance.GetString("Duration word"), listSkillInfo[ID].manualSkillData.SkillDataLevel[levelIndex].Duration);
+            currentCooldown.text = string.Format("{0}: <color=#08F700FF>{1}s</color>", SoundManager.Instance.GetString("Cooldown word"), listSkillInfo[ID].manualSkillData.SkillDataLevel[levelIndex].Cooldown);
 
             // The next-level column is filled only below the top level; at the top level it is
             // cleared.
-            if (maxLevel < currentSkillLevel - 1)
+            if (levelIndex < levelCount - 1)
             {
-                nextLevel.text = string.Format("{0} {1}", SoundManager.Instance.GetString("Level word"), maxLevel + 2);
-                nextDuration.text = string.Format("{0}: <color=#08F700FF>{1}s</color>", SoundManager.Instance.GetString("Duration word"), listSkillInfo[ID].manualSkillData.SkillDataLevel[maxLevel + 1].Duration);
-                nextCooldown.text = string.Format("{0}: <color=#08F700FF>{1}s</color>", SoundManager.Instance.GetString("Cooldown word"), listSkillInfo[ID].manualSkillData.SkillDataLevel[maxLevel + 1].Cooldown);
+                nextLevel.text = string.Format("{0} {1}", SoundManager.Instance.GetString("Level word"), levelIndex + 2);
+                nextDuration.text = string.Format("{0}: <color=#08F700FF>{1}s</color>", SoundManager.Instance.GetString("Duration word"), listSkillInfo[ID].manualSkillData.SkillDataLevel[levelIndex + 1].Duration);
+                nextCooldown.text = string.Format("{0}: <color=#08F700FF>{1}s</color>", SoundManager.Instance.GetString("Cooldown word"), listSkillInfo[ID].manualSkillData.SkillDataLevel[levelIndex + 1].Cooldown);
             }
             else
             {
@@ -393,9 +390,9 @@ namespace Publish
                         // player has upgraded.
                         for (int i = 0; i < MainCharacterData.ListSkill.Length; i++)
                         {
-                            int currentSkillLevel = listSkillInfo[i].manualSkillData.SkillDataLevel.Length;
-                            MainCharacterData.ListSkill[i].Duration = listSkillInfo[i].manualSkillData.SkillDataLevel[currentSkillLevel - 1].Duration;
-                            MainCharacterData.ListSkill[i].Cooldown = listSkillInfo[i].manualSkillData.SkillDataLevel[currentSkillLevel - 1].Cooldown;
+                            int levelCount = listSkillInfo[i].manualSkillData.SkillDataLevel.Length;
+                            MainCharacterData.ListSkill[i].Duration = listSkillInfo[i].manualSkillData.SkillDataLevel[levelCount - 1].Duration;
+                            MainCharacterData.ListSkill[i].Cooldown = listSkillInfo[i].manualSkillData.SkillDataLevel[levelCount - 1].Cooldown;
                         }
                     });
 
@@ -467,8 +464,7 @@ namespace Publish
                 listSkillInfo[i].manualSkillData = (ManualSkillData)Resources.Load("Manual Skill Data/Character " + characterID + "/Skill " + i);
                 listSkillInfo[i].iconSkill.sprite = listSkillInfo[i].manualSkillData.spriteSkill;
                 listSkillInfo[i].skillName.text = SoundManager.Instance.GetString(listSkillInfo[i].manualSkillData.SkillName);
-                int currentLevel = 0;
-                currentLevel = GameInit.Instance.GameDataManager.GetCharacterData(characterID).LevelSkill[i];
+                int currentLevel = GameInit.Instance.GameDataManager.GetCharacterData(characterID).LevelSkill[i];
                 listSkillInfo[i].levelSkill.text = string.Format("{0}: <color=#08F700FF>{1}/{2}</color>", SoundManager.Instance.GetString("Level word"), currentLevel, listSkillInfo[i].manualSkillData.SkillDataLevel.Length);
                 listSkillInfo[i].duration.text = string.Format("{0}: <color=#08F700FF>{1}s</color>", SoundManager.Instance.GetString("Duration word"), listSkillInfo[i].manualSkillData.SkillDataLevel[currentLevel - 1].Duration);
                 listSkillInfo[i].cooldown.text = string.Format("{0}: <color=#08F700FF>{1}s</color>", SoundManager.Instance.GetString("Cooldown word"), listSkillInfo[i].manualSkillData.SkillDataLevel[currentLevel - 1].Cooldown);

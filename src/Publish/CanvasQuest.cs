@@ -285,9 +285,7 @@ namespace Publish
                     int questTarget = GameInit.Instance.DailyQuestManager.DailyQuestData.listDailyQuest[i]
                         .dailyQuestTarget;
 
-                    bool totalData = currentProgress >= questTarget;
-
-                    return totalData;
+                    return currentProgress >= questTarget;
                 }
             }
 

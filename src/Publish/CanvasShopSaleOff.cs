@@ -90,9 +90,9 @@ namespace Publish
         }
 
         //Remove item that be checked
-        public void RemoveSpecificItem(GameObject obj) {
+        public void RemoveSpecificItem(GameObject saleItem) {
             // The item must be in the list; IndexOf gives -1 otherwise and the indexing throws.
-            int index = listSaleItem.IndexOf(obj);
+            int index = listSaleItem.IndexOf(saleItem);
             listSaleItem[index].SetActive(false);
             listSaleItem.RemoveAt(index);
             listOffSymbol[index].gameObject.SetActive(false);

@@ -25,8 +25,7 @@ namespace Publish.Common
         /// </summary>
         public void Refresh(bool isSetNativeSize = true)
         {
-            Sprite ic = InventoryManager.ItemDatabase.GetItemIcon(itemData.itemType, itemData.GetId());
-            icon.sprite = ic;
+            icon.sprite = InventoryManager.ItemDatabase.GetItemIcon(itemData.itemType, itemData.GetId());
             if (isSetNativeSize)
             {
                 icon.SetNativeSize();
