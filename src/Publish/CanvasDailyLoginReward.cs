@@ -99,7 +99,7 @@ namespace Publish
 
         public void ShowAdsToGetx2Reward()
         {
-            SoundManager.Instance.MakeSFXUISound(1);
+            SoundManager.Instance.MakeSFXUISound(SoundManager.ESfxUi.BUTTON_CLICK);
             Services.AdsManager.ShowVideoAds(OnRewardedVideoAdRewarded, OnRewaredVideoAdClosed, OnRewaredVideoAdFailed, "DailyReward");
         }
 

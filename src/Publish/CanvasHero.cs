@@ -147,7 +147,7 @@ namespace Publish
                 case 1:
                     if (!GameInit.Instance.GameDataManager.PlayerInGameAsset.IsAssetAvailable(AssetId.GOLD_ID, 5000))
                     {
-                        SoundManager.Instance.MakeSFXUISound(0);
+                        SoundManager.Instance.MakeSFXUISound(ESFXUI.CLICK_ERROR);
                         return;
                     }
                     GameInit.Instance.GameDataManager.PlayerInGameAsset.ModifyAsset(AssetId.GOLD_ID, -5000);
@@ -155,7 +155,7 @@ namespace Publish
                 case 2:
                     if (!GameInit.Instance.GameDataManager.PlayerInGameAsset.IsAssetAvailable(AssetId.GEM_ID, 300))
                     {
-                        SoundManager.Instance.MakeSFXUISound(0);
+                        SoundManager.Instance.MakeSFXUISound(ESFXUI.CLICK_ERROR);
                         return;
                     }
                     GameInit.Instance.GameDataManager.PlayerInGameAsset.ModifyAsset(AssetId.GEM_ID, -300);
@@ -166,7 +166,7 @@ namespace Publish
                 case 4:
                     if (!GameInit.Instance.GameDataManager.PlayerInGameAsset.IsAssetAvailable(AssetId.GOLD_ID, 15000))
                     {
-                        SoundManager.Instance.MakeSFXUISound(0);
+                        SoundManager.Instance.MakeSFXUISound(ESFXUI.CLICK_ERROR);
                         return;
                     }
                     GameInit.Instance.GameDataManager.PlayerInGameAsset.ModifyAsset(AssetId.GOLD_ID, -15000);
@@ -174,7 +174,7 @@ namespace Publish
                 case 5:
                     if (!GameInit.Instance.GameDataManager.PlayerInGameAsset.IsAssetAvailable(AssetId.GOLD_ID, 30000))
                     {
-                        SoundManager.Instance.MakeSFXUISound(0);
+                        SoundManager.Instance.MakeSFXUISound(ESFXUI.CLICK_ERROR);
                         return;
                     }
                     GameInit.Instance.GameDataManager.PlayerInGameAsset.ModifyAsset(AssetId.GOLD_ID, -30000);
@@ -182,7 +182,7 @@ namespace Publish
                 case 6:
                     if (!GameInit.Instance.GameDataManager.PlayerInGameAsset.IsAssetAvailable(AssetId.GOLD_ID, 3000))
                     {
-                        SoundManager.Instance.MakeSFXUISound(0);
+                        SoundManager.Instance.MakeSFXUISound(ESFXUI.CLICK_ERROR);
                         return;
                     }
                     GameInit.Instance.GameDataManager.PlayerInGameAsset.ModifyAsset(AssetId.GOLD_ID, -3000);
@@ -193,7 +193,7 @@ namespace Publish
                 case 8:
                     if (!GameInit.Instance.GameDataManager.PlayerInGameAsset.IsAssetAvailable(AssetId.GEM_ID, 500))
                     {
-                        SoundManager.Instance.MakeSFXUISound(0);
+                        SoundManager.Instance.MakeSFXUISound(ESFXUI.CLICK_ERROR);
                         return;
                     }
                     GameInit.Instance.GameDataManager.PlayerInGameAsset.ModifyAsset(AssetId.GEM_ID, -500);
@@ -203,7 +203,7 @@ namespace Publish
                     break;
             }
 
-            SoundManager.Instance.MakeSFXUISound(1);
+            SoundManager.Instance.MakeSFXUISound(SoundManager.ESfxUi.BUTTON_CLICK);
             // Runs only after payment succeeded, then selects the newly unlocked hero as the play
             // hero.
             GameInit.Instance.GameDataManager.UnlockCharacter(currentShowedID);
@@ -224,7 +224,7 @@ namespace Publish
         public void SuccessUnlockCharacter(int characterID)
         {
             GameInit.Instance.GameDataManager.UnlockCharacter(characterID);
-            SoundManager.Instance.MakeSFXUISound(1);
+            SoundManager.Instance.MakeSFXUISound(SoundManager.ESfxUi.BUTTON_CLICK);
             buttonUnlock.SetActive(false);
             buttonTry.SetActive(false);
             textGoldBonus.gameObject.SetActive(true);
@@ -256,13 +256,13 @@ namespace Publish
 
             if (!GameInit.Instance.GameDataManager.PlayerInGameAsset.IsAssetAvailable(AssetId.GOLD_ID, price))
             {
-                SoundManager.Instance.MakeSFXUISound(0);
+                SoundManager.Instance.MakeSFXUISound(ESFXUI.CLICK_ERROR);
                 return;
             }
             // Gold is deducted before the level is raised; the price is that of the current level,
             // read before the upgrade.
             GameInit.Instance.GameDataManager.PlayerInGameAsset.ModifyAsset(AssetId.GOLD_ID, -price);
-            SoundManager.Instance.MakeSFXUISound(2);
+            SoundManager.Instance.MakeSFXUISound(ESFXUI.NOTIFICATION);
             listSkillInfo[skillID].upgradeFx.Play();
             GameInit.Instance.GameDataManager.UpgradeCharacterSkill(currentShowedID, skillID);
             // Refreshes the skill panel so it shows the new level and the next price.

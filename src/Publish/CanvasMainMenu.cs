@@ -104,7 +104,7 @@ namespace Publish
                 ScreenCover.ShowToast("Video is not available");
                 return;
             }
-            SoundManager.Instance.MakeSFXUISound(1);
+            SoundManager.Instance.MakeSFXUISound(SoundManager.ESfxUi.BUTTON_CLICK);
             if (Services.AdsManager.IsAvailable())
                 Services.AdsManager.ShowVideoAds(OnRewardedVideoAdGoldRewarded, OnRewardedVideoAdClosed, OnRewardedVideoAdFailed, "Free_Gold");
         }
@@ -116,7 +116,7 @@ namespace Publish
                 ScreenCover.ShowToast("Video is not available");
                 return;
             }
-            SoundManager.Instance.MakeSFXUISound(1);
+            SoundManager.Instance.MakeSFXUISound(SoundManager.ESfxUi.BUTTON_CLICK);
             if (Services.AdsManager.IsAvailable())
                 Services.AdsManager.ShowVideoAds(OnRewardedVideoAdStaminaRewarded, OnRewardedVideoAdClosed, OnRewardedVideoAdFailed, "Free_Stamina");
         }
@@ -128,7 +128,7 @@ namespace Publish
             ScreenCover.ShowToast("You received 500 gold!");
             // Hidden after one reward, so each menu start allows one gold video.
             videoGoldButton.SetActive(false);
-            SoundManager.Instance.MakeSFXUISound(1);
+            SoundManager.Instance.MakeSFXUISound(SoundManager.ESfxUi.BUTTON_CLICK);
             AnalyticsManager.LogAdsShowSuccess(AnalyticsManager.adsFreeGold);
         }
 
@@ -138,7 +138,7 @@ namespace Publish
             // The toast text is fixed, while the amount granted comes from VideoStaminaReward.
             ScreenCover.ShowToast("You received 3 Stamina!");
             videoStaminaButton.SetActive(false);
-            SoundManager.Instance.MakeSFXUISound(1);
+            SoundManager.Instance.MakeSFXUISound(SoundManager.ESfxUi.BUTTON_CLICK);
             AnalyticsManager.LogAdsShowSuccess(AnalyticsManager.adsFreeStamina);
         }
 

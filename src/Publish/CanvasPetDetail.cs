@@ -70,7 +70,7 @@ namespace Publish
             int upgradePrice = manualPetData.PetAbilityLevel[currentLevel - 1].Price;
             if (!GameInit.Instance.GameDataManager.PlayerInGameAsset.IsAssetAvailable(AssetId.GOLD_ID, upgradePrice))
             {
-                SoundManager.Instance.MakeSFXUISound(0);
+                SoundManager.Instance.MakeSFXUISound(ESFXUI.CLICK_ERROR);
                 return;
             }
 
@@ -118,12 +118,12 @@ namespace Publish
             int payThisPrice = manualPetData.SummonPrice;
             if (!CheckForConsumeMaterial(payThisPrice))
             {
-                SoundManager.Instance.MakeSFXUISound(0);
+                SoundManager.Instance.MakeSFXUISound(ESFXUI.CLICK_ERROR);
                 return;
             }
 
             ModifyMaterialData(-payThisPrice);
-            SoundManager.Instance.MakeSFXUISound(2);
+            SoundManager.Instance.MakeSFXUISound(ESFXUI.NOTIFICATION);
             // After summoning, the price slot shows the upgrade cost, which is in gold, so the
             // icon switches to sprite 0.
             ShowMaterialIcon(0);

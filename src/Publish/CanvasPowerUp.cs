@@ -102,7 +102,7 @@ namespace Publish
                 .DOScale(1.2f, 0.6f)
                 .OnComplete(() => { startTheGame.Invoke(); });
             SoundManager.Instance.DoFadeCurrentMenuMusic(0, 2f, 2.5f);
-            SoundManager.Instance.MakeSFXUISound(2);
+            SoundManager.Instance.MakeSFXUISound(ESFXUI.NOTIFICATION);
 
             
             // Carried passive power-ups are spent now, at start, not when the run ends.

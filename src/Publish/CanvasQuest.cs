@@ -72,7 +72,7 @@ namespace Publish
                 return;
 
             listVisualMainQuest[eMainQuest].buttonClaim.SetActive(false);
-            SoundManager.Instance.MakeSFXUISound(2);
+            SoundManager.Instance.MakeSFXUISound(ESFXUI.NOTIFICATION);
             listVisualMainQuest[eMainQuest].getRewardFx.Play();
             var mainQuestStatus = new SMainQuestStatus();
             // If no status matches, index 0 and a default status are used, so the lookup expects
@@ -483,7 +483,7 @@ namespace Publish
             }
 
 
-            SoundManager.Instance.MakeSFXUISound(2);
+            SoundManager.Instance.MakeSFXUISound(ESFXUI.NOTIFICATION);
 
             // The ID is read after NextToDailyQuest has run, so it reports the quest that follows
             // the one just claimed.

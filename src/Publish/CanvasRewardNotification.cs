@@ -81,7 +81,7 @@ namespace Publish
                         GameInit.Instance.GameDataManager.PlayerInGameAsset.HeadstoneMaterial +=
                             NotificationManager.Instance.notificationRewardData.RewardValue;
                         canvasPet.PresentMaterialValue();
-                        canvasPet.PresentMaterialAsset(1);
+                        canvasPet.PresentMaterialAsset((int) EPetMaterial.HEADSTONE);
                     }
                     else
                         DeactivatePanel();
@@ -93,7 +93,7 @@ namespace Publish
                         GameInit.Instance.GameDataManager.PlayerInGameAsset.DogBoneMaterial +=
                             NotificationManager.Instance.notificationRewardData.RewardValue;
                         canvasPet.PresentMaterialValue();
-                        canvasPet.PresentMaterialAsset(2);
+                        canvasPet.PresentMaterialAsset((int) EPetMaterial.DOGBONE);
                     }
                     else
                         DeactivatePanel();
@@ -105,7 +105,7 @@ namespace Publish
                         GameInit.Instance.GameDataManager.PlayerInGameAsset.HotdogMaterial +=
                             NotificationManager.Instance.notificationRewardData.RewardValue;
                         canvasPet.PresentMaterialValue();
-                        canvasPet.PresentMaterialAsset(3);
+                        canvasPet.PresentMaterialAsset((int) EPetMaterial.HOTDOG);
                     }
                     else
                         DeactivatePanel();
@@ -117,7 +117,7 @@ namespace Publish
                         GameInit.Instance.GameDataManager.PlayerInGameAsset.FireTailMaterial +=
                             NotificationManager.Instance.notificationRewardData.RewardValue;
                         canvasPet.PresentMaterialValue();
-                        canvasPet.PresentMaterialAsset(4);
+                        canvasPet.PresentMaterialAsset((int) EPetMaterial.FIRETAIL);
                     }
                     else
                         DeactivatePanel();
@@ -129,7 +129,7 @@ namespace Publish
                         GameInit.Instance.GameDataManager.PlayerInGameAsset.IceStoneMaterial +=
                             NotificationManager.Instance.notificationRewardData.RewardValue;
                         canvasPet.PresentMaterialValue();
-                        canvasPet.PresentMaterialAsset(5);
+                        canvasPet.PresentMaterialAsset((int) EPetMaterial.ICESTONE);
                     }
                     else
                         DeactivatePanel();

@@ -11,14 +11,14 @@ namespace Publish
         public void GetMoreGold(int count)
         {
             GameInit.Instance.GameDataManager.PlayerInGameAsset.ModifyAsset(AssetId.GOLD_ID, count, true);
-            SoundManager.Instance.MakeSFXUISound(2);
+            SoundManager.Instance.MakeSFXUISound(ESFXUI.NOTIFICATION);
 
         }
 
         public void GetMoreStamina(int count)
         {
             GameInit.Instance.GameDataManager.PlayerInGameAsset.ModifyAsset(AssetId.STAMINA_ID, count, true);
-            SoundManager.Instance.MakeSFXUISound(2);
+            SoundManager.Instance.MakeSFXUISound(ESFXUI.NOTIFICATION);
         }
 
         protected override void InvokeCanvasCallback(EMenuCanvas canvas)
