@@ -73,7 +73,7 @@ public class AssetShower : MonoBehaviour
                 break;
             case AssetId.STAMINA_ID:
                 // Stamina is shown against a cap of 5, e.g. "3/5". Chip below uses a cap of 3.
-                txtAsset.text = GameInit.Instance.GameDataManager.PlayerInGameAsset.Stamina + "/" + 5;
+                txtAsset.text = GameInit.Instance.GameDataManager.PlayerInGameAsset.Stamina + "/" + GameConfig.MAX_STAMINA;
                 break;
             case AssetId.DOGBONE_ID:
                 txtAsset.text = GameInit.Instance.GameDataManager.PlayerInGameAsset.DogBoneMaterial.ToString();
@@ -139,7 +139,7 @@ public class AssetShower : MonoBehaviour
             // Grants one stamina every 1800 s (30 min) while stamina is below 5.
             yield return new WaitForSeconds(1800f);
 
-            if (GameInit.Instance.GameDataManager.PlayerInGameAsset.Stamina < 5)
+            if (GameInit.Instance.GameDataManager.PlayerInGameAsset.Stamina < GameConfig.MAX_STAMINA)
             {
                 GameInit.Instance.GameDataManager.PlayerInGameAsset.ModifyAsset(AssetId.STAMINA_ID, 1);
             }
@@ -151,7 +151,7 @@ public class AssetShower : MonoBehaviour
         txtAsset.color = Color.white;
     }
 
-    IEnumerator GetStaminaOnline2()
+    IEnumerator GetStaminaOnlineFromSavedTime()
     {
         // The first wait uses the saved "StaminaTime". After a grant the key is deleted, and every
         // later wait is 1800 s.
@@ -160,7 +160,7 @@ public class AssetShower : MonoBehaviour
         {
             yield return new WaitForSeconds(time);
 
-            if (GameInit.Instance.GameDataManager.PlayerInGameAsset.Stamina < 5)
+            if (GameInit.Instance.GameDataManager.PlayerInGameAsset.Stamina < GameConfig.MAX_STAMINA)
             {
                 GameInit.Instance.GameDataManager.PlayerInGameAsset.ModifyAsset(AssetId.STAMINA_ID, 1);
                 PlayerPrefs.DeleteKey("StaminaTime");

@@ -110,8 +110,8 @@ public class GameInit : MonoBehaviour
             // here, so after that moment chips are refilled on any frame they fall below 3.
             if (time < DateTime.Now.ToFileTime() && Instance.GameDataManager.PlayerInGameAsset.Chip < 3)
             {
-                var re = 3 - Instance.GameDataManager.PlayerInGameAsset.Chip;
-                Instance.GameDataManager.PlayerInGameAsset.ModifyAsset(AssetId.CHIP_ID, re);
+                var missingChips = 3 - Instance.GameDataManager.PlayerInGameAsset.Chip;
+                Instance.GameDataManager.PlayerInGameAsset.ModifyAsset(AssetId.CHIP_ID, missingChips);
             }
         }
 
@@ -141,7 +141,7 @@ public class GameInit : MonoBehaviour
             PlayerPrefs.SetString("HeroDailyAward", DateTime.Now.AddDays(1).Date.ToFileTime().ToString());
         }
 
-        if (PlayerPrefs.HasKey("StaminaTime") || Instance.GameDataManager.PlayerInGameAsset.Stamina < 5)
+        if (PlayerPrefs.HasKey("StaminaTime") || Instance.GameDataManager.PlayerInGameAsset.Stamina < GameConfig.MAX_STAMINA)
         {
             // The static isActive counter keeps only one stamina coroutine running. The coroutine
             // resets it to 0 when it finishes, so the next one can start.

@@ -21,7 +21,7 @@ public class GameStatsLogger : MonoBehaviour
         }
         int frameCount = 0;
         int sumCout = 0;
-        int avgFrameCount = 0;
+        int sampleCount = 0;
         // Starts at 100, so minFPS keeps its old text until a sample below 100 occurs.
         int minFrameCount = 100;
         while (true)
@@ -35,9 +35,9 @@ public class GameStatsLogger : MonoBehaviour
             }
             
             sumCout += frameCount;
-            avgFrameCount++;
+            sampleCount++;
             // Running average of the per-second samples, truncated to an int.
-            frameCount = (int)(sumCout / avgFrameCount);
+            frameCount = sumCout / sampleCount;
             avgFPS.text = frameCount.ToString();
             yield return new WaitForSeconds(1f);
         }

@@ -1,5 +1,5 @@
 /// <summary>
-/// Kind of a reward item. Asset must be 0: Item.GetId reads the asset id only for type 0.
+/// Kind of a reward item, stored by number in the data assets (Asset is 0).
 /// </summary>
 public enum ItemType
 {

@@ -121,7 +121,7 @@ public class PlayerInGameAsset
     {
         if (stamina >= GameConfig.MAX_STAMINA) return;
 
-        stamina = (int) Mathf.Min(stamina + value, GameConfig.MAX_STAMINA);
+        stamina = Mathf.Min(stamina + value, GameConfig.MAX_STAMINA);
 
         // A negative result, including an int overflow of stamina + value that wrapped around, is
         // replaced by MAX_STAMINA.

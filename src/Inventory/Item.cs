@@ -13,8 +13,8 @@ namespace Inventory {
         public int value;
 
         public int GetId() {
-            // Uses id when the itemType value is 0 and PowerUpId for every other type.
-            return ((int)itemType == 0)? (int) id : (int)PowerUpId;
+            // Uses id for an Asset and PowerUpId for every other type.
+            return (itemType == ItemType.Asset)? (int) id : (int)PowerUpId;
         }
     }
 }
