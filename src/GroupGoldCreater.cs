@@ -20,6 +20,6 @@ public class GroupGoldCreater : MonoBehaviour {
             groupOfGold.ListGoldPosition.Add(listGold[i].transform.localPosition);
         }
 
-        groupOfGold.SetDirty2();
+        groupOfGold.MarkDirty();
     }
 }

@@ -11,7 +11,7 @@ public class GroupOfGold : ScriptableObject
     /// <summary>
     /// Marks the asset changed for the editor's save; there is nothing to do outside the editor.
     /// </summary>
-    public void SetDirty2()
+    public void MarkDirty()
     {
     }
 }

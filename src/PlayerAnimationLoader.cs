@@ -37,9 +37,9 @@ public class PlayerAnimationLoader {
     // Every atlas is reset before the data asset so the reloaded skeleton reads fresh textures;
     // Initialize(true) runs even without a data asset.
     if (skeletonrenderer.skeletonDataAsset != null) {
-      foreach (AtlasAsset a in skeletonrenderer.skeletonDataAsset.atlasAssets) {
-        if (a != null)
-          a.Reset();
+      foreach (AtlasAsset atlasAsset in skeletonrenderer.skeletonDataAsset.atlasAssets) {
+        if (atlasAsset != null)
+          atlasAsset.Reset();
       }
       skeletonrenderer.skeletonDataAsset.Reset();
     }

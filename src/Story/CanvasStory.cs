@@ -13,7 +13,7 @@ namespace Story
 
         private void Awake()
         {
-            GameObject game = Instantiate(gameInitPrefab);
+            Instantiate(gameInitPrefab);
 
 			// Cleared after the init prefab is made, so its Awake runs before the clear.
 			ScriptableObjectData.GameplayConstructor.ClearData();

@@ -43,7 +43,6 @@ namespace UI.Common.Popups
             // Whatever AddMissingItem returns is appended, so the list never shrinks.
             rewardUiList.AddRange(TrashMan.AddMissingItem(rewardDataList, rewardUiList, rewardUiPrefab, rewardContainer, Vector3.one));
             var rewardCount = rewardDataList.Count;
-            var rewardUiCount = rewardUiList.Count;
             for (var i = 0; i < rewardUiList.Count; i++)
             {
                 // With 3 rewards and 5 slots, slots 0 to 2 are filled and slots 3 and 4 are

@@ -61,7 +61,7 @@ namespace Assets.Scripts.UI.Common.Popups
         /// <summary>
         /// Reuses ShowRewardPopup but leaves its title and callbacks as they were.
         /// </summary>
-        private void OnShowRankRewardPopupEvent(ShowRankRewardPopupEvent obj)
+        private void OnShowRankRewardPopupEvent(ShowRankRewardPopupEvent popupEvent)
         {
             // The cached RectTransform compares equal to null once the instance is destroyed, so
             // the popup is respawned on the next request.
@@ -74,14 +74,14 @@ namespace Assets.Scripts.UI.Common.Popups
             }
 
             var rewardPopup = rankRewardPopupRectTransform.GetComponent<ShowRewardPopup>();
-            ScreenCover.ShowUiElement(new UiElementShowUp(rankRewardPopupRectTransform, true, true, fadeTime: 230f));
-            rewardPopup.SetRewardData(obj.rewardList);
-            rewardPopup.SetContent(obj.message);
+            ScreenCover.ShowUiElement(new UiElementShowUp(rankRewardPopupRectTransform, true, true, alpha: 230f));
+            rewardPopup.SetRewardData(popupEvent.rewardList);
+            rewardPopup.SetContent(popupEvent.message);
             //must wait 1 frame to update ui for now 
             Observable.TimerFrame(1).Subscribe(_ => rewardPopup.Refresh()).AddTo(disposable);
         }
 
-        private void OnShowTFFirstPopup(ShowTowerFortuneFirstPopup obj)
+        private void OnShowTFFirstPopup(ShowTowerFortuneFirstPopup popupEvent)
         {
             if (tfFirstPopupRectTransform == null)
             {
@@ -89,12 +89,12 @@ namespace Assets.Scripts.UI.Common.Popups
                 tfFirstPopupRectTransform.SetParentAndResetTransform(GameMainCanvas.Instance);
                 tfFirstPopupRectTransform.localPosition = new Vector3(0f, 0f, 0f);
             }
-            ScreenCover.ShowUiElement(new UiElementShowUp(tfFirstPopupRectTransform, true, true, fadeTime: 230f));
+            ScreenCover.ShowUiElement(new UiElementShowUp(tfFirstPopupRectTransform, true, true, alpha: 230f));
 
         }
 
 
-        void OnShowRewardPopup(ShowRewardPopupEvent obj)
+        void OnShowRewardPopup(ShowRewardPopupEvent popupEvent)
         {
             if (rewardPopupRectTransform == null)
             {
@@ -103,18 +103,18 @@ namespace Assets.Scripts.UI.Common.Popups
                 rewardPopupRectTransform.localPosition = new Vector3(0f, 0f, 0f);
             }
             var rewardPopup = rewardPopupRectTransform.GetComponent<ShowRewardPopup>();
-            ScreenCover.ShowUiElement(new UiElementShowUp(rewardPopupRectTransform, true, true, fadeTime: 230f));
-            rewardPopup.SetRewardData(obj.rewardList);
+            ScreenCover.ShowUiElement(new UiElementShowUp(rewardPopupRectTransform, true, true, alpha: 230f));
+            rewardPopup.SetRewardData(popupEvent.rewardList);
             // Fixed title. The event's message goes into the content text.
             rewardPopup.SetTitle("观看广告即可获得,剩余次数");
-            rewardPopup.SetContent(obj.message);
+            rewardPopup.SetContent(popupEvent.message);
             // Only the confirm callback is replaced. OnCancelAction keeps its last value.
-            rewardPopup.OnConfirmAction = obj.confirmAction;
+            rewardPopup.OnConfirmAction = popupEvent.confirmAction;
             //must wait 1 frame to update ui for now 
             Observable.TimerFrame(1).Subscribe(_ => rewardPopup.Refresh()).AddTo(disposable);
         }
 
-        void OnShowConfirmPopup(ShowConfirmPopupEvent obj)
+        void OnShowConfirmPopup(ShowConfirmPopupEvent popupEvent)
         {
             if (confirmPopupRectTransform == null)
             {
@@ -123,15 +123,15 @@ namespace Assets.Scripts.UI.Common.Popups
                 confirmPopupRectTransform.localPosition = new Vector3(0f, 0f, 0f);
             }
             var confirmPopup = confirmPopupRectTransform.GetComponent<Publish.Common.Popups.BasePopup>();
-            ScreenCover.ShowUiElement(new UiElementShowUp(confirmPopupRectTransform, true, true, fadeTime: 230f));
-            confirmPopup.SetContent(obj.message);
+            ScreenCover.ShowUiElement(new UiElementShowUp(confirmPopupRectTransform, true, true, alpha: 230f));
+            confirmPopup.SetContent(popupEvent.message);
             // Both callbacks are replaced, null included, so nothing from an earlier confirm
             // request remains.
-            confirmPopup.OnConfirmAction = obj.confirmAction;
-            confirmPopup.OnCancelAction = obj.cancelAction;
+            confirmPopup.OnConfirmAction = popupEvent.confirmAction;
+            confirmPopup.OnCancelAction = popupEvent.cancelAction;
         }
 
-        void OnShowMessagePopup(ShowMessagePopupEvent obj)
+        void OnShowMessagePopup(ShowMessagePopupEvent popupEvent)
         {
             if (messagePopupRectTransform == null)
             {
@@ -139,12 +139,12 @@ namespace Assets.Scripts.UI.Common.Popups
                 messagePopupRectTransform.SetParentAndResetTransform(GameMainCanvas.Instance);
                 messagePopupRectTransform.localPosition = new Vector3(0f, 0f, 0f);
             }
-            var confirmPopup = messagePopupRectTransform.GetComponent<Publish.Common.Popups.BasePopup>();
-            ScreenCover.ShowUiElement(new UiElementShowUp(messagePopupRectTransform, true, true, fadeTime: 230f));
-            confirmPopup.SetContent(obj.message);
+            var messagePopup = messagePopupRectTransform.GetComponent<Publish.Common.Popups.BasePopup>();
+            ScreenCover.ShowUiElement(new UiElementShowUp(messagePopupRectTransform, true, true, alpha: 230f));
+            messagePopup.SetContent(popupEvent.message);
             // Clears the cancel action so only the new confirm callback can fire.
-            confirmPopup.ClearAction();
-            confirmPopup.OnConfirmAction = obj.confirmAction;
+            messagePopup.ClearAction();
+            messagePopup.OnConfirmAction = popupEvent.confirmAction;
         }
 
 
