@@ -44,15 +44,15 @@ namespace LeaderBoardSystem
             {
                 var dataList = playerRankDataPages[0];
 
-                var userData = new LBPlayerData();
+                var playerData = new LBPlayerData();
 
-                userData.Id = "Id" + i;
-                userData.Name = "Test " + i;
+                playerData.Id = "Id" + i;
+                playerData.Name = "Test " + i;
                 // Range with int bounds excludes the upper one, so scores fall in 123 to 23122.
                 // Rank stays 0.
-                userData.Score = UnityEngine.Random.Range(123, 23123);
+                playerData.Score = UnityEngine.Random.Range(123, 23123);
 
-                dataList.Add(userData);
+                dataList.Add(playerData);
             }
         }
     }

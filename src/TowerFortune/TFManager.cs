@@ -110,8 +110,7 @@ namespace TowerFortune
         /// </summary>
         public List<Item> GetFloorReward(int floor)
         {
-            var database2 = database.FloorRewardList[floor];
-            var rewardList = database2.RewardList;
+            var rewardList = database.FloorRewardList[floor].RewardList;
             var itemNumber = rewardList.Count;
             var rewardPerRow = database.RewardPerRow;
             var resultList = new List<Item>();

@@ -137,7 +137,6 @@ namespace LeaderBoardSystem.Ui
             
             List<LBPlayerData> playerDatas = manager.GetTotalPlayerDataPages();
             int totalCount = playerDatas.Count;
-            int currentCount = listItemUi.Count;
             
             for (int j = 0; j < listItemUi.Count; j++)
             {

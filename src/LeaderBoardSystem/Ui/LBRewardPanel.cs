@@ -64,9 +64,9 @@ namespace LeaderBoardSystem.Ui
             // below.
             if (rewardCount > rewardRowUiCount)
             {
-                List<LBRewardRowUi> test = new List<LBRewardRowUi>();
-                TrashMan.AddMissingItemToList(rewardRowUiCount, rewardCount, rowPrefab, container, out test, Vector3.one);
-                rewardUiList.AddRange(test);
+                List<LBRewardRowUi> addList = new List<LBRewardRowUi>();
+                TrashMan.AddMissingItemToList(rewardRowUiCount, rewardCount, rowPrefab, container, out addList, Vector3.one);
+                rewardUiList.AddRange(addList);
             }
 
             for (int i = 0; i < rewardUiList.Count; i ++)

@@ -100,16 +100,15 @@ namespace SpinWheel.UI
                 selectedSpinReward.Rate = rewardGroup.Rate;
                 selectedSpinReward.RewardItem =
                     rewardGroup.RewardGroup[UnityEngine.Random.Range(0, rewardGroup.RewardGroup.Count)];
-                // A gem reward with id 7 is swapped for 500 of asset id 0 before it reaches any
-                // slot.
+                // A gem reward with id 7 is swapped for 500 gold before it reaches any slot.
                 if (selectedSpinReward.RewardItem.itemId == 7 &&
                     selectedSpinReward.RewardItem.itemType == ItemType.Gem)
                 {
-                    SpinRewardItem r = new SpinRewardItem();
-                    r.itemType = ItemType.Asset;
-                    r.itemId = 0;
-                    r.value = 500;
-                    selectedSpinReward.RewardItem = r;
+                    SpinRewardItem goldReward = new SpinRewardItem();
+                    goldReward.itemType = ItemType.Asset;
+                    goldReward.itemId = (int)AssetId.GOLD_ID;
+                    goldReward.value = 500;
+                    selectedSpinReward.RewardItem = goldReward;
                 }
 
                 selectedSpinRewards.Add(selectedSpinReward);

@@ -164,9 +164,9 @@ namespace TowerFortune.Ui
                 manager.SaveReward(@event.item);
             }
             // Every card flips. Only the card at event.pos counts as chosen.
-            foreach (var @var in cardList)
+            foreach (var card in cardList)
             {
-                var.PlayAnimationShowCard(@var.cardPos == @event.pos, isLose);
+                card.PlayAnimationShowCard(card.cardPos == @event.pos, isLose);
             }
         }
 
