@@ -40,7 +40,7 @@ public static class TrashMan
         newItems = new List<TUi>();
         for (int i = have; i < need; i++)
         {
-            var go = (GameObject)Object.Instantiate(prefab);
+            var go = Object.Instantiate(prefab);
             go.transform.SetParent(parent);
             go.transform.localScale = scale;
             newItems.Add(go.GetComponent<TUi>());

@@ -351,10 +351,10 @@ namespace UnityEngine.StandIn
             {
                 if (co.done) continue;
                 if (co.owner.destroyed || !co.owner.go.activeInHierarchy) { co.done = true; continue; }
-                bool go;
-                try { go = Ready(co, inFixed); }
+                bool ready;
+                try { ready = Ready(co, inFixed); }
                 catch (Exception e) { Debug.LogException(e); co.done = true; continue; }
-                if (go) Advance(co);
+                if (ready) Advance(co);
             }
             cos.RemoveAll(c => c.done);
         }
