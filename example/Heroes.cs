@@ -92,9 +92,9 @@ namespace Example
             var impacter = Child("Impacter", go.transform, false);
             Trigger(impacter, new Vector2(size, size), Vector2.zero, HeroWeaponLayer);
             var shot = Add<T>(go);
-            var damage = Add<SkillImpacter>(impacter);
-            damage.SetDamage(1);
-            Set(shot, "impacter", damage);
+            var skillImpacter = Add<SkillImpacter>(impacter);
+            skillImpacter.SetDamage(1);
+            Set(shot, "impacter", skillImpacter);
             return shot;
         }
 
@@ -428,7 +428,6 @@ namespace Example
             var s = Skill<MonsterTransform>(hero, n);
             var monsterModel = Hidden("Monster Model", s.transform, false);
             var anim = Add<Animator>(monsterModel);
-            var attack = hero.GetComponent<PlayerBaseAttack>();
             Events(monsterModel).makeDamageEvents[0] = BaseDamage(hero);
             s.characterModel = Anim(hero).gameObject;
             s.playerMovement = hero.GetComponent<PlayerMovement>();
@@ -439,7 +438,7 @@ namespace Example
             s.asSFXStepBull = Sounds(s.transform, 2);
             var monster = Add<MonsterController>(hero);
             monster.enabled = false;
-            monster.playerBaseAttack = attack;
+            monster.playerBaseAttack = hero.GetComponent<PlayerBaseAttack>();
             monster.stickmanController = hero.GetComponent<StickmanController>();
             monster.playerMovement = hero.GetComponent<PlayerMovement>();
             monster.playerRigid2D = hero.GetComponent<Rigidbody2D>();

@@ -293,7 +293,7 @@ namespace Game.Tests
             Assert.All(old, p => Assert.True(p == null));
         }
 
-        // ---- the rules the jobs rest on ----
+        // ---- the rules a run rests on ----
 
         [Fact]
         public void ReviveCostsAThousandThenTwoThousandAndIsOfferedTwiceAtMost()
@@ -345,8 +345,8 @@ namespace Game.Tests
                 .SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
                 .Where(f => typeof(Delegate).IsAssignableFrom(f.FieldType)).ToList();
             List<string> Kept() => events.SelectMany(f => ((Delegate)f.GetValue(null))?.GetInvocationList() ?? new Delegate[0],
-                    (f, d) => (f, d.Target as Object)).Where(h => h.Item2 is not null && h.Item2 == null)
-                .Select(h => $"{h.f.Name} keeps {h.Item2.GetType().Name}").ToList();
+                    (f, d) => (f, target: d.Target as Object)).Where(h => h.target is not null && h.target == null)
+                .Select(h => $"{h.f.Name} keeps {h.target.GetType().Name}").ToList();
             var before = Kept();
             for (int hero = 0; hero < 9; hero++)
             {

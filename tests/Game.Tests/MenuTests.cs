@@ -15,7 +15,7 @@ using Object = UnityEngine.Object;
 
 namespace Game.Tests
 {
-    // The jobs of the "Main" scene's menus, driven through their buttons and the methods those call.
+    // What the "Main" scene's menus do, driven through their buttons and the methods those call.
     public class MenuTests : GameTest
     {
         static void Open(EMenuCanvas canvas)
@@ -392,7 +392,7 @@ namespace Game.Tests
             Assert.True(Engine.QuitRequested);
         }
 
-        // ---- the rules the jobs rest on ----
+        // ---- the rules the menus rest on ----
 
         [Fact]
         public void HeroUnlocksAndSkillUpgradesAreRefusedWhenShortOrNotForSaleAndStopAtTheTop()

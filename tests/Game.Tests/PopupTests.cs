@@ -265,7 +265,7 @@ namespace Game.Tests
             Assert.Equal(5, table.GetComponentsInChildren<LBRewardRowUi>().Length);
         }
 
-        // ---- rules the jobs rest on ----
+        // ---- the rules the popups rest on ----
 
         [Fact]
         public void RuleAPopupShownAgainWhileOpenIsStackedOnce()

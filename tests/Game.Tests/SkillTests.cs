@@ -295,8 +295,8 @@ namespace Game.Tests
             Assert.Equal(0, foe.CurrentHealth);
             cc.StickmanController.FinishAttackAnimation();
 
-            var helicopter = Object.FindObjectOfType<CaptainBackup>();
-            var heli = Host.Get<CaptainHelicopter>(helicopter, "helicopter");
+            var backup = Object.FindObjectOfType<CaptainBackup>();
+            var heli = Host.Get<CaptainHelicopter>(backup, "helicopter");
             Press("Button Skill 1");
             Run(1);
             Assert.True(heli.gameObject.activeSelf);
